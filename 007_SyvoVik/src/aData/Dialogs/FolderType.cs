@@ -1,0 +1,13 @@
+namespace SyvoVik.aData.Dialogs
+{
+    
+    /// <summary>
+    /// Chooses the closed or open folder picture in a dialog.
+    /// </summary>
+    public enum FolderType
+    {
+        Closed,
+        Open
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace SyvoVik.aData
+{
+    /// <summary>
+    /// Interval collection type with no members of its own.
+    /// </summary>
+    public class HPD : BaseList<Interval>
+    {
+    }
+}

@@ -1,0 +1,107 @@
+using System.IO;
+using System.Collections.Generic;
+using System.Threading;
+using VCA.Streams;
+
+namespace SignalProcessor.IO
+{
+    /// <summary>
+    /// Writes VcaDataRecord rows as CSV from a background thread; FileMode.CreateNew makes the
+    /// constructor throw if the file already exists.
+    /// </summary>
+    public class CsvWriter
+    {
+        private readonly StreamWriter _bw;
+        private bool _cancel;
+        /// <summary>
+        /// A plain Queue, not a concurrent one, yet it is filled by callers and drained by the
+        /// worker thread.
+        /// </summary>
+        private Queue<VcaDataRecord> _dataQueue;
+        private bool _keepRecording;
+        private readonly Thread _recordThread;
+
+        public string DataFile { get; }
+
+        public CsvWriter(string fname)
+        {
+            DataFile = fname;
+            var fs = new FileStream(fname, FileMode.CreateNew);
+            _dataQueue = new Queue<VcaDataRecord>(256000);
+            _bw = new StreamWriter(fs);
+            WriteHeader();
+            _keepRecording = true;
+            _recordThread = new Thread(Process) { IsBackground = true };
+            _recordThread.Start();
+        }
+
+        public void Close(bool cancel)
+        {
+            _cancel = cancel;
+            _keepRecording = false;
+        }
+
+        public void Write(VcaDataRecord value)
+        {
+            _dataQueue.Enqueue(value);
+        }
+
+        public void Write(VcaDataRecord[] records)
+        {
+            foreach (var record in records)
+            {
+                Write(record);
+            }
+        }
+
+        public void Write(float[] data)
+        {
+            foreach (var item in data)
+            {
+                Write(new VcaDataRecord() { VcaSignal = item });
+            }
+        }
+
+        private void Process()
+        {
+            while (_keepRecording)
+            {
+                if (_dataQueue.Count > 0)
+                {
+                    var item = _dataQueue.Dequeue();
+                    if (item != null)
+                    {
+                        var s = $"{item.Point},{item.VcaSignal},{item.Baseline},{item.Lower},{item.Fitted},{item.DetectionMetric}";
+                        _bw.WriteLine(s);
+                    }
+
+                }
+                // Sleeps even after writing a row, so at most about 100 rows per second are
+                // written.
+                Thread.Sleep(10);
+            }
+
+            // Items still queued when Close is called are discarded, not written.
+            _bw.Flush();
+            _bw.Close();
+            _bw.Dispose();
+            _dataQueue.Clear();
+            _dataQueue = null;
+
+            if (_cancel)
+            {
+                try
+                {
+                    // With cancel set, the partly written CSV file is removed; errors from the
+                    // delete are ignored.
+                    File.Delete(DataFile);
+                } catch { }
+            }
+        }
+
+        private void WriteHeader()
+        {
+            _bw.WriteLine("Point,Signal,Baseline,Lower,Fitted,Metric");
+        }
+    }
+}
