@@ -742,7 +742,7 @@ namespace Archive
 			// SrType are not copied into the new group.
 			int i = 0;
 			foreach (DetectedEventRecord record in
-						  analysisGroup.Data.Where(der => der.DeSampleRecord.SrType == SaveRecordType.DTA))
+						  analysisGroup.Data.Where(der => der.DeSampleRecord.SrType == SaveRecordType.Sample))
 			{
 				// The event ID is set to the sample's GUID, so the event and its details file
 				// share one identifier.
@@ -762,7 +762,7 @@ namespace Archive
 				converterAG.Data.Add(viewerRecord);
 			}
 			foreach (DetectedEventRecord record in
-						  analysisGroup.Data.Where(der => der.DeSampleRecord.SrType == SaveRecordType.RESISTIVE))
+						  analysisGroup.Data.Where(der => der.DeSampleRecord.SrType == SaveRecordType.Calibration))
 			{
 				record.DeID = record.DeSampleRecord.SrGuid;
 				BlockadeViewerRecord viewerRecord = new BlockadeViewerRecord

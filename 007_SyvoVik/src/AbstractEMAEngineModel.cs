@@ -1,11 +1,8 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using aGraph;
-using aCommonUtilities;
 using SyvoVik.aData;
 using Nevron.Chart;
-using aUtilities;
 
 namespace SyvoVik
 {

@@ -104,7 +104,7 @@ namespace SyvoVik
         {
             get
             {
-                return (EventRecord != null && EventRecord.DeSampleRecord != null && EventRecord.DeSampleRecord.SrType == SampleType.Sample);
+                return (EventRecord != null && EventRecord.DeSampleRecord != null && EventRecord.DeSampleRecord.SrType == SaveRecordType.Sample);
             }
         }
 

@@ -146,7 +146,7 @@ namespace SyvoVik
         /// </summary>
         public static string GetHeaderDate(string header)
         {
-            return header.Substring(24, 8);
+            return header.Substring(28, 8);
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace SyvoVik
         /// </summary>
         public static int GetHeaderVersion(string header)
         {
-            string ver = header.Substring(20, 4);
+            string ver = header.Substring(24, 4);
             int ret;
             try
             {

@@ -84,6 +84,8 @@ namespace SyvoVik
                 case PoreTypes.NP4000:
                     _poreVals.Add(PoreTypes.NP4000.ToString(), GetDefaultNP4000());
                     break;
+                case PoreTypes.None:
+                    break;
                 default:
                     throw new Exception("missing default pore type");
             }

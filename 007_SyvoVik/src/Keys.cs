@@ -44,7 +44,8 @@ namespace SyvoVik
     {
         ConcentrationSizeFraction,
         CalibrationSpike,
-        SubPopulation
+        SubPopulation,
+        Other
     }
 
     /// <summary>

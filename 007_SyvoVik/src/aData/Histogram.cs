@@ -19,7 +19,7 @@ namespace SyvoVik.aData
         private bool _autoBinSize;
         private double _binSize;
         private double _binsize_2;
-        private List<DoublePair> _data;
+        private List<DataPair> _data;
         private double[] _gamma;
         private int _maxBinCount;
         private double _maxDataValue;
@@ -28,8 +28,8 @@ namespace SyvoVik.aData
         private double _minDataValue;
         private double _mode;
         private int _modeCount;
-        private List<DoublePair> _optimalBinSizeData;
-        private List<DoublePair> _rateData;
+        private List<DataPair> _optimalBinSizeData;
+        private List<DataPair> _rateData;
         private double[] _varGamma;
         private double _varStat;
         private double _varVarStat;
@@ -83,7 +83,7 @@ namespace SyvoVik.aData
             set { _varVarStat = value; }
         }
 
-        public List<DoublePair> RateDataList
+        public List<DataPair> RateDataList
         {
             get { return _rateData; }
             set { _rateData = value; }
@@ -95,7 +95,7 @@ namespace SyvoVik.aData
             set { _gamma = value; }
         }
 
-        public List<DoublePair> DataList
+        public List<DataPair> DataList
         {
             get { return _data; }
             set { _data = value; }
@@ -370,9 +370,9 @@ namespace SyvoVik.aData
         /// </summary>
         /// <param name="useIntercept"></param>
         /// <returns></returns>
-        public DoublePair RegressData(bool useIntercept)
+        public DataPair RegressData(bool useIntercept)
         {
-            DoublePair result = new DoublePair();
+            DataPair result = new DataPair();
             if (useIntercept)
             {
                 double xy = 0.0;
@@ -380,7 +380,7 @@ namespace SyvoVik.aData
                 double sumX = 0.0;
                 double xx = 0.0;
                 double yy = 0.0;
-                foreach (DoublePair p in _data)
+                foreach (DataPair p in _data)
                 {
                     sumX += p.X;
                     sumY += p.Y;
@@ -399,7 +399,7 @@ namespace SyvoVik.aData
                 double xy = 0.0;
                 double xx = 0.0;
 
-                foreach (DoublePair p in _data)
+                foreach (DataPair p in _data)
                 {
                     xy += p.X * p.Y;
                     xx += p.X * p.X;
@@ -421,9 +421,9 @@ namespace SyvoVik.aData
             }
             if (_data == null)
             {
-                _data = new List<DoublePair>();
+                _data = new List<DataPair>();
             }
-            _data.Add(new DoublePair(one, two));
+            _data.Add(new DataPair(one, two));
             if (Calculated)
             {
                 Calculated = false;
@@ -503,7 +503,7 @@ namespace SyvoVik.aData
             double p;
 
             var n = 0;
-            foreach (DoublePair dataPair in _data.Where(pair => !Double.IsNaN(pair.X) && !Double.IsInfinity(pair.X)))
+            foreach (DataPair dataPair in _data.Where(pair => !Double.IsNaN(pair.X) && !Double.IsInfinity(pair.X)))
             {
                 n++;
                 var diff = dataPair.X - Mean;
@@ -578,7 +578,7 @@ namespace SyvoVik.aData
         {
             Initialized = false;
             Calculated = false;
-            _data = new List<DoublePair>();
+            _data = new List<DataPair>();
             Mean = double.NaN;
             Median = D90 = D10 = double.NaN;
             Mode = double.NaN;
@@ -594,11 +594,11 @@ namespace SyvoVik.aData
         /// </summary>
         /// <param name="val"></param>
         /// <returns></returns>
-        public DoublePair Data(int val)
+        public DataPair Data(int val)
         {
             if (val >= 0 && val < Count)
             {
-                return (DoublePair)_data[val];
+                return (DataPair)_data[val];
             }
             return null;
         }
@@ -717,7 +717,7 @@ namespace SyvoVik.aData
         {
             if (val >= 0 && val < Count)
             {
-                return ((DoublePair)_data[val]).Y;
+                return ((DataPair)_data[val]).Y;
             }
             return double.NaN;
         }
@@ -727,7 +727,7 @@ namespace SyvoVik.aData
         /// </summary>
         /// <param name="val"></param>
         /// <returns></returns>
-        public DoublePair RateData(int val)
+        public DataPair RateData(int val)
         {
             if (val >= 0 && val < RateDataCount)
             {
@@ -935,7 +935,7 @@ namespace SyvoVik.aData
                 int _count = 0;
                 double _ty = 0;
                 double _tx = 0;
-                foreach (DoublePair pair in _data)
+                foreach (DataPair pair in _data)
                 {
                     if (!double.IsNaN(pair.X) && !double.IsNaN(pair.Y))
                     {
@@ -952,7 +952,7 @@ namespace SyvoVik.aData
                             _ty = _ty + pair.Y;
                             _tx = _tx / _count;
                             _ty = _ty / _count;
-                            _rateData.Add(new DoublePair(_tx, _ty));
+                            _rateData.Add(new DataPair(_tx, _ty));
                             _count = 0;
                             _tx = 0;
                             _ty = 0;
@@ -963,7 +963,7 @@ namespace SyvoVik.aData
                 {
                     _tx = _tx / _count;
                     _ty = _ty / _count;
-                    _rateData.Add(new DoublePair(_tx, _ty));
+                    _rateData.Add(new DataPair(_tx, _ty));
                 }
             }
         }
@@ -1006,7 +1006,7 @@ namespace SyvoVik.aData
                                 {
                                     _block2 = false;
                                     _tx = _tx / _count;
-                                    _rateData.Add(new DoublePair(_tx, n + TimePeriodAverage / 2));
+                                    _rateData.Add(new DataPair(_tx, n + TimePeriodAverage / 2));
                                     _tx = 0;
                                 }
                             }
@@ -1015,7 +1015,7 @@ namespace SyvoVik.aData
                         {
                             _block1 = _block2 = false;
                             _tx = _tx / _count;
-                            _rateData.Add(new DoublePair(_tx, n + TimePeriodAverage / 2));
+                            _rateData.Add(new DataPair(_tx, n + TimePeriodAverage / 2));
                             _tx = 0;
                         }
                     }
@@ -1035,7 +1035,7 @@ namespace SyvoVik.aData
                         {
                             // A window with no samples in it is recorded as a zero rate at its
                             // midpoint.
-                            _rateData.Add(new DoublePair(0, n + TimePeriodAverage / 2));
+                            _rateData.Add(new DataPair(0, n + TimePeriodAverage / 2));
                         }
                     }
                 }
@@ -1055,7 +1055,7 @@ namespace SyvoVik.aData
                     // inverse sum but still counted in the divisor.
                     Mean = InvMean = 0;
                     var count = 0;
-                    foreach (DoublePair dataPair in _data)
+                    foreach (DataPair dataPair in _data)
                     {
                         if (!double.IsNaN(dataPair.X))
                         {
@@ -1083,7 +1083,7 @@ namespace SyvoVik.aData
                     {
                         if (_rateData == null)
                         {
-                            _rateData = new List<DoublePair>();
+                            _rateData = new List<DataPair>();
                         }
                         // Rate data is rebuilt on each Compute. CalcRateOnTimePeriod picks windows
                         // along Y over fixed sample counts.
@@ -1205,7 +1205,7 @@ namespace SyvoVik.aData
             BinSize = (MaxDataValue - MinDataValue) / BinCount;
             Bins = new int[i];
             MinBinValue = MinDataValue;
-            foreach (DoublePair dataPair in _data)
+            foreach (DataPair dataPair in _data)
             {
                 if (!double.IsNaN(dataPair.X))
                 {
@@ -1520,7 +1520,7 @@ namespace SyvoVik.aData
         {
             try
             {
-                _optimalBinSizeData = new List<DoublePair>();
+                _optimalBinSizeData = new List<DataPair>();
                 int i;
                 try
                 {
@@ -1602,14 +1602,14 @@ namespace SyvoVik.aData
                         ModeCount = 0;
                         Mode = double.NaN;
                         Compute();
-                        var currentPair = new DoublePair();
+                        var currentPair = new DataPair();
                         currentPair.X = MISE();
                         currentPair.Y = BinSize;                        
                         _optimalBinSizeData.Add(currentPair);
                         BinCount++;
                     }
                     _optimalBinSizeData.Sort(((p1, p2) => p1.X.CompareTo(p2.X)));                    
-                    BinSize = (double)((DoublePair)_optimalBinSizeData[0]).Y;
+                    BinSize = (double)((DataPair)_optimalBinSizeData[0]).Y;
                     if (LimitPrecision && !double.IsNaN(Precision))
                     {
                         BinSize = RoundToPrecision(BinSize, Precision);

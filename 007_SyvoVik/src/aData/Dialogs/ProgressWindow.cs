@@ -162,6 +162,11 @@ namespace SyvoVik.aData.Dialogs
             }
         }
 
+        public void SetStageTo(int val)
+        {
+            StepTo(val);
+        }
+
         public void StepTo(int val)
         {
             _initEvent.WaitOne();
