@@ -748,7 +748,7 @@ namespace SyvoVik
                         b21[ii++] = b2[i];
                 }
 
-                var s = Encoding.ASCII.GetString(b1);
+                var s = Encoding.ASCII.GetString(b1) + Encoding.ASCII.GetString(b2);
 
                 if (!s.StartsWith("Belvonia_RawDataFileVer_"))
                 {
