@@ -124,8 +124,10 @@ namespace VCA
   /// </summary>
   public class VcaStream
   {
-    [DllImport("kernel32.dll")]
-    public static extern ulong GetTickCount64();
+    // Milliseconds from the high-resolution counter; kernel32's GetTickCount64 is not there under Mono.
+    public static ulong GetTickCount64() {
+      return (ulong)(Stopwatch.GetTimestamp() / (Stopwatch.Frequency / 1000));
+    }
 
     private const float BACKGROUND_ADC_DRIVER_GAIN = 0.5F;
     private const float BACKGROUND_ADC_OFFSET = 0.0F;

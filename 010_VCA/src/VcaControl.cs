@@ -937,6 +937,15 @@ namespace VCA
          }
       }
 
+      public override void Purge()
+      {
+         lock (this)
+         {
+            LogInfo("VCAControl.Purge");
+            _deviceDriver.Purge();
+         }
+      }
+
       // Event-handlers		//
 
       //

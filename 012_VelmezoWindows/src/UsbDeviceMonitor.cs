@@ -5,7 +5,7 @@ using Velmezo.Windows.impl;
 
 namespace Velmezo.Windows
 {
-    public class UsbDeviceMonitor : IDisposable
+    public partial class UsbDeviceMonitor : IDisposable
     {
         private unsafe impl.UsbDeviceMonitor* mMonitor;
 
@@ -47,6 +47,7 @@ namespace Velmezo.Windows
         {
             if (disposing)
             {
+                this.DisposeManaged();
                 return;
             }
         }

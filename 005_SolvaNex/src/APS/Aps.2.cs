@@ -1,4 +1,4 @@
-using ZalnotroLogger;
+using ExoidLogger;
 
 namespace SolvaNex.APS
 {

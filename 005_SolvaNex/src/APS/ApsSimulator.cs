@@ -1,4 +1,4 @@
-using ZalnotroLogger;
+using ExoidLogger;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

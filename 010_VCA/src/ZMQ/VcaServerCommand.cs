@@ -52,7 +52,8 @@ namespace VCA.ZMQ
             UpdateDevices = 24,
             Purge = 25,
             StartSampling = 26,
-            StopSampling = 27
+            StopSampling = 27,
+            RequestFirmwareVersion = 28
         }
     }
 }

@@ -316,6 +316,15 @@ namespace VCA.ZMQ
             SendCommand(command);
         }
 
+        public override void RequestFirmwareVersion()
+        {
+            var command = new VcaServerCommand
+            {
+                Command = VcaServerCommand.CommandType.RequestFirmwareVersion
+            };
+            SendCommand(command);
+        }
+
         /// <summary>
         /// mode, otf and dataFilePrefix are not sent; the server gets only the bare command.
         /// </summary>
