@@ -87,11 +87,13 @@ namespace Nevron.Chart
 
     public class NScaleStripStyle : NWallAttachedStyle
     {
-        /// <summary>The strip covers <paramref name="length"/> tick intervals, then skips <paramref name="interval"/>.</summary>
+        /// <summary>
+        /// The strip fills <paramref name="length"/> tick intervals, then skips <paramref name="interval"/>,
+        /// over the whole ruler (begin and end are not used); the stroke is not drawn.
+        /// </summary>
         public NScaleStripStyle(NFillStyle fillStyle, NStrokeStyle strokeStyle, bool visible, int begin, int end, int length, int interval)
         {
             FillStyle = fillStyle;
-            StrokeStyle = strokeStyle;
             Visible = visible;
             Length = Math.Max(1, length);
             Interval = Math.Max(0, interval);
@@ -99,7 +101,6 @@ namespace Nevron.Chart
 
         public bool Interlaced { get; set; }
         internal NFillStyle FillStyle { get; }
-        internal NStrokeStyle StrokeStyle { get; }
         internal bool Visible { get; }
         internal int Length { get; }
         internal int Interval { get; }
@@ -168,8 +169,7 @@ namespace Nevron.Chart
 
     public class NAxis : NChartElement
     {
-        internal NAxis(StandardAxis id) { Id = id; Name = "Standard Axis - " + id; }
-        internal StandardAxis Id { get; }
+        internal NAxis(StandardAxis id) { Name = "Standard Axis - " + id; }
         public NScaleConfigurator ScaleConfigurator { get; set; } = new NLinearScaleConfigurator();
         public NAxisView View { get; set; }
         public NAxisScale Scale { get; } = new NAxisScale();
@@ -272,7 +272,7 @@ namespace Nevron.Chart
         public int GridSizeZ => _values.GetLength(1);
         public void SetGridSize(int sizeX, int sizeZ) => _values = new double[sizeX, sizeZ];
         public void SetValue(int x, int z, double value) => _values[x, z] = value;
-        public void Clear() => _values = new double[GridSizeX, GridSizeZ];
+        public void Clear() => _values = new double[0, 0];
         internal double GetValue(int x, int z) => _values[x, z];
     }
 
@@ -559,14 +559,21 @@ namespace Nevron.Chart
         }
     }
 
+    /// <summary>Page settings kept without a printer; they are handed to the printer's settings when printing.</summary>
+    public class NPageSettings
+    {
+        public bool Landscape { get; set; }
+    }
+
     /// <summary>Prints a chart document, one page fitted into the page margins.</summary>
     public class NPrintManager
     {
         private readonly NChartDocument _document;
+        private PageSettings _printerSettings;
 
         public NPrintManager(NChartDocument document) { _document = document; }
 
-        public PageSettings PageSettings { get; set; } = new PageSettings();
+        public NPageSettings PageSettings { get; } = new NPageSettings();
 
         public void Print()
         {
@@ -591,13 +598,25 @@ namespace Nevron.Chart
 
         public void ShowPageSetupDialog()
         {
-            using (var dialog = new PageSetupDialog { PageSettings = PageSettings, PrinterSettings = PageSettings.PrinterSettings })
-                dialog.ShowDialog();
+            var settings = PrinterSettings();
+            using (var dialog = new PageSetupDialog { PageSettings = settings, PrinterSettings = settings.PrinterSettings })
+                if (dialog.ShowDialog() == DialogResult.OK)
+                    PageSettings.Landscape = settings.Landscape;
+        }
+
+        /// <summary>The printer's page settings (this fails when no printer is installed).</summary>
+        private PageSettings PrinterSettings()
+        {
+            if (_printerSettings == null)
+                _printerSettings = new PageSettings();
+            _printerSettings.Landscape = PageSettings.Landscape;
+            return _printerSettings;
         }
 
         private PrintDocument CreatePrintDocument()
         {
-            var printDocument = new PrintDocument { DefaultPageSettings = PageSettings, PrinterSettings = PageSettings.PrinterSettings };
+            var settings = PrinterSettings();
+            var printDocument = new PrintDocument { DefaultPageSettings = settings, PrinterSettings = settings.PrinterSettings };
             // Page coordinates are hundredths of an inch, so the document is painted at 100 dots per inch.
             printDocument.PrintPage += (sender, e) =>
             {

@@ -389,7 +389,6 @@ namespace Nevron.Chart
             bool inner = config?.InnerMajorTickStyle.Visible == true;
             float extent = 0;
             using (var font = LabelFont(axis, px))
-            using (var format = new StringFormat())
             {
                 foreach (var v in Ticks(axis.Scale))
                 {
@@ -582,8 +581,7 @@ namespace Nevron.Chart
             var items = legend.ShownItems;
             if (items.Count == 0)
                 return;
-            var box = RectangleF.Union(items[0].Bounds, items[items.Count - 1].Bounds);
-            box = items.Aggregate(box, (r, item) => RectangleF.Union(r, item.Bounds));
+            var box = items.Aggregate(items[0].Bounds, (r, item) => RectangleF.Union(r, item.Bounds));
             box.Inflate(2 * px, 2 * px);
             using (var frame = new Pen(Color.Gray, px))
                 g.DrawRectangle(frame, box.X, box.Y, box.Width, box.Height);
