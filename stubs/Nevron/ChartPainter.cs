@@ -31,7 +31,7 @@ namespace Nevron.Chart
             double min = double.PositiveInfinity, max = double.NegativeInfinity;
             void Take(double v)
             {
-                if (double.IsNaN(v) || double.IsInfinity(v)) return;
+                if (!IsFinite(v)) return;
                 min = Math.Min(min, v);
                 max = Math.Max(max, v);
             }
@@ -70,14 +70,16 @@ namespace Nevron.Chart
 
             if (axis.View is NRangeAxisView view)
             {
-                if (view.FixBegin) min = view.Range.Begin;
-                if (view.FixEnd) max = view.Range.End;
+                if (view.FixBegin && IsFinite(view.Range.Begin)) min = view.Range.Begin;
+                if (view.FixEnd && IsFinite(view.Range.End)) max = view.Range.End;
                 if (max <= min) max = min + step;
             }
 
             axis.Scale.RulerRange = new NRange1DD(min, max);
             axis.Scale.Step = NiceStep((max - min) / TickCount);
         }
+
+        private static bool IsFinite(double v) => !double.IsNaN(v) && !double.IsInfinity(v);
 
         private static double NiceStep(double raw)
         {
@@ -376,6 +378,8 @@ namespace Nevron.Chart
 
         private static void FillBand(Graphics g, Brush brush, Mapper map, RectangleF plot, bool horizontal, double from, double to)
         {
+            if (!IsFinite(from) || !IsFinite(to))
+                return;
             if (horizontal)
                 g.FillRectangle(brush, RectangleF.FromLTRB(Math.Min(map.X(from), map.X(to)), plot.Top, Math.Max(map.X(from), map.X(to)), plot.Bottom));
             else
