@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 
@@ -22,9 +21,6 @@ namespace DevComponents.AdvTree
         private bool _checked;
         internal Node Node;
 
-        public Cell() { }
-        public Cell(string text) { _text = text ?? ""; }
-
         public string Name { get; set; }
         public object Tag { get; set; }
         public string TagString { get; set; }
@@ -35,7 +31,7 @@ namespace DevComponents.AdvTree
         public string Text { get { return _text; } set { _text = value ?? ""; Node?.UpdateView(); } }
         public bool Checked { get { return _checked; } set { _checked = value; Node?.UpdateView(); } }
 
-        internal string Display => (CheckBoxVisible ? (_checked ? "[x] " : "[ ] ") : "") + Regex.Replace(_text, "<[^>]*>", "");
+        internal string Display => (CheckBoxVisible ? (_checked ? "[x] " : "[ ] ") : "") + Markup.Plain(_text);
     }
 
     public class CellCollection : Collection<Cell>
@@ -124,9 +120,9 @@ namespace DevComponents.AdvTree
         internal void SetExpanded(bool expanded) => _expanded = expanded;
 
         public Node Parent => Collection?.Owner;
-        public AdvTree TreeControl => Parent != null ? Parent.TreeControl : Collection?.Tree;
         public int Level => Parent == null ? 0 : Parent.Level + 1;
-        public int Index => Collection?.IndexOf(this) ?? -1;
+        internal AdvTree TreeControl => Parent != null ? Parent.TreeControl : Collection?.Tree;
+        internal int Index => Collection?.IndexOf(this) ?? -1;
 
         public event EventHandler NodeMouseHover;
         public event EventHandler NodeMouseLeave;
@@ -134,7 +130,7 @@ namespace DevComponents.AdvTree
         internal void OnMouseHover() => NodeMouseHover?.Invoke(this, EventArgs.Empty);
         internal void OnMouseLeave() => NodeMouseLeave?.Invoke(this, EventArgs.Empty);
 
-        public void Remove() => Collection?.Remove(this);
+        internal void Remove() => Collection?.Remove(this);
 
         internal TreeNode CreateView()
         {
@@ -276,10 +272,16 @@ namespace DevComponents.AdvTree
 
         private int TextWidth(string text) => TextRenderer.MeasureText(text, Font, Size.Empty, TextFormatFlags.NoPadding).Width;
 
+        // Nodes without an image use a blank one, so the tree shows no image for them.
         internal string ImageKeyOf(Image image)
         {
+            if (_images == null)
+            {
+                if (image == null) return "";
+                ImageList = _images = new ImageList { ColorDepth = ColorDepth.Depth32Bit };
+                _images.Images.Add("", new Bitmap(16, 16));
+            }
             if (image == null) return "";
-            if (_images == null) ImageList = _images = new ImageList { ColorDepth = ColorDepth.Depth32Bit };
             var key = image.GetHashCode().ToString();
             if (!_images.Images.ContainsKey(key)) _images.Images.Add(key, image);
             return key;

@@ -40,6 +40,9 @@ namespace DevComponents.DotNetBar
     // A tool bar (items on a tool strip) or a document bar (dock container items as tabs).
     public class Bar : Control, ISupportInitialize
     {
+        // Docked parts are placed once the control exists (a designer may resize it while suspended).
+        protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
+
         private readonly ItemStrip _strip;
         private TabStrip _tabs;
         private eDockSide _dockSide;
@@ -256,6 +259,8 @@ namespace DevComponents.DotNetBar
     // A group of items on a ribbon tab, with its caption below.
     public class RibbonBar : Control
     {
+        protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
+
         private readonly Label _caption;
 
         public RibbonBar()
@@ -286,11 +291,13 @@ namespace DevComponents.DotNetBar
         protected override ToolStripItem CreateView() => new ToolStripButton();
     }
 
-    public class QatCustomizeDialogEventArgs : CancelEventArgs { }
+    public class QatCustomizeDialogEventArgs : EventArgs { }
 
     // A ribbon: a row of tabs above the panel of the selected tab.
     public class RibbonControl : Control
     {
+        protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
+
         private readonly ToolStrip _tabStrip = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
         private RibbonTabItem _selected;
         private bool _expanded = true;

@@ -15,6 +15,10 @@ namespace DevComponents.DotNetBar
     public class OfficeForm : Office2007Form
     {
         public string TitleText { get { return Text; } set { Text = value; } }
+        public int TopLeftCornerSize { get; set; }
+        public int TopRightCornerSize { get; set; }
+        public int BottomLeftCornerSize { get; set; }
+        public int BottomRightCornerSize { get; set; }
     }
 
     public class Office2007RibbonForm : Office2007Form { }
@@ -34,9 +38,9 @@ namespace DevComponents.DotNetBar
         // Keys that click the button wherever the focus is on its form.
         public List<eShortcut> Shortcuts { get; } = new List<eShortcut>();
 
-        protected override void OnParentChanged(EventArgs e)
+        protected override void OnHandleCreated(EventArgs e)
         {
-            base.OnParentChanged(e);
+            base.OnHandleCreated(e);
             if (_form != null) _form.KeyDown -= FormKeyDown;
             _form = FindForm();
             if (_form == null) return;
@@ -51,7 +55,7 @@ namespace DevComponents.DotNetBar
             PerformClick();
         }
 
-        internal static Keys KeysOf(eShortcut shortcut) =>
+        private static Keys KeysOf(eShortcut shortcut) =>
             shortcut == eShortcut.CtrlEnter ? Keys.Control | Keys.Enter : shortcut == eShortcut.Del ? Keys.Delete : shortcut == eShortcut.F2 ? Keys.F2 : Keys.None;
     }
 
@@ -90,6 +94,8 @@ namespace DevComponents.DotNetBar
 
     public class LabelX : BaseItemControl
     {
+        public LabelX() { TextAlign = ContentAlignment.MiddleLeft; }
+
         public eDotNetBarStyle Style { get; set; }
 
         public StringAlignment TextAlignment
@@ -98,7 +104,18 @@ namespace DevComponents.DotNetBar
             set { TextAlign = Align(value, Vertical(TextAlign)); }
         }
 
-        public bool WordWrap { get; set; }
+        private bool _wordWrap;
+        public bool WordWrap { get { return _wordWrap; } set { _wordWrap = value; Invalidate(); } }
+
+        // The text is drawn without its markup (<b>, <font>, <br/>).
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            var flags = TextFormatFlags.EndEllipsis | (_wordWrap ? TextFormatFlags.WordBreak : TextFormatFlags.SingleLine);
+            var h = Horizontal(TextAlign); var v = Vertical(TextAlign);
+            flags |= h == StringAlignment.Center ? TextFormatFlags.HorizontalCenter : h == StringAlignment.Far ? TextFormatFlags.Right : TextFormatFlags.Left;
+            flags |= v == StringAlignment.Center ? TextFormatFlags.VerticalCenter : v == StringAlignment.Far ? TextFormatFlags.Bottom : TextFormatFlags.Top;
+            TextRenderer.DrawText(e.Graphics, Markup.Plain(Text), Font, ClientRectangle, Enabled ? ForeColor : SystemColors.GrayText, flags);
+        }
 
         internal static StringAlignment Horizontal(ContentAlignment a)
         {
@@ -173,6 +190,8 @@ namespace DevComponents.DotNetBar.Controls
     // A masked text box with a custom button at its right.
     public class MaskedTextBoxAdv : Control
     {
+        protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
+
         private readonly MaskedTextBox _box = new MaskedTextBox { Dock = DockStyle.Fill };
         private readonly Button _button = new Button { Dock = DockStyle.Right, Width = 24, Visible = false, FlatStyle = FlatStyle.Flat };
 
@@ -234,12 +253,17 @@ namespace DevComponents.DotNetBar.Controls
         public bool UseCustomBackColor { get; set; }
     }
 
-    // Panel with a caption drawn across its top and a border.
+    // Panel with a caption drawn across its top and a border. The children's positions count from
+    // below the caption.
     public class GroupPanel : Panel
     {
-        public GroupPanel() { ResizeRedraw = true; Padding = new Padding(3, 18, 3, 3); }
+        private const int CaptionHeight = 18;
+        private bool _placed;
+
+        public GroupPanel() { ResizeRedraw = true; }
 
         public Color CanvasColor { get; set; }
+        public Color DisabledBackColor { get; set; }
         public eDotNetBarStyle ColorSchemeStyle { get; set; }
         public ElementStyle Style { get; } = new ElementStyle();
         public ElementStyle StyleMouseDown { get; } = new ElementStyle();
@@ -248,12 +272,26 @@ namespace DevComponents.DotNetBar.Controls
         [Browsable(true), EditorBrowsable(EditorBrowsableState.Always)]
         public override string Text { get { return base.Text; } set { base.Text = value; Invalidate(); } }
 
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            if (_placed || string.IsNullOrEmpty(Text)) return;
+            _placed = true;
+            Padding = new Padding(0, CaptionHeight, 0, 0);
+            foreach (Control child in Controls) if (child.Dock == DockStyle.None) child.Top += CaptionHeight;
+        }
+
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (_placed && e.Control.Dock == DockStyle.None) e.Control.Top += CaptionHeight;
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            var frame = new Rectangle(0, 0, Width - 1, Height - 1);
-            e.Graphics.DrawRectangle(SystemPens.ControlDark, frame);
-            TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(4, 2, Width - 8, 16), ForeColor, TextFormatFlags.Left | TextFormatFlags.EndEllipsis);
+            e.Graphics.DrawRectangle(SystemPens.ControlDark, 0, 0, Width - 1, Height - 1);
+            TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(4, 2, Width - 8, CaptionHeight - 2), ForeColor, TextFormatFlags.Left | TextFormatFlags.EndEllipsis);
         }
     }
 }

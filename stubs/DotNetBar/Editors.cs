@@ -23,7 +23,7 @@ namespace DevComponents.Editors
         public Image Image { get { return _image; } set { _image = value; _changed?.Invoke(); } }
     }
 
-    // An up-down box; its range starts unbounded.
+    // An up-down box (its buttons always show); its range starts unbounded.
     public abstract class NumericInputBase : NumericUpDown
     {
         protected NumericInputBase()
@@ -37,20 +37,14 @@ namespace DevComponents.Editors
         public bool AutoOffFreeTextEntry { get; set; }
         public bool FreeTextEntryMode { get; set; }
 
-        private bool _showUpDown = true;
-        public bool ShowUpDown
-        {
-            get { return _showUpDown; }
-            set { _showUpDown = value; if (Controls.Count > 0) Controls[0].Visible = value; }
-        }
+        public bool ShowUpDown { get; set; } = true;
 
-        protected decimal Clamp(double value)
-        {
-            if (double.IsNaN(value)) return base.Value;
-            if (value <= (double)Minimum) return Minimum;
-            if (value >= (double)Maximum) return Maximum;
-            return (decimal)value;
-        }
+        // A value inside the box's range.
+        protected decimal Clamp(double value) => Math.Max(Minimum, Math.Min(Maximum, ToDecimal(value)));
+
+        // A double as a decimal, limited to what a decimal holds.
+        protected static decimal ToDecimal(double value) =>
+            double.IsNaN(value) ? 0m : value <= (double)decimal.MinValue ? decimal.MinValue : value >= (double)decimal.MaxValue ? decimal.MaxValue : (decimal)value;
     }
 
     public class DoubleInput : NumericInputBase
@@ -59,10 +53,10 @@ namespace DevComponents.Editors
 
         public DoubleInput() { DecimalPlaces = 6; }
 
-        public new double Value { get { return (double)base.Value; } set { base.Value = Clamp(value); } }
-        public new double Increment { get { return (double)base.Increment; } set { base.Increment = Clamp(value); } }
-        public double MinValue { get { return (double)Minimum; } set { Minimum = Clamp(value); } }
-        public double MaxValue { get { return (double)Maximum; } set { Maximum = Clamp(value); } }
+        public new double Value { get { return (double)base.Value; } set { if (!double.IsNaN(value)) base.Value = Clamp(value); } }
+        public new double Increment { get { return (double)base.Increment; } set { base.Increment = ToDecimal(value); } }
+        public double MinValue { get { return (double)Minimum; } set { Minimum = ToDecimal(value); } }
+        public double MaxValue { get { return (double)Maximum; } set { Maximum = ToDecimal(value); } }
 
         public string DisplayFormat
         {

@@ -2,8 +2,6 @@
 // items (buttons, labels, text boxes, check boxes) and the containers that show them as a
 // plain tool strip.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
@@ -13,7 +11,7 @@ using System.Windows.Forms;
 namespace DevComponents.DotNetBar
 {
     public enum eBarType { Toolbar, StatusBar }
-    public enum eBarState { Docked, Floating, AutoHide }
+    public enum eBarState { Docked, Floating }
 
     // An item of a bar, panel or menu. It holds its settings and builds a tool strip item to show
     // itself; a change of the settings updates that view.
@@ -55,7 +53,6 @@ namespace DevComponents.DotNetBar
         public event EventHandler Click;
         public event EventHandler VisibleChanged;
 
-        public void RaiseClick() => OnClick(EventArgs.Empty);
         protected virtual void OnClick(EventArgs e) => Click?.Invoke(this, e);
 
         internal ToolStripItem GetView()
@@ -102,8 +99,6 @@ namespace DevComponents.DotNetBar
             OnChanged();
         }
 
-        public BaseItem this[string name] => this.FirstOrDefault(i => i.Name == name);
-
         protected override void InsertItem(int index, BaseItem item) { base.InsertItem(index, item); item.Owner = this; OnChanged(); }
         protected override void SetItem(int index, BaseItem item) { base.SetItem(index, item); item.Owner = this; OnChanged(); }
         protected override void RemoveItem(int index) { base.RemoveItem(index); OnChanged(); }
@@ -116,10 +111,7 @@ namespace DevComponents.DotNetBar
         }
     }
 
-    public class PopupOpenEventArgs : EventArgs
-    {
-        public bool Cancel { get; set; }
-    }
+    public class PopupOpenEventArgs : EventArgs { }
 
     public class ButtonItem : BaseItem
     {
@@ -128,7 +120,6 @@ namespace DevComponents.DotNetBar
         private ContextMenuStrip _menu;
 
         public ButtonItem() { }
-        public ButtonItem(string name) : base(name, "") { }
         public ButtonItem(string name, string text) : base(name, text) { }
 
         public Image Image { get { return _image; } set { _image = value; UpdateView(); } }
@@ -147,9 +138,8 @@ namespace DevComponents.DotNetBar
         // Shows the sub-items as a context menu at the given screen point.
         public void Popup(int x, int y)
         {
-            var args = new PopupOpenEventArgs();
-            PopupOpen?.Invoke(this, args);
-            if (args.Cancel || SubItems.Count == 0) return;
+            PopupOpen?.Invoke(this, new PopupOpenEventArgs());
+            if (SubItems.Count == 0) return;
             if (_menu == null) _menu = new ContextMenuStrip();
             _menu.Items.Clear();
             foreach (var item in SubItems) { if (item.BeginGroup && _menu.Items.Count > 0) _menu.Items.Add(new ToolStripSeparator()); _menu.Items.Add(item.GetView()); }
@@ -222,18 +212,11 @@ namespace DevComponents.DotNetBar
         }
     }
 
-    public class CheckBoxChangeEventArgs : EventArgs
-    {
-        public CheckBoxChangeEventArgs(eEventSource source) { EventSource = source; }
-        public eEventSource EventSource { get; }
-    }
-
-    public enum eEventSource { Code, Mouse }
+    public class CheckBoxChangeEventArgs : EventArgs { }
 
     public class CheckBoxItem : BaseItem
     {
         private bool _checked;
-        public eCheckBoxStyle CheckBoxStyle { get; set; }
 
         public bool Checked
         {
@@ -243,11 +226,14 @@ namespace DevComponents.DotNetBar
                 if (_checked == value) return;
                 _checked = value;
                 UpdateView();
-                if (value && CheckBoxStyle == eCheckBoxStyle.RadioButton && Owner != null)
-                    foreach (var other in Owner.OfType<CheckBoxItem>().Where(o => o != this && o.CheckBoxStyle == eCheckBoxStyle.RadioButton))
-                        other.Checked = false;
-                CheckedChanged?.Invoke(this, new CheckBoxChangeEventArgs(eEventSource.Code));
+                CheckedChanged?.Invoke(this, new CheckBoxChangeEventArgs());
             }
+        }
+
+        public CheckState CheckState
+        {
+            get { return _checked ? CheckState.Checked : CheckState.Unchecked; }
+            set { Checked = value != CheckState.Unchecked; }
         }
 
         public event EventHandler<CheckBoxChangeEventArgs> CheckedChanged;
@@ -257,7 +243,7 @@ namespace DevComponents.DotNetBar
 
         protected override void OnClick(EventArgs e)
         {
-            Checked = CheckBoxStyle == eCheckBoxStyle.RadioButton || !_checked;
+            Checked = !_checked;
             base.OnClick(e);
         }
     }
@@ -290,6 +276,8 @@ namespace DevComponents.DotNetBar
     // A panel of items, stacked as its orientation says.
     public class ItemPanel : Control
     {
+        protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
+
         private readonly ItemStrip _strip;
         private eOrientation _orientation;
 

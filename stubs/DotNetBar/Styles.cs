@@ -43,7 +43,6 @@ namespace DevComponents.DotNetBar
     }
 
     // Style of an element (backgrounds, borders, tree nodes).
-    [ToolboxItem(false)]
     public class ElementStyle : Component
     {
         public string Name { get; set; }

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DevComponents.DotNetBar.SuperGrid.Style;
 
@@ -78,7 +77,7 @@ namespace DevComponents.DotNetBar.SuperGrid
             while (grid.ColumnCount < row.Cells.Count)
                 grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "Column" + grid.ColumnCount, SortMode = DataGridViewColumnSortMode.NotSortable });
             var view = new DataGridViewRow();
-            view.CreateCells(grid, row.Cells.Select(c => (object)(c.Value is string s ? Regex.Replace(s, "<[^>]*>", "") : c.Value)).ToArray());
+            view.CreateCells(grid, row.Cells.Select(c => c.Value is string s ? Markup.Plain(s) : c.Value).ToArray());
             view.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
             for (int i = 0; i < row.Cells.Count; i++)
             {
@@ -131,15 +130,13 @@ namespace DevComponents.DotNetBar.SuperGrid
         }
     }
 
-    // The columns of the grid view, by index or by name.
-    public class GridColumnCollection : IEnumerable<GridColumn>
+    // The columns of the grid view, by name.
+    public class GridColumnCollection
     {
         private readonly GridPanel _panel;
         private readonly Dictionary<DataGridViewColumn, GridColumn> _columns = new Dictionary<DataGridViewColumn, GridColumn>();
         internal GridColumnCollection(GridPanel panel) { _panel = panel; }
 
-        public int Count => _panel.Grid.ColumnCount;
-        public GridColumn this[int index] => Of(_panel.Grid.Columns[index]);
         public GridColumn this[string name] => _panel.Grid.Columns.Contains(name) ? Of(_panel.Grid.Columns[name]) : null;
 
         internal GridColumn Of(DataGridViewColumn view)
@@ -147,9 +144,6 @@ namespace DevComponents.DotNetBar.SuperGrid
             if (!_columns.TryGetValue(view, out var column)) _columns[view] = column = new GridColumn(_panel, view);
             return column;
         }
-
-        public IEnumerator<GridColumn> GetEnumerator() => _panel.Grid.Columns.Cast<DataGridViewColumn>().Select(Of).GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     // The filter of a grid panel: when visible (and filtering enabled) a right click on a column
@@ -301,7 +295,7 @@ namespace DevComponents.DotNetBar.SuperGrid
             base.OnColumnHeaderMouseClick(e);
             var panel = PrimaryGrid;
             if (e.Button == MouseButtons.Right && e.ColumnIndex >= 0 && panel.Filter.Visible && panel.EnableFiltering && panel.EnableColumnFiltering)
-                ShowFilterPopup(panel.Columns[e.ColumnIndex]);
+                ShowFilterPopup(panel.Columns.Of(Columns[e.ColumnIndex]));
         }
 
         // The text box edits the column's filter: Enter applies it (FilterEditValueChanged, then

@@ -44,6 +44,8 @@ namespace DevComponents.DotNetBar
 
     public class SuperTabControl : Control, ISupportInitialize
     {
+        protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
+
         private readonly ItemStrip _strip;
         private int _selectedIndex = -1;
         private eTabStripAlignment _alignment;
@@ -93,8 +95,6 @@ namespace DevComponents.DotNetBar
             set { SelectedTabIndex = Tabs.IndexOf(value); }
         }
 
-        public event EventHandler SelectedTabChanged;
-
         public void BeginInit() { }
         public void EndInit() => ShowSelected();
 
@@ -111,7 +111,6 @@ namespace DevComponents.DotNetBar
                 }
                 if (tab.View is ToolStripButton button) button.Checked = tab == selected;
             }
-            SelectedTabChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 
@@ -148,6 +147,8 @@ namespace DevComponents.DotNetBar
     // A wizard: a header with the page title, the selected page, and Back/Next/Finish/Cancel.
     public class Wizard : Control
     {
+        protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
+
         private readonly Label _title = new Label { Dock = DockStyle.Top, Height = 22 };
         private readonly Label _description = new Label { Dock = DockStyle.Top, Height = 36 };
         private readonly FlowLayoutPanel _footer = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 34, FlowDirection = FlowDirection.RightToLeft };
