@@ -1,4 +1,3 @@
-using ZalnotroLogger;
 using System.Collections.Concurrent;
 
 namespace SolvaNex

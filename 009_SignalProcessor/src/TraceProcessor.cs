@@ -730,7 +730,7 @@ namespace SignalProcessor
                         msgLengthBuf[i++] = versionBuf[j];
                 }
 
-                var hdrStr = Encoding.ASCII.GetString(hdrBuf);
+                var hdrStr = Encoding.ASCII.GetString(hdrBuf) + Encoding.ASCII.GetString(versionBuf);
 
                 // Files without this signature are taken as first-generation data with no header
                 // at all.

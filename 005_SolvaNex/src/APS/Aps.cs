@@ -65,7 +65,7 @@ namespace SolvaNex.APS
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)ApsCommand.GetCurrentMode;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -73,8 +73,8 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.GetFirmwareVersion;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Message = (byte)ApsCommand.ReportApsFirmware;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -83,7 +83,7 @@ namespace SolvaNex.APS
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)ApsCommand.GetPressure;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -91,8 +91,8 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.GotoStandby;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Message = (byte)ApsCommand.SetToStandby;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -100,8 +100,8 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.GetHardwareVersoin;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Message = (byte)ApsCommand.ReportApsHardware;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -109,8 +109,8 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.GetSerialNumber;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Message = (byte)ApsCommand.ReportApsSerial;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -118,8 +118,8 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.GetStatus;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Message = (byte)ApsCommand.ReportApsStatus;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -127,8 +127,8 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.ResetSensors;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Message = (byte)ApsCommand.ResetPressureSensor;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -137,7 +137,7 @@ namespace SolvaNex.APS
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)ApsCommand.ResetUsb;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -146,7 +146,7 @@ namespace SolvaNex.APS
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)ApsCommand.SetCalibration;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -154,8 +154,8 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.Pause;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Message = (byte)ApsCommand.PauseAps;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -163,8 +163,8 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.Resume;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Message = (byte)ApsCommand.ResumeAps;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -172,11 +172,11 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.SetHardwareVersion;
+            mssg.Message = (byte)ApsCommand.SetApsHardwareVersion;
             mssg.Arg1 = s;
             mssg.Arg2 = s1;
             mssg.Arg3 = s2;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
 
             Send(mssg);
         }
@@ -185,9 +185,9 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.SetSerialNumber;
+            mssg.Message = (byte)ApsCommand.SetApsSerialNumber;
             mssg.Arg1 = s;
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -199,7 +199,7 @@ namespace SolvaNex.APS
             // Convert.ToInt16 rounds to nearest and throws OverflowException outside
             // -32768..32767.
             mssg.Arg1 = Convert.ToInt16(pressure);
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -207,9 +207,9 @@ namespace SolvaNex.APS
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)ApsCommand.EnableLeakTest;
+            mssg.Message = (byte)ApsCommand.SetLeakDetectState;
             mssg.Arg1 = Convert.ToInt16(state ? 1 : 0);
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -224,7 +224,7 @@ namespace SolvaNex.APS
             mssg.Message = (byte)ApsCommand.SetHomePosition;
             mssg.Arg1 = (Int16)(pos & 0xFFFF);
             mssg.Arg2 = (Int16)(pos >> 16);
-            mssg.Target = (byte)SolvaNex.TargetType.ApBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.ApsCommand;
             Send(mssg);
         }
 
@@ -270,7 +270,7 @@ namespace SolvaNex.APS
 
         protected override void ReportMessage(ExoidMessageFrame mssg)
         {
-            if (mssg.Message.Target == (Byte)SolvaNex.TargetType.Device)
+            if (mssg.Message.Target == (Byte)SolvaNex.TargetType.ApsMessage)
             {
                 switch ((ApsMessage)mssg.Message.Message)
                 {
@@ -288,7 +288,7 @@ namespace SolvaNex.APS
                         }
                         break;
 
-                    case ApsMessage.CurrentMode:
+                    case ApsMessage.ApsMode:
                         // Standby implies no target pressure, so the target is reset to 0 for the
                         // real device.
                         CurrentMode = (ApsMode)mssg.Message.Arg1;
@@ -301,12 +301,12 @@ namespace SolvaNex.APS
                         }
                         break;
 
-                    case ApsMessage.FirmwareVersion:
+                    case ApsMessage.ApsFirmware:
                         var fv = $"{mssg.Message.Arg1}.{mssg.Message.Arg2}.{mssg.Message.Arg3}";
                         FirmwareVersion = fv;
                         break;
 
-                    case ApsMessage.LeakTestResult:
+                    case ApsMessage.ApsLeakNotify:
                         LeakResult r = (LeakResult)mssg.Message.Arg1;
                         OnLeak?.Invoke(r);
                         break;

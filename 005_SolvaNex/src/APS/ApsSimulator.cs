@@ -39,7 +39,7 @@ namespace SolvaNex.APS
 
         public void CreateLeak()
         {
-            var flt = new ZalnotroMessageFrame(new ZalnotroMessage() { Target = (byte)TargetType.ApsMessage, Message = (byte)ApsMessage.ApsMode, Arg1 = (byte)ApsMode.LeakDetected }, Logger);
+            var flt = new ExoidMessageFrame(new ExoidMessage() { Target = (byte)SolvaNex.TargetType.ApsMessage, Message = (byte)ApsMessage.ApsMode, Arg1 = (byte)ApsMode.LeakDetected }, Logger);
             ReportMessage(flt);
             // The leak mode frame goes out first, so listeners see LeakDetected before standby is
             // entered.
@@ -56,7 +56,7 @@ namespace SolvaNex.APS
 
         public override void Resume()
         {
-            ZalnotroMessageFrame flt = new ZalnotroMessageFrame(new ZalnotroMessage() { Target = (byte)TargetType.ApsMessage, Message = (byte)ApsMessage.ApsMode, Arg1 = (byte)ApsMode.Normal }, Logger);
+            ExoidMessageFrame flt = new ExoidMessageFrame(new ExoidMessage() { Target = (byte)SolvaNex.TargetType.ApsMessage, Message = (byte)ApsMessage.ApsMode, Arg1 = (byte)ApsMode.Normal }, Logger);
             ReportMessage(flt);
             // Set only after the Normal frame is reported, so readings return to the target only
             // once resume has been announced.
@@ -64,7 +64,7 @@ namespace SolvaNex.APS
         }
 
 
-        public override void Send(ZalnotroMessage message)
+        public override void Send(ExoidMessage message)
         {
             // The post-increment stamps the current id and advances the counter; the range check
             // afterwards keeps the next id within 1..254.
@@ -94,7 +94,7 @@ namespace SolvaNex.APS
             // The local target is updated before the command is sent, so listeners see the new
             // target before the device replies.
             OnNewTargetPressure("");
-            ZalnotroMessage msg = new ZalnotroMessage() { Message = (byte)ApsCommand.SetPressure, Arg1 = Convert.ToInt16(pressure), Target = (byte)TargetType.ApsCommand };
+            ExoidMessage msg = new ExoidMessage() { Message = (byte)ApsCommand.SetPressure, Arg1 = Convert.ToInt16(pressure), Target = (byte)SolvaNex.TargetType.ApsCommand };
             Send(msg);
         }
 
@@ -135,16 +135,16 @@ namespace SolvaNex.APS
                 default:
                     // Arg1 is the noisy reading in tenths while Arg2 is the target unscaled, e.g.
                     // target 20 gives Arg1 near 200 and Arg2 20.
-                    ZalnotroMessage pressureMessage = new ZalnotroMessage { Message = (byte)ApsMessage.Pressure, CorrelationId = 0, Target = (byte)TargetType.ApsMessage, Arg1 = NextPressureReading(), Arg2 = TargetPressure };
-                    MessageQueue.Enqueue(new ZalnotroMessageFrame(pressureMessage, Logger));
+                    ExoidMessage pressureMessage = new ExoidMessage { Message = (byte)ApsMessage.Pressure, CorrelationId = 0, Target = (byte)SolvaNex.TargetType.ApsMessage, Arg1 = NextPressureReading(), Arg2 = TargetPressure };
+                    MessageQueue.Enqueue(new ExoidMessageFrame(pressureMessage, Logger));
                     break;
                 case ApsMode.Moving:
-                    ZalnotroMessage movingMessage = new ZalnotroMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)TargetType.ApsMessage, Arg1 = (byte)ApsMode.Moving};
-                    MessageQueue.Enqueue(new ZalnotroMessageFrame(movingMessage, Logger));
+                    ExoidMessage movingMessage = new ExoidMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)SolvaNex.TargetType.ApsMessage, Arg1 = (byte)ApsMode.Moving};
+                    MessageQueue.Enqueue(new ExoidMessageFrame(movingMessage, Logger));
                     break;
                 case ApsMode.CalibratingPlunger:
-                    ZalnotroMessage calibratingMessage = new ZalnotroMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)TargetType.ApsMessage, Arg1 = (byte)ApsMode.CalibratingPlunger};
-                    MessageQueue.Enqueue(new ZalnotroMessageFrame(calibratingMessage, Logger));
+                    ExoidMessage calibratingMessage = new ExoidMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)SolvaNex.TargetType.ApsMessage, Arg1 = (byte)ApsMode.CalibratingPlunger};
+                    MessageQueue.Enqueue(new ExoidMessageFrame(calibratingMessage, Logger));
                     break;
             }
         }
@@ -170,12 +170,12 @@ namespace SolvaNex.APS
         }
 
 
-        private void RespondToCommand(ZalnotroMessage message)
+        private void RespondToCommand(ExoidMessage message)
         {
             // The ack always goes first and echoes the command's correlation id; follow-up frames
             // carry 0.
-            var _timerResponse = new ZalnotroMessage { Message = (byte)ApsMessage.ApsAck, CorrelationId = message.CorrelationId, Target = (byte)TargetType.ApsMessage };
-            MessageQueue.Enqueue(new ZalnotroMessageFrame(_timerResponse, Logger));
+            var _timerResponse = new ExoidMessage { Message = (byte)ApsMessage.ApsAck, CorrelationId = message.CorrelationId, Target = (byte)SolvaNex.TargetType.ApsMessage };
+            MessageQueue.Enqueue(new ExoidMessageFrame(_timerResponse, Logger));
 
             switch (message.Message)
             {
@@ -183,38 +183,38 @@ namespace SolvaNex.APS
                     // A set-pressure from Standby or Paused announces Normal before the pressure
                     // echo.
                     if (CurrentMode == ApsMode.Standby || CurrentMode == ApsMode.Paused) {
-                        ZalnotroMessage movingMessageResponse = new ZalnotroMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)TargetType.ApsMessage, Arg1 = (byte)ApsMode.Normal};
-                        MessageQueue.Enqueue(new ZalnotroMessageFrame(movingMessageResponse, Logger));
+                        ExoidMessage movingMessageResponse = new ExoidMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)SolvaNex.TargetType.ApsMessage, Arg1 = (byte)ApsMode.Normal};
+                        MessageQueue.Enqueue(new ExoidMessageFrame(movingMessageResponse, Logger));
                     }
                     // The echo puts the requested value in both Arg1 and Arg2, unscaled, unlike
                     // the timer readings.
-                    _timerResponse = new ZalnotroMessage { Message = (byte)ApsMessage.Pressure, CorrelationId = 0, Target = (byte)TargetType.ApsMessage, Arg1 = message.Arg1, Arg2 = message.Arg1};
-                    MessageQueue.Enqueue(new ZalnotroMessageFrame(_timerResponse, Logger));
+                    _timerResponse = new ExoidMessage { Message = (byte)ApsMessage.Pressure, CorrelationId = 0, Target = (byte)SolvaNex.TargetType.ApsMessage, Arg1 = message.Arg1, Arg2 = message.Arg1};
+                    MessageQueue.Enqueue(new ExoidMessageFrame(_timerResponse, Logger));
                     break;
                 case (byte)ApsCommand.ReportApsFirmware:
 
-                    _timerResponse = new ZalnotroMessage { Message = (byte)ApsMessage.ApsFirmware, CorrelationId = 0, Target = (byte)TargetType.ApsMessage, Arg1 = 0, Arg2 = 1, Arg3 = 2 };   
-                    MessageQueue.Enqueue(new ZalnotroMessageFrame(_timerResponse, Logger));
+                    _timerResponse = new ExoidMessage { Message = (byte)ApsMessage.ApsFirmware, CorrelationId = 0, Target = (byte)SolvaNex.TargetType.ApsMessage, Arg1 = 0, Arg2 = 1, Arg3 = 2 };   
+                    MessageQueue.Enqueue(new ExoidMessageFrame(_timerResponse, Logger));
                     break;
                 case (byte)ApsCommand.SetToStandby:
 
-                    _timerResponse = new ZalnotroMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)TargetType.ApsMessage, Arg1 = (byte)ApsMode.Standby};  
-                    MessageQueue.Enqueue(new ZalnotroMessageFrame(_timerResponse, Logger));
+                    _timerResponse = new ExoidMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)SolvaNex.TargetType.ApsMessage, Arg1 = (byte)ApsMode.Standby};  
+                    MessageQueue.Enqueue(new ExoidMessageFrame(_timerResponse, Logger));
                     break;
                 case (byte)ApsCommand.GetCurrentMode:
 
-                    _timerResponse = new ZalnotroMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)TargetType.ApsMessage, Arg1 = (byte)CurrentMode };    
-                    MessageQueue.Enqueue(new ZalnotroMessageFrame(_timerResponse, Logger));
+                    _timerResponse = new ExoidMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)SolvaNex.TargetType.ApsMessage, Arg1 = (byte)CurrentMode };    
+                    MessageQueue.Enqueue(new ExoidMessageFrame(_timerResponse, Logger));
                     break;
                 case (byte)ApsCommand.PauseAps:
 
-                    _timerResponse = new ZalnotroMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)TargetType.ApsMessage, Arg1 = (byte)ApsMode.Paused };   
-                    MessageQueue.Enqueue(new ZalnotroMessageFrame(_timerResponse, Logger));
+                    _timerResponse = new ExoidMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)SolvaNex.TargetType.ApsMessage, Arg1 = (byte)ApsMode.Paused };   
+                    MessageQueue.Enqueue(new ExoidMessageFrame(_timerResponse, Logger));
                     break;
                 case (byte)ApsCommand.ResumeAps:
 
-                    _timerResponse = new ZalnotroMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)TargetType.ApsMessage, Arg1 = (byte)ApsMode.Normal };  
-                    MessageQueue.Enqueue(new ZalnotroMessageFrame(_timerResponse, Logger));
+                    _timerResponse = new ExoidMessage { Message = (byte)ApsMessage.ApsMode, CorrelationId = 0, Target = (byte)SolvaNex.TargetType.ApsMessage, Arg1 = (byte)ApsMode.Normal };  
+                    MessageQueue.Enqueue(new ExoidMessageFrame(_timerResponse, Logger));
                     break;
                 // Other commands get only the ack.
                 default:

@@ -1,4 +1,3 @@
-using ZalnotroLogger;
 using System.Runtime.CompilerServices;
 
 namespace SolvaNex.Delta

@@ -132,8 +132,8 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.AutoCalibrateOff;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.AutocalibrationOff;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -141,8 +141,8 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.AutoCalibrateOn;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.AutocalibrationOn;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -150,8 +150,8 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.AutoCalibrateStart;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.AutocalibrationStart;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -166,7 +166,7 @@ namespace SolvaNex.Delta
 
             mssg.Message = (byte)DeltaCommand.Calibrate;
             mssg.Arg1 = Convert.ToInt16(position * 100);
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -175,7 +175,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.CheckFactoryCalibration;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -183,8 +183,8 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.CheckDriverGlobalStatus;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.CheckStepperDriverGlobalStatus;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -192,8 +192,8 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.CheckDriverSpiStatus;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.CheckStepperDriverSpiStatus;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -206,7 +206,7 @@ namespace SolvaNex.Delta
 
             mssg.Message = (byte)DeltaCommand.FactoryCalibrate;
             mssg.Arg1 = Convert.ToInt16(position * 100);
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -219,7 +219,7 @@ namespace SolvaNex.Delta
             mssg.Arg2 = s1;
             mssg.Arg3 = s2;
             mssg.Arg4 = s3;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -228,7 +228,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.GetHaloColor;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -237,7 +237,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.GetHomePosition;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -246,7 +246,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.GetPosition;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -255,7 +255,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.GetProbeTemperature;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -264,7 +264,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.GetStatus;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -273,7 +273,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.GetStepperTemperature;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -282,7 +282,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.GoHome;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -293,9 +293,9 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.Goto;
+            mssg.Message = (byte)DeltaCommand.GoTo;
             mssg.Arg1 = Convert.ToInt16(position * 100);
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -304,7 +304,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.HaloOff;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -313,7 +313,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.HaloOn;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -322,7 +322,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.Halt;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -331,7 +331,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.ImpulseOff;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -340,7 +340,7 @@ namespace SolvaNex.Delta
             ExoidMessage mssg = new ExoidMessage();
 
             mssg.Message = (byte)DeltaCommand.ImpulseOn;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -348,8 +348,8 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.ReportFirmware;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.ReportDeltaFirmware;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -357,8 +357,8 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.ReportHardware;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.ReportDeltaHardware;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -366,8 +366,8 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.ReportSerialNumber;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.ReportDeltaSerial;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -375,12 +375,12 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.SetHardwareVersion;
+            mssg.Message = (byte)DeltaCommand.SetDeltaHardwareVersion;
             mssg.Arg1 = stretcherVersion;
             mssg.Arg2 = controlBoardVersion;
             mssg.Arg3 = exoidVersion;
             mssg.Arg4 = fluidCellVersion;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -388,12 +388,12 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.SetSerialNumber;
+            mssg.Message = (byte)DeltaCommand.SetDeltaSerialNumber;
             mssg.Arg1 = stretcherSerial;
             mssg.Arg2 = controlBoardSerial;
             mssg.Arg3 = exoidSerial;
             mssg.Arg4 = fluidCellSerial;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -406,7 +406,7 @@ namespace SolvaNex.Delta
             mssg.Arg2 = g;
             mssg.Arg3 = b;
             mssg.Arg4 = a;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -421,8 +421,8 @@ namespace SolvaNex.Delta
         {
             ExoidMessage mssg = new ExoidMessage();
 
-            mssg.Message = (byte)DeltaCommand.Diagnostics;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.StartDiagnostics;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
 
@@ -442,7 +442,7 @@ namespace SolvaNex.Delta
             }
             ExoidMessage mssg = new ExoidMessage();
             mssg.Message = (byte)DeltaCommand.SetMoveVelocity;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             // unchecked keeps the narrowing casts from throwing when a word's top bit is set:
             // 0x18000 gives Arg1 = -32768 (0x8000) and Arg2 = 1.
             unchecked
@@ -460,8 +460,8 @@ namespace SolvaNex.Delta
                 Args1 = 1;
             }
             ExoidMessage mssg = new ExoidMessage();
-            mssg.Message = (byte)DeltaCommand.ButtonControlMode;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.SetButtonControlMode;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             mssg.Arg1 = Args1;
             Send(mssg);
         }
@@ -473,8 +473,8 @@ namespace SolvaNex.Delta
         public void SetImpuseTime(UInt32 time_us)
         {
             ExoidMessage mssg = new ExoidMessage();
-            mssg.Message = (byte)DeltaCommand.ImpuseTime;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.SetImpulseTime;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             unchecked
             {
                 mssg.Arg1 = (Int16)time_us;
@@ -485,15 +485,15 @@ namespace SolvaNex.Delta
         public void ReportImpuseTime()
         {
             ExoidMessage mssg = new ExoidMessage();
-            mssg.Message = (byte)DeltaCommand.ReportImpuseTime;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.ReportImpulseTime;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
         public void GenerateImpuse()
         {
             ExoidMessage mssg = new ExoidMessage();
-            mssg.Message = (byte)DeltaCommand.GenerateImpuse;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.GenerateImpulse;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             Send(mssg);
         }
         /// <summary>
@@ -502,8 +502,8 @@ namespace SolvaNex.Delta
         public void EnablePeriodicImpulse(UInt16 v)
         {
             ExoidMessage mssg = new ExoidMessage();
-            mssg.Message = (byte)DeltaCommand.PeriodicImpulseEnabled;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.EnablePeriodicImpulse;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             unchecked
             {
                 mssg.Arg1 = (Int16)v;
@@ -517,8 +517,8 @@ namespace SolvaNex.Delta
         public void SetPeriodicImpulseInterval(UInt16 interval_ms)
         {
             ExoidMessage mssg = new ExoidMessage();
-            mssg.Message = (byte)DeltaCommand.SetPeriodicImpulseTime;
-            mssg.Target = (byte)SolvaNex.TargetType.StretcherBoard;
+            mssg.Message = (byte)DeltaCommand.SetPeriodicImpulseInterval;
+            mssg.Target = (byte)SolvaNex.TargetType.DeltaCommand;
             unchecked
             {
                 mssg.Arg1 = (Int16)interval_ms;
@@ -579,7 +579,7 @@ namespace SolvaNex.Delta
         /// </summary>
         protected override void ReportMessage(ExoidMessageFrame mssg)
         {
-            if (mssg.Message.Target == (Byte)SolvaNex.TargetType.Stretcher)
+            if (mssg.Message.Target == (Byte)SolvaNex.TargetType.DeltaMessage)
             {
                 switch ((DeltaMessage)mssg.Message.Message)
                 {
@@ -589,7 +589,7 @@ namespace SolvaNex.Delta
                         _position_count++;
                         break;
 
-                    case DeltaMessage.FirmwareVersion:
+                    case DeltaMessage.DeltaFirmware:
                         var fv = $"{mssg.Message.Arg1}.{mssg.Message.Arg2}.{mssg.Message.Arg3}";
                         FirmwareVersionString = fv;
                         LogInfo("Delta Firmware " + FirmwareVersionString);
@@ -598,11 +598,11 @@ namespace SolvaNex.Delta
                         _firmwareVersion = new FirmwareVersion((ushort)mssg.Message.Arg1, (ushort)mssg.Message.Arg2, (ushort)mssg.Message.Arg3);
                         break;
 
-                    case DeltaMessage.SerialNumberVersion:
+                    case DeltaMessage.DeltaSerialNumber:
                         _serialNumber = new SerialNumber((ushort)mssg.Message.Arg1, (ushort)mssg.Message.Arg2, (ushort)mssg.Message.Arg3, (ushort)mssg.Message.Arg4);
                         break;
 
-                    case DeltaMessage.HardwareVersion:
+                    case DeltaMessage.DeltaHardware:
                         _hardwareVersion = new HardwareVersion((ushort)mssg.Message.Arg1, (ushort)mssg.Message.Arg2, (ushort)mssg.Message.Arg3, (ushort)mssg.Message.Arg4);
                         break;
 

@@ -116,9 +116,9 @@ namespace SolvaNex.Delta
         {
             ExoidMessage m = new ExoidMessage();
             // Every command gets an acknowledgement with its correlation ID before any data reply.
-            m.Message = (byte)DeltaMessage.Received;
+            m.Message = (byte)DeltaMessage.Ack;
             m.CorrelationId = message.CorrelationId;
-            m.Target = (byte)SolvaNex.TargetType.Device;
+            m.Target = (byte)SolvaNex.TargetType.DeltaMessage;
             MessageQueue.Enqueue(new ExoidMessageFrame(m, Logger));
 
             switch ((DeltaCommand)message.Message)
@@ -128,34 +128,34 @@ namespace SolvaNex.Delta
                     m = new ExoidMessage();
                     m.Message = (byte)DeltaMessage.Position;
                     m.CorrelationId = 0;
-                    m.Target = (byte)SolvaNex.TargetType.Stretcher;
+                    m.Target = (byte)SolvaNex.TargetType.DeltaMessage;
                     m.Arg1 = message.Arg1;
                     MessageQueue.Enqueue(new ExoidMessageFrame(m, Logger));
                     break;
 
-                case DeltaCommand.ReportSerialNumber:
+                case DeltaCommand.ReportDeltaSerial:
                     m = new ExoidMessage();
-                    m.Message = (byte)DeltaMessage.SerialNumberVersion;
+                    m.Message = (byte)DeltaMessage.DeltaSerialNumber;
                     m.CorrelationId = 0;
-                    m.Target = (byte)SolvaNex.TargetType.Stretcher;
+                    m.Target = (byte)SolvaNex.TargetType.DeltaMessage;
                     m.Arg1 = 667;
                     MessageQueue.Enqueue(new ExoidMessageFrame(m, Logger));
                     break;
 
-                case DeltaCommand.ReportHardware:
+                case DeltaCommand.ReportDeltaHardware:
                     m = new ExoidMessage();
-                    m.Message = (byte)DeltaMessage.HardwareVersion;
+                    m.Message = (byte)DeltaMessage.DeltaHardware;
                     m.CorrelationId = 0;
-                    m.Target = (byte)SolvaNex.TargetType.Stretcher;
+                    m.Target = (byte)SolvaNex.TargetType.DeltaMessage;
                     m.Arg1 = 668;
                     MessageQueue.Enqueue(new ExoidMessageFrame(m, Logger));
                     break;
 
-                case DeltaCommand.ReportFirmware:
+                case DeltaCommand.ReportDeltaFirmware:
                     m = new ExoidMessage();
-                    m.Message = (byte)DeltaMessage.FirmwareVersion;
+                    m.Message = (byte)DeltaMessage.DeltaFirmware;
                     m.CorrelationId = 0;
-                    m.Target = (byte)SolvaNex.TargetType.Stretcher;
+                    m.Target = (byte)SolvaNex.TargetType.DeltaMessage;
                     m.Arg1 = 0;
                     m.Arg2 = 1;
                     m.Arg3 = 4;
@@ -166,12 +166,12 @@ namespace SolvaNex.Delta
                     m = new ExoidMessage();
                     m.Message = (byte)DeltaMessage.Position;
                     m.CorrelationId = 0;
-                    m.Target = (byte)SolvaNex.TargetType.Stretcher;
+                    m.Target = (byte)SolvaNex.TargetType.DeltaMessage;
                     m.Arg1 = (short)(CurrentPosition * 100);
                     MessageQueue.Enqueue(new ExoidMessageFrame(m, Logger));
                     break;
 
-                case DeltaCommand.Goto:
+                case DeltaCommand.GoTo:
                     // A new Goto cancels the remaining frames of the previous move.
                     _reportPositionTimer?.Stop();
                     var p = message.Arg1 / 100.0;
@@ -183,7 +183,7 @@ namespace SolvaNex.Delta
                     m = new ExoidMessage();
                     m.Message = (byte)DeltaMessage.Position;
                     m.CorrelationId = 0;
-                    m.Target = (byte)SolvaNex.TargetType.Stretcher;
+                    m.Target = (byte)SolvaNex.TargetType.DeltaMessage;
                     m.Arg1 = (short)(CurrentPosition * 100);
                     MessageQueue.Enqueue(new ExoidMessageFrame(m, Logger));
 
@@ -206,14 +206,14 @@ namespace SolvaNex.Delta
                         m = new ExoidMessage();
                         m.Message = (byte)DeltaMessage.Position;
                         m.CorrelationId = 0;
-                        m.Target = (byte)SolvaNex.TargetType.Stretcher;
+                        m.Target = (byte)SolvaNex.TargetType.DeltaMessage;
                         m.Arg1 = (short)((CurrentPosition + step * i) * 100);
                         PositionUpdates.Enqueue(new ExoidMessageFrame(m, Logger));
                     }
                     m = new ExoidMessage();
                     m.Message = (byte)DeltaMessage.Position;
                     m.CorrelationId = 0;
-                    m.Target = (byte)SolvaNex.TargetType.Stretcher;
+                    m.Target = (byte)SolvaNex.TargetType.DeltaMessage;
                     m.Arg1 = (short)(p * 100);
                     PositionUpdates.Enqueue(new ExoidMessageFrame(m, Logger));
                     if (_reportPositionTimer == null)

@@ -62,7 +62,7 @@ namespace SignalProcessor.Calibration
                     // visited.
                     for (int i = calibrationSet.SampleIds.Count - 1; i >= 0; i--)
                     {
-                        if (!group.Data.Where(record => record.EventRecord.DeSampleRecord.SrType != SaveRecordType.PlateCalibrationFile)
+                        if (!group.Data.Where(record => record.EventRecord.DeSampleRecord.SrType != SaveRecordType.Calibration)
                             .Any(record => record.EventRecord.DeID.Equals(calibrationSet.SampleIds[i]))) calibrationSet.SampleIds.RemoveAt(i);
                     }
                 }
@@ -71,7 +71,7 @@ namespace SignalProcessor.Calibration
                 {
                     for (int i = calibrationSet.CalibrationIds.Count - 1; i >= 0; i--)
                     {
-                        if (!group.Data.Where(record => record.EventRecord.DeSampleRecord.SrType != SaveRecordType.NormalFile)
+                        if (!group.Data.Where(record => record.EventRecord.DeSampleRecord.SrType != SaveRecordType.Sample)
                             .Any(record => record.EventRecord.DeID.Equals(calibrationSet.CalibrationIds[i]))) calibrationSet.CalibrationIds.RemoveAt(i);
                     }
                 }
@@ -100,7 +100,7 @@ namespace SignalProcessor.Calibration
                     var foundRecord = false;
                     foreach (var record in group.Data.Where(record => record.EventRecord.DeID.Equals(Sid)))
                     {
-                        if (record.EventRecord.DeSampleRecord.SrType != SaveRecordType.NormalFile) return false;
+                        if (record.EventRecord.DeSampleRecord.SrType != SaveRecordType.Sample) return false;
                         calibrationSet.SampleFiles.Add(record);
                         foundRecord = true;
                         // Only the first record with a given id is used. Duplicate ids in the list
@@ -120,7 +120,7 @@ namespace SignalProcessor.Calibration
                      var foundRecord = false;
                      foreach (var record in group.Data.Where(record => record.EventRecord.DeID.Equals(Sid)))
                      {
-                         if (record.EventRecord.DeSampleRecord.SrType != SaveRecordType.PlateCalibrationFile) return false;
+                         if (record.EventRecord.DeSampleRecord.SrType != SaveRecordType.Calibration) return false;
                          calibrationSet.CalibrationFiles.Add(record);
                          foundRecord = true;
                          break;
@@ -181,7 +181,7 @@ namespace SignalProcessor.Calibration
                 {
                     // The TypeI fraction's filter decides which calibration events count. Events
                     // that the filter rejects are skipped.
-                    bf = calPair.CalibrationFile.Fractions.FirstOrDefault(fraction => fraction.FractionType == BlockadeFractionType.TypeI);
+                    bf = calPair.CalibrationFile.Fractions.FirstOrDefault(fraction => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction);
                 }
 
                 foreach (var blockade in calPair.CalibrationFile.EventRecord.DeData)
@@ -272,7 +272,7 @@ namespace SignalProcessor.Calibration
                 double valuetoadd = double.NaN;
                 bool updateSuccess = false;
                 if (calPair.CalibrationFile.Fractions != null)
-                    foreach (var fraction in calPair.CalibrationFile.Fractions.Where(fraction => fraction.FractionType == BlockadeFractionType.TypeI))
+                    foreach (var fraction in calPair.CalibrationFile.Fractions.Where(fraction => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction))
                     {
                         if (fraction != null && fraction.Stats != null)
                         {
@@ -298,7 +298,7 @@ namespace SignalProcessor.Calibration
                 double valuetoadd = double.NaN;
                 bool updateSuccess = false;
                 if (calPair.SampleFile.Fractions != null && calPair.SampleFile.Fractions.Count > 0)
-                    foreach (var fraction in calPair.SampleFile.Fractions.Where(fraction => fraction.FractionType == BlockadeFractionType.TypeI))
+                    foreach (var fraction in calPair.SampleFile.Fractions.Where(fraction => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction))
                     {
                         if (fraction != null && fraction.Stats != null)
                         {
@@ -338,7 +338,7 @@ namespace SignalProcessor.Calibration
                 double FrequencySample = double.NaN;
                 bool updateSuccess = false;
                 if (calPair.SampleFile.Fractions != null)
-                    foreach (var fraction in calPair.SampleFile.Fractions.Where(fraction => fraction.FractionType == BlockadeFractionType.TypeI))
+                    foreach (var fraction in calPair.SampleFile.Fractions.Where(fraction => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction))
 
                     {
                         if (fraction != null && fraction.Stats != null)
@@ -394,7 +394,7 @@ namespace SignalProcessor.Calibration
                     bool updateSuccess = false;
                     if (calFile.Fractions != null)
 
-                        foreach (var fraction in calFile.Fractions.Where(fraction => fraction.FractionType == BlockadeFractionType.TypeI))
+                        foreach (var fraction in calFile.Fractions.Where(fraction => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction))
                         {
                             if (fraction != null && fraction.Stats != null)
                             {
@@ -422,7 +422,7 @@ namespace SignalProcessor.Calibration
                     BlockadeFraction bf = null;
                     if (calFile.Fractions != null)
                     {
-                        bf = calFile.Fractions.FirstOrDefault(fraction => fraction.FractionType == BlockadeFractionType.TypeI);
+                        bf = calFile.Fractions.FirstOrDefault(fraction => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction);
                     }
 
                     foreach (var blockade in calFile.EventRecord.DeData)
@@ -508,7 +508,7 @@ namespace SignalProcessor.Calibration
                         BlockadeFraction bf = null;
                         if (sample.Fractions != null)
                         {
-                            bf = sample.Fractions.FirstOrDefault(fraction => fraction.FractionType == BlockadeFractionType.TypeI);
+                            bf = sample.Fractions.FirstOrDefault(fraction => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction);
                         }
 
                         // The TypeI fraction is re-updated so its frequency reflects the new sizes

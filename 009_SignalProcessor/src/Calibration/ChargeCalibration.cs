@@ -453,7 +453,7 @@ namespace SignalProcessor.Calibration
             }
 
             double intercept = 0.0;
-            SyvoVik.aData.Stats.Slope(values, ref intercept, ref slope);
+            SyvoVik.aData.Stats.Slope(values, out intercept, out slope);
             return slope;
         }
 
@@ -498,7 +498,7 @@ namespace SignalProcessor.Calibration
             }
 
             double intercept = 0.0;
-            SyvoVik.aData.Stats.Slope(values, ref intercept, ref slope);
+            SyvoVik.aData.Stats.Slope(values, out intercept, out slope);
             return slope;
         }
 

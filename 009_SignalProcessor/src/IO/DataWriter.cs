@@ -171,8 +171,9 @@ namespace SignalProcessor.IO
 
         private void Process()
         {
-            // Blocks still queued when Close clears the flag are dropped.
-            while (_keepRecording)
+            // Blocks still queued when Close clears the flag are written first, unless the
+            // recording is cancelled.
+            while (_keepRecording || (!_cancel && !_dataQueue.IsEmpty))
             {
                 if (_dataQueue.TryDequeue(out float[] data))
                 {

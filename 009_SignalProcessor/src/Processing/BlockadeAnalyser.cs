@@ -22,7 +22,7 @@ namespace SignalProcessor.Processing {
             _histogram = new Histogram();
         }
 
-        public event NewBlockade OnNewBlockade;
+        public event SignalProcessor.NewBlockade OnNewBlockade;
 
         public int Count { get; set; }
 

@@ -68,7 +68,7 @@ namespace SignalProcessor.Processing
             }
         }
 
-        public event NewBlockade OnNewBlockade;
+        public event SignalProcessor.NewBlockade OnNewBlockade;
         public override void Add(float val)
         {
             _count++;

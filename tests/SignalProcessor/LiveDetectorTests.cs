@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using global::SignalProcessor.Processing;
+using Xunit;
+
+namespace Tests.SignalProcessor
+{
+    public class LiveDetectorTests
+    {
+        [Fact]
+        public void LiveFilterFindsTheDipsOfABlock()
+        {
+            int[] centres = { 30000, 45000, 60000 };
+            // Set up as the live signal processor does for a 50 kHz amplifier.
+            var filter = new EMA_VDF(50000, 4, -6);
+            var blockades = new List<Blockade>();
+            filter.OnNewBlockade += blockades.Add;
+            filter.AnalyseBlockades(true, true);
+
+            foreach (float sample in SyntheticTrace.WithDips(75000, 100, 2, 10, centres))
+            {
+                filter.Add(sample);
+            }
+
+            Assert.Equal(centres.Length, blockades.Count);
+            for (int i = 0; i < centres.Length; i++)
+            {
+                Assert.Equal(2.0, blockades[i].Magnitude, 0.2);
+                // The dip passes six RMS about two widths before its centre.
+                Assert.InRange(blockades[i].time, (centres[i] - 30) / 50000.0, centres[i] / 50000.0);
+                // Full width at half maximum of a Gaussian of 10 samples: 23.5 samples, 0.47 ms.
+                Assert.Equal(0.00047, blockades[i].FWHM, 0.0001);
+            }
+        }
+    }
+}
