@@ -8,6 +8,7 @@ using DevComponents.DotNetBar.Controls;
 using DevComponents.Editors;
 using SyvoVik;
 using SyvoVik.aData;
+using Point = System.Drawing.Point;
 
 namespace AlvoTo
 {
@@ -207,13 +208,13 @@ namespace AlvoTo
                     if (comboBoxEx1.SelectedIndex == 1 && ok)
                         // equal
                     {
-                        bf.BfSize.LtType = ComparisonType.EqualTo;
+                        bf.BfSize.LtType = ComparisonType.CtEquals;
                         bf.BfSize.LtEqual = size1;
                     }
                     else if (comboBoxEx1.SelectedIndex == 2 && ok)
                         // less than
                     {
-                        bf.BfSize.LtType = ComparisonType.LessThan;
+                        bf.BfSize.LtType = ComparisonType.CtLessThan;
                         bf.BfSize.LtLessThan = size1;
                     }
                     else if (comboBoxEx1.SelectedIndex == 0 && ok)
@@ -237,12 +238,12 @@ namespace AlvoTo
 
                         if (double.IsNaN(size2))
                         {
-                            bf.BfSize.LtType = ComparisonType.GreaterThan;
+                            bf.BfSize.LtType = ComparisonType.CtGreaterThan;
                             bf.BfSize.LtGreaterThan = size1;
                         }
                         else
                         {
-                            bf.BfSize.LtType = ComparisonType.Between;
+                            bf.BfSize.LtType = ComparisonType.CtLimits;
                             bf.BfSize.LtGreaterThan = size1;
                             bf.BfSize.LtLessThan = size2;
                         }
@@ -276,13 +277,13 @@ namespace AlvoTo
                     if (comboBoxEx2.SelectedIndex == 1 && ok)
                         // equal
                     {
-                        bf.BfDuration.LtType = ComparisonType.EqualTo;
+                        bf.BfDuration.LtType = ComparisonType.CtEquals;
                         bf.BfDuration.LtEqual = duration1;
                     }
                     else if (comboBoxEx2.SelectedIndex == 2 && ok)
                         // less than
                     {
-                        bf.BfDuration.LtType = ComparisonType.LessThan;
+                        bf.BfDuration.LtType = ComparisonType.CtLessThan;
                         bf.BfDuration.LtLessThan = duration1;
                     }
                     else if (comboBoxEx2.SelectedIndex == 0 && ok) // greater than AND less than
@@ -302,12 +303,12 @@ namespace AlvoTo
 
                         if (double.IsNaN(duration2))
                         {
-                            bf.BfDuration.LtType = ComparisonType.GreaterThan;
+                            bf.BfDuration.LtType = ComparisonType.CtGreaterThan;
                             bf.BfDuration.LtGreaterThan = duration1;
                         }
                         else
                         {
-                            bf.BfDuration.LtType = ComparisonType.Between;
+                            bf.BfDuration.LtType = ComparisonType.CtLimits;
                             bf.BfDuration.LtGreaterThan = duration1;
                             bf.BfDuration.LtLessThan = duration2;
                         }
@@ -337,12 +338,12 @@ namespace AlvoTo
 
                     if (comboBoxEx4.SelectedIndex == 1 && ok) // equal
                     {
-                        bf.BfFwhm.LtType = ComparisonType.EqualTo;
+                        bf.BfFwhm.LtType = ComparisonType.CtEquals;
                         bf.BfFwhm.LtEqual = fwhm1;
                     }
                     else if (comboBoxEx4.SelectedIndex == 2 && ok) // less than
                     {
-                        bf.BfFwhm.LtType = ComparisonType.LessThan;
+                        bf.BfFwhm.LtType = ComparisonType.CtLessThan;
                         bf.BfFwhm.LtLessThan = fwhm1;
                     }
                     else if (comboBoxEx4.SelectedIndex == 0 && ok) // greater than AND less than
@@ -362,12 +363,12 @@ namespace AlvoTo
 
                         if (double.IsNaN(fwhm2))
                         {
-                            bf.BfFwhm.LtType = ComparisonType.GreaterThan;
+                            bf.BfFwhm.LtType = ComparisonType.CtGreaterThan;
                             bf.BfFwhm.LtGreaterThan = fwhm1;
                         }
                         else
                         {
-                            bf.BfFwhm.LtType = ComparisonType.Between;
+                            bf.BfFwhm.LtType = ComparisonType.CtLimits;
                             bf.BfFwhm.LtGreaterThan = fwhm1;
                             bf.BfFwhm.LtLessThan = fwhm2;
                         }
@@ -397,12 +398,12 @@ namespace AlvoTo
 
                     if (comboBoxEx3.SelectedIndex == 1 && ok) // equal
                     {
-                        bf.BfTime.LtType = ComparisonType.EqualTo;
+                        bf.BfTime.LtType = ComparisonType.CtEquals;
                         bf.BfTime.LtEqual = t1;
                     }
                     else if (comboBoxEx3.SelectedIndex == 2 && ok) // less than
                     {
-                        bf.BfTime.LtType = ComparisonType.LessThan;
+                        bf.BfTime.LtType = ComparisonType.CtLessThan;
                         bf.BfTime.LtLessThan = t1;
                     }
                     else if (comboBoxEx3.SelectedIndex == 0 && ok) // greater than AND less than
@@ -422,12 +423,12 @@ namespace AlvoTo
 
                         if (double.IsNaN(t2))
                         {
-                            bf.BfTime.LtType = ComparisonType.GreaterThan;
+                            bf.BfTime.LtType = ComparisonType.CtGreaterThan;
                             bf.BfTime.LtGreaterThan = t1;
                         }
                         else
                         {
-                            bf.BfTime.LtType = ComparisonType.Between;
+                            bf.BfTime.LtType = ComparisonType.CtLimits;
                             bf.BfTime.LtGreaterThan = t1;
                             bf.BfTime.LtLessThan = t2;
                         }
@@ -493,7 +494,7 @@ namespace AlvoTo
                         // Setting SelectedIndex raises SelectedIndexChanged, which shows the
                         // second box only for index 0. GreaterThan and Between both map to index
                         // 0.
-                        if (bf.BfSize.LtType == ComparisonType.EqualTo)
+                        if (bf.BfSize.LtType == ComparisonType.CtEquals)
                         {
                             comboBoxEx1.SelectedIndex = 1;
                             // "0.####" keeps at most four decimals, so a stored 1e-8 shows as "0"
@@ -501,17 +502,17 @@ namespace AlvoTo
                             // value.
                             Size1TextBox.Text = $"{bf.BfSize.LtEqual:0.####}";
                         }
-                        else if (bf.BfSize.LtType == ComparisonType.GreaterThan)
+                        else if (bf.BfSize.LtType == ComparisonType.CtGreaterThan)
                         {
                             comboBoxEx1.SelectedIndex = 0;
                             Size1TextBox.Text = $"{bf.BfSize.LtGreaterThan:0.####}";
                         }
-                        else if (bf.BfSize.LtType == ComparisonType.LessThan)
+                        else if (bf.BfSize.LtType == ComparisonType.CtLessThan)
                         {
                             comboBoxEx1.SelectedIndex = 2;
                             Size1TextBox.Text = $"{bf.BfSize.LtLessThan:0.####}";
                         }
-                        else if (bf.BfSize.LtType == ComparisonType.Between)
+                        else if (bf.BfSize.LtType == ComparisonType.CtLimits)
                         {
                             // Only Between fills the left box, so a GreaterThan filter reloads
                             // with the left box empty and saves back as GreaterThan.
@@ -523,22 +524,22 @@ namespace AlvoTo
 
                     if (bf.BfDuration != null)
                     {
-                        if (bf.BfDuration.LtType == ComparisonType.EqualTo)
+                        if (bf.BfDuration.LtType == ComparisonType.CtEquals)
                         {
                             comboBoxEx2.SelectedIndex = 1;
                             duration1TextBox.Text = $"{bf.BfDuration.LtEqual:0.####}";
                         }
-                        else if (bf.BfDuration.LtType == ComparisonType.GreaterThan)
+                        else if (bf.BfDuration.LtType == ComparisonType.CtGreaterThan)
                         {
                             comboBoxEx2.SelectedIndex = 0;
                             duration1TextBox.Text = $"{bf.BfDuration.LtGreaterThan:0.####}";
                         }
-                        else if (bf.BfDuration.LtType == ComparisonType.LessThan)
+                        else if (bf.BfDuration.LtType == ComparisonType.CtLessThan)
                         {
                             comboBoxEx2.SelectedIndex = 2;
                             duration1TextBox.Text = $"{bf.BfDuration.LtLessThan:0.####}";
                         }
-                        else if (bf.BfDuration.LtType == ComparisonType.Between)
+                        else if (bf.BfDuration.LtType == ComparisonType.CtLimits)
                         {
                             comboBoxEx2.SelectedIndex = 0;
                             duration1TextBox.Text = $"{bf.BfDuration.LtGreaterThan:0.####}";
@@ -548,22 +549,22 @@ namespace AlvoTo
 
                     if (bf.BfFwhm != null)
                     {
-                        if (bf.BfFwhm.LtType == ComparisonType.EqualTo)
+                        if (bf.BfFwhm.LtType == ComparisonType.CtEquals)
                         {
                             comboBoxEx4.SelectedIndex = 1;
                             fwhm1TextBox.Text = $"{bf.BfFwhm.LtEqual:0.####}";
                         }
-                        else if (bf.BfFwhm.LtType == ComparisonType.GreaterThan)
+                        else if (bf.BfFwhm.LtType == ComparisonType.CtGreaterThan)
                         {
                             comboBoxEx4.SelectedIndex = 0;
                             fwhm1TextBox.Text = $"{bf.BfFwhm.LtGreaterThan:0.####}";
                         }
-                        else if (bf.BfFwhm.LtType == ComparisonType.LessThan)
+                        else if (bf.BfFwhm.LtType == ComparisonType.CtLessThan)
                         {
                             comboBoxEx4.SelectedIndex = 2;
                             fwhm1TextBox.Text = $"{bf.BfFwhm.LtLessThan:0.####}";
                         }
-                        else if (bf.BfFwhm.LtType == ComparisonType.Between)
+                        else if (bf.BfFwhm.LtType == ComparisonType.CtLimits)
                         {
                             comboBoxEx4.SelectedIndex = 0;
                             fwhm1TextBox.Text = $"{bf.BfFwhm.LtGreaterThan:0.####}";
@@ -573,22 +574,22 @@ namespace AlvoTo
 
                     if (bf.BfTime != null)
                     {
-                        if (bf.BfTime.LtType == ComparisonType.EqualTo)
+                        if (bf.BfTime.LtType == ComparisonType.CtEquals)
                         {
                             comboBoxEx3.SelectedIndex = 1;
                             time1TextBox.Text = $"{bf.BfTime.LtEqual:0.####}";
                         }
-                        else if (bf.BfTime.LtType == ComparisonType.GreaterThan)
+                        else if (bf.BfTime.LtType == ComparisonType.CtGreaterThan)
                         {
                             comboBoxEx3.SelectedIndex = 0;
                             time1TextBox.Text = $"{bf.BfTime.LtGreaterThan:0.####}";
                         }
-                        else if (bf.BfTime.LtType == ComparisonType.LessThan)
+                        else if (bf.BfTime.LtType == ComparisonType.CtLessThan)
                         {
                             comboBoxEx3.SelectedIndex = 2;
                             time1TextBox.Text = $"{bf.BfTime.LtLessThan:0.####}";
                         }
-                        else if (bf.BfTime.LtType == ComparisonType.Between)
+                        else if (bf.BfTime.LtType == ComparisonType.CtLimits)
                         {
                             comboBoxEx3.SelectedIndex = 0;
                             time1TextBox.Text = $"{bf.BfTime.LtGreaterThan:0.####}";

@@ -3,7 +3,6 @@ using System.Drawing;
 
 using DevComponents.DotNetBar;
 using DevComponents.Editors;
-using DevComponents.DotNetBar.Rendering;
 using DevComponents.DotNetBar.SuperGrid;
 namespace AlvoTo
 {

@@ -24,7 +24,8 @@ namespace AlvoTo.Part11
             Administrator,
             Manager,
             User,
-            None
+            None,
+            Reader
 
         } 
 
