@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Linq;
+using SyvoVik;
+using SyvoVik.aData;
+using Xunit;
+
+namespace Tests.SyvoVik
+{
+    public class StatisticsTests
+    {
+        internal static BlockadeViewerRecord Record(params double[] magnitudes)
+        {
+            var data = magnitudes.Select((m, i) => new Blockade
+            {
+                BlockadeMagnitude = m,
+                BlockadeSize = m,
+                BlockadeDuration = 0.1 * (i + 1),
+                BlockadeFwhmDuration = 0.05,
+                BlockadeStartTime = i,
+                BlockadeIncludeInAnalysis = true,
+                BlockadeIsResistive = true
+            }).ToList();
+            var eventRecord = new DetectedEventRecord
+            {
+                DeData = data,
+                DeSampleRecord = new SaveRecord { SrType = SaveRecordType.Sample },
+                DeStatistics = new BlockadeStats { BsStartTime = 0, BsEndTime = 10 }
+            };
+            return new BlockadeViewerRecord { EventRecord = eventRecord };
+        }
+
+        [Fact]
+        public void UpdateStatsCountsAndAveragesTheIncludedBlockades()
+        {
+            var record = Record(1, 2, 3, 4, 10);
+            record.EventRecord.DeData[4].BlockadeIncludeInAnalysis = false;
+
+            record.UpdateStats(false, false, false);
+
+            BlockadeStats stats = record.EventRecord.DeStatistics;
+            Assert.Equal(4, stats.BsBlockadeCount);
+            Assert.Equal(2.5, stats.BsBlockadeSizeMean, 6);
+            Assert.Equal(4, stats.BsBlockadeSizeMaximum, 6);
+        }
+
+        [Fact]
+        public void SizeLimitsFilterCullsBlockadesOutsideTheOpenRange()
+        {
+            var filter = new BlockadeFilter { BfCalibratedValues = true, BfSize = new LimitTest { LtGreaterThan = 2, LtLessThan = 10 } };
+            var record = Record(1, 2, 3, 9.5, 10, 12);
+
+            List<double> culled = record.EventRecord.DeData.Where(filter.FilterBlockade).Select(b => b.BlockadeSize).ToList();
+
+            Assert.Equal(new[] { 1, 2, 10, 12.0 }, culled);
+        }
+    }
+}
