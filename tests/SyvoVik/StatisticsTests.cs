@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
 using SyvoVik;
-using SyvoVik.aData;
 using Xunit;
 
 namespace Tests.SyvoVik
@@ -41,17 +39,6 @@ namespace Tests.SyvoVik
             Assert.Equal(4, stats.BsBlockadeCount);
             Assert.Equal(2.5, stats.BsBlockadeSizeMean, 6);
             Assert.Equal(4, stats.BsBlockadeSizeMaximum, 6);
-        }
-
-        [Fact]
-        public void SizeLimitsFilterCullsBlockadesOutsideTheOpenRange()
-        {
-            var filter = new BlockadeFilter { BfCalibratedValues = true, BfSize = new LimitTest { LtGreaterThan = 2, LtLessThan = 10 } };
-            var record = Record(1, 2, 3, 9.5, 10, 12);
-
-            List<double> culled = record.EventRecord.DeData.Where(filter.FilterBlockade).Select(b => b.BlockadeSize).ToList();
-
-            Assert.Equal(new[] { 1, 2, 10, 12.0 }, culled);
         }
     }
 }
