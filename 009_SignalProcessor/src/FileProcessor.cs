@@ -71,10 +71,11 @@ namespace SignalProcessor
 
         /// <summary>
         /// Processes rawFile, or every raw file in the archive when rawFile is null. calibrated and
-        /// useVolumeForSize are handed to the records' statistics. With saveGroup the records
-        /// replace their earlier versions in the archive's group (or make a new group), which is
-        /// saved into the archive and given as GroupRecord; without it only EventRecord is set and
-        /// the archive keeps its group. A missing archive throws FileNotFoundException; any other
+        /// useVolumeForSize are handed to the records' statistics. With saveGroup the results go
+        /// into the archive: the records replace their earlier versions in the archive's group (or
+        /// make a new group), which is saved and given as GroupRecord, and the trace summaries are
+        /// stored when the settings include the trace. Without it only EventRecord is set and the
+        /// archive is left as it was. A missing archive throws FileNotFoundException; any other
         /// failure is reported through OnProcessMessage and leaves LastRunSucessful false.
         /// </summary>
         public void ProcessDataFile(string archive, string rawFile, SettingsModel settings, bool calibrated, bool useVolumeForSize, bool saveGroup)
@@ -92,7 +93,7 @@ namespace SignalProcessor
             try
             {
                 Report(0, "Reading " + Path.GetFileName(archive));
-                rawFiles = ExtractRawFiles(archive, rawFile);
+                ExtractRawFiles(archive, rawFile, rawFiles);
                 if (rawFiles.Count == 0)
                 {
                     Report(100, "No raw data found in " + Path.GetFileName(archive));
@@ -108,13 +109,12 @@ namespace SignalProcessor
                     EventRecord = record.EventRecord;
                 }
 
-                if (settings.IncludeTrace)
-                {
-                    SaveTraceSummaries(archive, rawFiles);
-                }
-
                 if (saveGroup)
                 {
+                    if (settings.IncludeTrace)
+                    {
+                        SaveTraceSummaries(archive, rawFiles);
+                    }
                     GroupRecord = SaveGroup(archive, records, calibrated);
                     if (settings.RemoveRawDataAfterProcessing && !_part11)
                     {
@@ -241,11 +241,11 @@ namespace SignalProcessor
         #region Processing
         /// <summary>
         /// Copies the raw files out of the archive into the temp folder, each with its details
-        /// record. A raw file without a details file gets a record named after it.
+        /// record, adding them to rawFiles as they are copied. A raw file without a details file
+        /// gets a record named after it.
         /// </summary>
-        private List<RawFile> ExtractRawFiles(string archive, string rawFile)
+        private void ExtractRawFiles(string archive, string rawFile, List<RawFile> rawFiles)
         {
-            var rawFiles = new List<RawFile>();
             SolFSStorage.SetRegistrationKey(SolKey);
             using (var storage = new SolFSStorage { FileName = archive, PageSize = 65536 })
             {
@@ -291,16 +291,15 @@ namespace SignalProcessor
                     };
                     raw.Record.SrFileName = archive;
                     raw.Record.RawFile = entry;
+                    rawFiles.Add(raw);
 
                     using (var source = new SolFSStream(storage, entry, false, true))
                     using (var target = File.Create(raw.TempFile))
                     {
                         source.CopyTo(target);
                     }
-                    rawFiles.Add(raw);
                 }
             }
-            return rawFiles;
         }
 
         private static SaveRecord ReadDetails(SolFSStorage storage, string name)

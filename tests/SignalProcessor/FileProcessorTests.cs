@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
+using Archive;
 using global::SignalProcessor;
 using global::SignalProcessor.IO;
 using global::SignalProcessor.Settings;
@@ -53,6 +55,31 @@ namespace Tests.SignalProcessor
 
             // The group is saved into the archive for the viewer to open.
             Assert.Equal(DipCentres.Length, Assert.Single(ReadGroup(archive).Data).EventRecord.DeData.Count);
+        }
+
+        [Fact]
+        public void IrbdRecordingIsProcessedWithItsTraceSummary()
+        {
+            string archive = RecordIrbdArchive("run3");
+            var processor = new FileProcessor(false, false);
+            SettingsModel settings = Settings();
+            settings.IncludeTrace = true;
+
+            processor.ProcessDataFile(archive, null, settings, false, false, true);
+
+            Assert.True(processor.LastRunSucessful);
+            Assert.Equal("run3", processor.EventRecord.DeSampleRecord.SrSampleID);
+            Assert.Equal(DipCentres.Length, processor.EventRecord.DeData.Count);
+            Assert.Equal(45, processor.EventRecord.DeStatistics.BsMaxDeltaX, 3);
+            using (var storage = new SolFSStorage { FileName = archive })
+            {
+                storage.Open(StorageOpenMode.omOpenExisting);
+                using (var stream = new SolFSStream(storage, Path.Combine(FileProcessor.TraceSummaryDirectory, "run3.summaryTrace"), false, true))
+                {
+                    // One summary point for every 50 of the 100000 samples.
+                    Assert.Equal(2000, Serializer.Deserialize<TraceSummaryStream>(stream).Data.Count);
+                }
+            }
         }
 
         [Fact]
@@ -119,6 +146,31 @@ namespace Tests.SignalProcessor
             writer.Write(SyntheticTrace.WithDips(100000, 100, 2, 10, DipCentres));
             writer.Close(false);
             return archive;
+        }
+
+        /// <summary>
+        /// Records the same trace as an .irbd through a live engine, with its details file, and
+        /// converts it into an archive as the main window does.
+        /// </summary>
+        private string RecordIrbdArchive(string name)
+        {
+            string irbd = Path.Combine(_folder, name + ".irbd");
+            var stream = new EnigmaDataStream();
+            var engine = new EMAEngine(stream, null);
+            var recorder = new EnigmaDataStreamRecorder(stream);
+            recorder.Start(irbd);
+            engine.Start();
+            float[] trace = SyntheticTrace.WithDips(100000, 100, 2, 10, DipCentres);
+            for (int i = 0; i < trace.Length; i++)
+            {
+                stream.Add(i == 0, 0.1, 45, i / 50000.0, trace[i], 0, 0, 0, (i + 1) % 1000 == 0 ? PacketState.End : PacketState.Middle);
+            }
+            recorder.Stop();
+            using (var details = File.Create(Path.Combine(_folder, name + "_details.xml")))
+            {
+                new XmlSerializer(typeof(SaveRecord)).Serialize(details, new SaveRecord { SrSampleID = name, SrGuid = Guid.NewGuid() });
+            }
+            return IdfsFormatConverter.CreateIdfsFromIrbd(irbd);
         }
 
         private static AnalysisGroup ReadGroup(string archive)
