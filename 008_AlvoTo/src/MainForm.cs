@@ -192,7 +192,7 @@ namespace AlvoTo
         }
         internal void UpdateUserPassword(string p1, string userID)
         {
-            string hashedPassword = Cassandra.Framework.Cryptography.Core.HashBuilder.Create(Cassandra.Framework.Cryptography.Core.HashAlgorithmType.AES_256).ComputeHash(p1);
+            string hashedPassword = Cassandra.Framework.Cryptography.Core.HashBuilder.Create(Cassandra.Framework.Cryptography.Core.HashAlgorithmType.Sha256).ComputeHash(p1);
             UpdatePassword(hashedPassword, DateTime.Now.AddYears(-10), userID);
             _auditTrail.WriteEvent(_login.UserID, DateTime.Now, string.Format("{0} reset the password for {1}", _login.UserName, userID), "User", Guid.Empty);
             SetPasswordStateToEdit(false);

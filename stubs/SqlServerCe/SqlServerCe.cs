@@ -1,8 +1,10 @@
 // Stand-in for SQL Server Compact (System.Data.SqlServerCe), which no registry serves: the
-// connection, command and parameter classes the program uses, handing on to SQLite through
+// engine, connection, command and parameter classes the program uses, handing on to SQLite through
 // Mono.Data.Sqlite. "Data Source=|DataDirectory|\x.sdf" resolves against the AppDomain's
 // DataDirectory value and names an SQLite file; "Encrypt Database" and "Password" are accepted
-// and not applied (the file is not encrypted).
+// and not applied (the file is not encrypted). As with SQL Server Compact, opening a missing file
+// fails and SqlCeEngine.CreateDatabase makes a new one; a duplicate in a unique column is reported
+// in SQL Server Compact's words.
 using System;
 using System.Data;
 using System.Data.Common;
@@ -12,6 +14,24 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
 {
+    public class SqlCeEngine
+    {
+        private readonly string _connectionString;
+
+        public SqlCeEngine(string connectionString)
+        {
+            _connectionString = connectionString;
+        }
+
+        public void CreateDatabase()
+        {
+            var file = SqlCeConnection.DataSourceFile(_connectionString);
+            if (File.Exists(file))
+                throw new IOException("The database file already exists: " + file);
+            SqliteConnection.CreateFile(file);
+        }
+    }
+
     public class SqlCeConnection : DbConnection
     {
         private string _connectionString;
@@ -29,7 +49,7 @@ namespace System.Data.SqlServerCe
             set
             {
                 _connectionString = value;
-                Inner = new SqliteConnection("Data Source=" + DataSourceFile(value));
+                Inner = new SqliteConnection("Data Source=" + DataSourceFile(value) + ";FailIfMissing=True");
             }
         }
 
@@ -140,7 +160,18 @@ namespace System.Data.SqlServerCe
             return _inner;
         }
 
-        public override int ExecuteNonQuery() => Bound().ExecuteNonQuery();
+        public override int ExecuteNonQuery()
+        {
+            try
+            {
+                return Bound().ExecuteNonQuery();
+            }
+            catch (SqliteException e) when (e.ErrorCode == SQLiteErrorCode.Constraint && e.Message.Contains("UNIQUE"))
+            {
+                throw new DataException("A duplicate value cannot be inserted into a unique index.", e);
+            }
+        }
+
         public override object ExecuteScalar() => Bound().ExecuteScalar();
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) => Bound().ExecuteReader(behavior);
 
@@ -160,6 +191,8 @@ namespace System.Data.SqlServerCe
             _items.Add(parameter);
             return parameter;
         }
+
+        public SqlCeParameter Add(string parameterName, SqlDbType dbType) => Add(new SqlCeParameter(parameterName, dbType));
 
         public override int Add(object value) { _items.Add((DbParameter)value); return _items.Count - 1; }
         public override void AddRange(Array values) { foreach (var v in values) Add(v); }
