@@ -25,12 +25,6 @@ namespace AlvoTo
 
 		private bool QMicro;
 
-		public bool UseVolumeForSize { get; set; }
-
-		private NChartControl CurrentEditChart { get; set; }
-
-		public YAxisMode HistogramYAxisMode { get; set; }
-
 		private void WriteChargevSizeCSVHeader(TextWriter output)
 		{
 			// Convert.ToString(double) uses the current culture, so in a culture whose decimal
