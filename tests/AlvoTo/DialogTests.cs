@@ -56,5 +56,25 @@ namespace Tests.AlvoTo
                 Assert.False(ok.Enabled);
             }
         }
+
+        [Fact]
+        public void SizeFractionDialogGivesTheLimitsAndCalibrationTheViewerApplies()
+        {
+            using (var dialog = new SizeFractionDialog(0.5, 2.5, 200, 1e9, 100))
+            {
+                dialog.Show();
+                var ok = Get<Button>(dialog, "okButton");
+
+                Type(dialog, "upperLimitInput", "3.25");
+                Type(dialog, "sizeInput", "150");
+
+                Assert.Equal((0.5, 3.25, 150.0, 1e9, 100.0), (dialog.LowerLimit, dialog.UpperLimit, dialog.CalibrationSize, dialog.Concentration, dialog.Dilution));
+                Assert.True(ok.Enabled);
+
+                Type(dialog, "upperLimitInput", "0.25");
+                Assert.Equal(0.25, dialog.UpperLimit);
+                Assert.False(ok.Enabled);
+            }
+        }
     }
 }

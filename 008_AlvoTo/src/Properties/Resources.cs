@@ -31,6 +31,14 @@ namespace AlvoTo.Properties
 
         internal static Bitmap flow_chart_16 => new Bitmap(16, 16);
 
+        internal static Bitmap folder_16 => new Bitmap(16, 16);
+
+        internal static Bitmap folder_32 => new Bitmap(32, 32);
+
+        internal static Bitmap folder_open_16 => new Bitmap(16, 16);
+
+        internal static Bitmap folder_open_32 => new Bitmap(32, 32);
+
         internal static Bitmap ok_26 => new Bitmap(26, 26);
 
         internal static Bitmap play_26 => new Bitmap(26, 26);

@@ -418,5 +418,28 @@ namespace AlvoTo.Properties {
                 this["LegendColumns"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool CreateSubDirectories {
+            get {
+                return ((bool)(this["CreateSubDirectories"]));
+            }
+            set {
+                this["CreateSubDirectories"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public global::SyvoVik.SettingsModel AnalysisModel {
+            get {
+                return ((global::SyvoVik.SettingsModel)(this["AnalysisModel"]));
+            }
+            set {
+                this["AnalysisModel"] = value;
+            }
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace SyvoVik.aData.Dialogs
     /// Orders tree nodes by the DateTime in the Tag of their first cell named "dateCell", oldest
     /// first.
     /// </summary>
-    internal class NodeDateComparer : IComparer
+    public class NodeDateComparer : IComparer
     {
         public int Compare(object x, object y)
         {

@@ -9,7 +9,7 @@ namespace SyvoVik.aData.Dialogs
     /// Orders tree nodes by the DateTime in the Tag of their first cell named "dateCell", newest
     /// first.
     /// </summary>
-    internal class NodeDateComparerReverse : IComparer
+    public class NodeDateComparerReverse : IComparer
     {
         public int Compare(object x, object y)
         {

@@ -8,7 +8,7 @@ namespace SyvoVik.aData.Dialogs
     /// Orders nodes by the long in the Tag of their first "sizeCell", smallest first. The Tag must
     /// be a boxed long; a boxed int does not match.
     /// </summary>
-    internal class NodeSizeComparer : IComparer
+    public class NodeSizeComparer : IComparer
     {
         public int Compare(object xx, object yy)
         {

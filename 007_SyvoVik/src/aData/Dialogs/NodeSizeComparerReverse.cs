@@ -8,7 +8,7 @@ namespace SyvoVik.aData.Dialogs
     /// Orders nodes by the long in the Tag of their first "sizeCell", largest first. The Tag must
     /// be a boxed long; a boxed int does not match.
     /// </summary>
-    internal class NodeSizeComparerReverse : IComparer
+    public class NodeSizeComparerReverse : IComparer
     {
         public int Compare(object xx, object yy)
         {
