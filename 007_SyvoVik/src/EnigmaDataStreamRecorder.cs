@@ -488,7 +488,7 @@ namespace SyvoVik
             PlayBack(inFile);
             var outFileName = Path.GetFileNameWithoutExtension(outFile);
             var outFileExt = Path.GetExtension(outFile);
-            var outFilePath = Path.GetDirectoryName(outFile) + @"\";
+            var outFilePath = Path.GetDirectoryName(outFile) + Path.DirectorySeparatorChar;
             var stream = new EnigmaDataStreamRecorder(null);
             if (stream.StartCSV(outFilePath + outFileName + "1" + outFileExt))
             {
@@ -504,7 +504,7 @@ namespace SyvoVik
             PlayBack(inFile);
             var outFileName = Path.GetFileNameWithoutExtension(outFile);
             var outFileExt = Path.GetExtension(outFile);
-            var outFilePath = Path.GetDirectoryName(outFile) + @"\";
+            var outFilePath = Path.GetDirectoryName(outFile) + Path.DirectorySeparatorChar;
             var stream = new EnigmaDataStreamRecorder(null);
             if (stream.StartCSV(outFilePath + outFileName + "1" + outFileExt))
             {
@@ -526,7 +526,7 @@ namespace SyvoVik
             PlayBack(inFile);
             var outFileName = Path.GetFileNameWithoutExtension(outFile);
             var outFileExt = Path.GetExtension(outFile);
-            var outFilePath = Path.GetDirectoryName(outFile) + @"\";
+            var outFilePath = Path.GetDirectoryName(outFile) + Path.DirectorySeparatorChar;
             for (int i = 1; i <= parts; i++)
             {
                 var stream = new EnigmaDataStreamRecorder(null);

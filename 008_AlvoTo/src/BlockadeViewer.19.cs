@@ -11,7 +11,6 @@ using Archive;
 using SolFS;
 using System.Drawing.Printing;
 using Nevron.Chart;
-using Nevron.Presentation;
 
 namespace AlvoTo
 {

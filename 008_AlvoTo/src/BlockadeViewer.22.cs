@@ -5,33 +5,9 @@ using System.Drawing;
 using System.Xml.Serialization;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar;
-using log4net;
-using Cassandra.Framework.Common;
-using SyvoVik.Reports;
-using DevComponents.DotNetBar.Rendering;
-using DevComponents.SchedulingEngine;
-using Exoid;
+using SyvoVik;
 using SyvoVik.aData;
-using DevComponents.Tree;
-using SyvoVik.Data;
-using SyvoVik.Actions;
-using SyvoVik.Database.Upgrade;
-using SyvoVik.Database.Shared;
-using SyvoVik.Windows;
-using SyvoVik.Data.BlockadePlot;
-using SyvoVik.Plot;
-using SyvoVik.Database.Converter;
-using SyvoVik.Database.Connector;
-using SyvoVik.Collators;
-using SyvoVik.Utilities;
 using SyvoVik.Properties;
-using SyvoVik.aDashboard;
-using SyvoVik.Dashboards;
-using SyvoVik.Dashboards.Cells;
-using Zeta;
-using SyvoVik.Actions.MultiOpen;
-using SyvoVik.UIComponents.SideMenu;
-using blu.Parts.ComboBox;
 
 namespace AlvoTo
 {

@@ -11,7 +11,6 @@ using System.Linq;
 using SignalProcessor;
 using System.IO;
 using Cassandra.Framework;
-using Cassandra.Framework.Bonnie;
 using FastReport;
 using FastReport.Format;
 using Ionic.Zip;

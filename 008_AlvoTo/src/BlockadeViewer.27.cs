@@ -1,4 +1,3 @@
-using DevComponents.DotNetBar.Rendering;
 
 namespace AlvoTo
 {

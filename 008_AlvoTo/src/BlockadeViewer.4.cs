@@ -6,7 +6,6 @@ using DevComponents.DotNetBar;
 using SyvoVik;
 using SyvoVik.aData;
 using ExConfig;
-using ISO14971Gui;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
 namespace AlvoTo

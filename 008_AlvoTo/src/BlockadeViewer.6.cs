@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using AlvoTo.Part11;
 using AlvoTo.Properties;
-using AlvoTo.Security;
 using SyvoVik;
 using SyvoVik.aData.Dialogs;
 using SmartAssembly.ReportUsage;

@@ -24,7 +24,6 @@ namespace AlvoTo
     using ProtoBuf;
     using SignalProcessor;
     using SmartAssembly.ReportUsage;
-    using ResultsTreeBuilder = SyvoVik.ResultsTreeBuilder;
     using SaveRecord = SyvoVik.SaveRecord;
 
     public partial class BlockadeViewer : Office2007Form

@@ -12,7 +12,6 @@ using DevComponents.DotNetBar.Controls;
 using SyvoVik.aData.Dialogs;
 using System.Drawing;
 using System.Diagnostics;
-using Nevron.System.Graphics;
 namespace AlvoTo
 {
     public partial class BlockadeViewer : DevComponents.DotNetBar.Office2007Form

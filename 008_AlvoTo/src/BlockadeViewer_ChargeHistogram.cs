@@ -3,9 +3,6 @@ using System.Linq;
 
 using SyvoVik;
 using SyvoVik.aData;
-using AlvoTo.Tools;
-using BelvoniaMath;
-using CassandraSeries;
 
 namespace AlvoTo
 {

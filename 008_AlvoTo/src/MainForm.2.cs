@@ -16,22 +16,18 @@ using System.IO.Ports;
 using SignalProcessor;
 using SyvoVik;
 using SyvoVik.Part11;
-using SyvoVik.eData.Data;
 using ProcessPrivileges;
 using ProtoBuf;
 using System.Security.Cryptography;
 using Nevron.Chart.WinForm;
 using Nevron.Chart;
-using SolFS5Net;
 using DevComponents.DotNetBar;
 using DevComponents.AdvTree;
 using System.Security.Principal;
 using System.Security.AccessControl;
-using AlvoTo.Outlier;
 using System.Security.Cryptography.X509Certificates;
 using System.Reflection.Emit;
 using SmartAssembly.ReportUsage;
-using SyvoVik.Updates;
 namespace AlvoTo
 {
     public partial class MainForm : Office2007RibbonForm

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using SyvoVik.HardwareBus;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
