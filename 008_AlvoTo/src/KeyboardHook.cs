@@ -5,10 +5,10 @@ namespace AlvoTo
 {
     /// <summary>
     /// Holds the keyboard off the program while it lives: MainForm.IdleTime keeps one for as long
-    /// as files load on a worker thread, so keys cannot act on the windows (nor close the progress
-    /// window) meanwhile. It is a message filter that swallows the program's key messages. Mono
-    /// keeps one filter list for all its message loops, so it holds whichever thread makes it;
-    /// under .NET a filter belongs to the loop of the thread that adds it.
+    /// as files load on a worker thread, so keys cannot act on its windows meanwhile. It is a
+    /// message filter that swallows the program's key messages. Mono keeps one filter list for
+    /// all its message loops, so it holds whichever thread makes it; under .NET a filter belongs
+    /// to the loop of the thread that adds it.
     /// </summary>
     public sealed class KeyboardHook : IMessageFilter, IDisposable
     {
