@@ -71,6 +71,7 @@ namespace SyvoVik
         Qviro,
         Qmicro,
         Exoid,
-        NPS
+        NPS,
+        qNano_Gen2
     }
 }

@@ -35,7 +35,7 @@ namespace AlvoTo
                     {
                         switch (filter.BfSize.LtType)
                         {
-                            case ComparisonType.EqualTo:
+                            case ComparisonType.CtEquals:
                                 // Bounds at or below 1e-6 are treated as unset and left as they
                                 // are, so a zero bound stays zero instead of turning into a tiny
                                 // volume.
@@ -48,13 +48,13 @@ namespace AlvoTo
                                     filter.BfSize.LtEqual = Math.Pow(filter.BfSize.LtEqual/2000, 3)*4.188790204;
                                 }
                                 break;
-                            case ComparisonType.GreaterThan:
+                            case ComparisonType.CtGreaterThan:
                                 if (filter.BfSize.LtGreaterThan > 1e-6)
                                 {
                                     filter.BfSize.LtGreaterThan = Math.Pow(filter.BfSize.LtGreaterThan/2000, 3)*4.188790204;
                                 }
                                 break;
-                            case ComparisonType.LessThan:
+                            case ComparisonType.CtLessThan:
                                 if (filter.BfSize.LtLessThan > 1e-6)
                                 {
                                     filter.BfSize.LtLessThan = Math.Pow(filter.BfSize.LtLessThan/2000, 3)*4.188790204;
@@ -63,7 +63,7 @@ namespace AlvoTo
                             // A range converts both bounds on their own, so one unset bound does
                             // not block the other. The cube keeps their order because it is
                             // increasing for positive values.
-                            case ComparisonType.GreaterThanLessThan:
+                            case ComparisonType.CtLimits:
                                 if (filter.BfSize.LtGreaterThan > 1e-6)
                                 {
                                     filter.BfSize.LtGreaterThan = Math.Pow(filter.BfSize.LtGreaterThan/2000, 3)*4.188790204;
@@ -94,7 +94,7 @@ namespace AlvoTo
                     {
                         switch (filter.BfSize.LtType)
                         {
-                            case ComparisonType.EqualTo:
+                            case ComparisonType.CtEquals:
                                 if (filter.BfSize.LtEqual > 1e-6)
                                 {
                                     // This undoes the diameter-to-volume step: the 3 in the
@@ -105,21 +105,21 @@ namespace AlvoTo
                                         0.3333333333333333);
                                 }
                                 break;
-                            case ComparisonType.GreaterThan:
+                            case ComparisonType.CtGreaterThan:
                                 if (filter.BfSize.LtGreaterThan > 1e-6)
                                 {
                                     filter.BfSize.LtGreaterThan = 2000*Math.Pow(
                                         3*filter.BfSize.LtGreaterThan/(4.188790204*3), 0.3333333333333333);
                                 }
                                 break;
-                            case ComparisonType.LessThan:
+                            case ComparisonType.CtLessThan:
                                 if (filter.BfSize.LtLessThan > 1e-6)
                                 {
                                     filter.BfSize.LtLessThan = 2000*Math.Pow(3*filter.BfSize.LtLessThan/(4.188790204*3),
                                         0.3333333333333333);
                                 }
                                 break;
-                            case ComparisonType.GreaterThanLessThan:
+                            case ComparisonType.CtLimits:
                                 if (filter.BfSize.LtGreaterThan > 1e-6)
                                 {
                                     filter.BfSize.LtGreaterThan = 2000*Math.Pow(
@@ -155,7 +155,7 @@ namespace AlvoTo
                     // bounds go through the formula and stay zero.
                     switch (filter.BfSize.LtType)
                     {
-                        case ComparisonType.EqualTo:
+                        case ComparisonType.CtEquals:
                         {
                             // The volume branch takes 3V/(4*pi), which is 12.566370612, giving
                             // r^3. The diameter branch cubes the stored value. Both are then
@@ -164,19 +164,19 @@ namespace AlvoTo
                             filter.BfSize.LtEqual = nValue/record.EventRecord.DeSizeCalibrationFactor;
                             }
                             break;
-                        case ComparisonType.GreaterThan:
+                        case ComparisonType.CtGreaterThan:
                         {
                            double nValue = UseVolumeForSize ? 3*filter.BfSize.LtGreaterThan/12.566370612 : Math.Pow(filter.BfSize.LtGreaterThan, 3);
                             filter.BfSize.LtGreaterThan = nValue/record.EventRecord.DeSizeCalibrationFactor;
                             }
                             break;
-                        case ComparisonType.LessThan:
+                        case ComparisonType.CtLessThan:
                         {
                              double nValue = UseVolumeForSize ? 3*filter.BfSize.LtLessThan/12.566370612 : Math.Pow(filter.BfSize.LtLessThan, 3);
                             filter.BfSize.LtLessThan = nValue/record.EventRecord.DeSizeCalibrationFactor;
                             }
                             break;
-                        case ComparisonType.GreaterThanLessThan:
+                        case ComparisonType.CtLimits:
                         {
                             double nValue = UseVolumeForSize
                                 ? 3*filter.BfSize.LtGreaterThan/12.566370612
@@ -213,7 +213,7 @@ namespace AlvoTo
                     {
                         switch (filter.BfSize.LtType)
                         {
-                            case ComparisonType.EqualTo:
+                            case ComparisonType.CtEquals:
                                 // This threshold is 1e-5, while the other cases here use 1e-6, so
                                 // an EqualTo value between the two stays raw even though the
                                 // filter is then marked calibrated.
@@ -235,7 +235,7 @@ namespace AlvoTo
                                     }
                                 }
                                 break;
-                            case ComparisonType.GreaterThan:
+                            case ComparisonType.CtGreaterThan:
                                 if (filter.BfSize.LtGreaterThan > 0.000001 )
                                 {
                                     if (UseVolumeForSize)
@@ -248,7 +248,7 @@ namespace AlvoTo
                                     }
                                 }
                                 break;
-                            case ComparisonType.LessThan:
+                            case ComparisonType.CtLessThan:
                                 if (filter.BfSize.LtLessThan > 0.000001)
                                 {
                                    if (UseVolumeForSize)
@@ -261,7 +261,7 @@ namespace AlvoTo
                                     }
                                 }
                                 break;
-                            case ComparisonType.GreaterThanLessThan:
+                            case ComparisonType.CtLimits:
                                 if (UseVolumeForSize)
                                 {
                                     if (filter.BfSize.LtLessThan > 0.000001)
@@ -777,7 +777,7 @@ namespace AlvoTo
 
         }
 
-        private void HandleError(string mssg, Exception e, bool terminate, bool showDialog)
+        private static void HandleError(string mssg, Exception e, bool terminate = false, bool showDialog = true)
         {
             ErrorHandler.HandleError(e, terminate, showDialog);
 

@@ -17,6 +17,7 @@ using System.Diagnostics;
 using System.Data.SqlServerCe;
 using Archive;
 using DevComponents.DotNetBar.SuperGrid;
+using Point = System.Drawing.Point;
 
 namespace AlvoTo
 {
@@ -791,7 +792,7 @@ namespace AlvoTo
             switch (p)
             {
                 case "blockadePlotDocument":
-                    CurrentEditChart = _blockadePlot;
+                    CurrentEditChart = _blockadeTracePlot;
                     break;
                 case "durationHistogramDocument":
                     CurrentEditChart = _durationHistogram;

@@ -1016,7 +1016,7 @@ namespace AlvoTo
         {
             try
             {
-                SaveImage(_blockadePlot);
+                SaveImage(_blockadeTracePlot);
             }
             catch (Exception ex)
             {
@@ -1028,7 +1028,7 @@ namespace AlvoTo
         {
             try
             {
-                ExportImage(_blockadePlot);
+                ExportImage(_blockadeTracePlot);
             }
             catch (Exception ex)
             {

@@ -774,7 +774,7 @@ namespace AlvoTo
                     saveRecordBindingSource.ResetBindings(true);
                     // The two check boxes always end in opposite states: box 1 is checked for
                     // SrDataRequired, and box 2 for any other type.
-                    if (((SaveRecord) unprocessedRecordBindingSource.Current).SrType == SaveRecordType.SrDataRequired)
+                    if (((SaveRecord) unprocessedRecordBindingSource.Current).SrType == SaveRecordType.Sample)
                     {
                         checkBoxX1.Checked = true;
                         checkBoxX2.Checked = false;

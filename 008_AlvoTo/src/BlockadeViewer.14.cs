@@ -14,6 +14,7 @@ using SyvoVik.aData.Dialogs;
 using SignalProcessor;
 using SignalProcessor.IO;
 using System.IO;
+using Point = System.Drawing.Point;
 
 
 namespace AlvoTo

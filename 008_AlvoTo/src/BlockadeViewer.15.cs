@@ -237,7 +237,7 @@ namespace AlvoTo
 			{
 				// Only a fraction of type Base is used to scale concentration. When Fractions is
 				// null or has no Base entry, percentages are used instead.
-				blockadeFraction = temp.Fractions.FirstOrDefault((BlockadeFraction fraction) => fraction.FractionType == BlockadeFractionType.Base);
+				blockadeFraction = temp.Fractions.FirstOrDefault((BlockadeFraction fraction) => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction);
 			}
 			for (int i = 0; i < histogram.BinCount; i++)
 			{
@@ -567,7 +567,7 @@ namespace AlvoTo
 				// the redraw sees the new inclusion state.
 				ResetFilterDependentValues();
 				UpdateViews();
-				RenderTree(newTree: false);
+				RenderTree(recordChanged: false);
 			}
 			catch (Exception e)
 			{
@@ -649,7 +649,7 @@ namespace AlvoTo
 				{
 					// Only records of type Data are filtered here. In the first group, only
 					// plotted records are filtered as well.
-					foreach (BlockadeViewerRecord item in _targetAnalysisGroup.Data.Where((BlockadeViewerRecord record) => record.EventRecord.DeSampleRecord.SrType == SaveRecordType.Data && ((_targetAnalysisGroup == _analysisGroups[0] && record.EventRecord.DePlot) || _targetAnalysisGroup != _analysisGroups[0])))
+					foreach (BlockadeViewerRecord item in _targetAnalysisGroup.Data.Where((BlockadeViewerRecord record) => record.EventRecord.DeSampleRecord.SrType == SaveRecordType.Sample && ((_targetAnalysisGroup == _analysisGroups[0] && record.EventRecord.DePlot) || _targetAnalysisGroup != _analysisGroups[0])))
 					{
 						// _filterSet is replaced for each record, so after the loop it holds the
 						// filters of the last record processed.

@@ -30,7 +30,7 @@ namespace AlvoTo
                 // Quick-stats records and calls without a column, such as the synthetic event from
                 // ClearFilterItemClick, drop every filter on the current record. An empty NewExpr
                 // keeps the grid showing no filter text.
-                if (_targetAnalysisGroup.CurrentRecord.EventRecord.DeSampleRecord.SrType == SaveRecordType.QuickStats ||
+                if (_targetAnalysisGroup.CurrentRecord.EventRecord.DeSampleRecord.SrType == SaveRecordType.Calibration ||
                     e?.GridColumn == null)
                 {
                     _targetAnalysisGroup.CurrentRecord.EventRecord.DeFilters = null;
@@ -111,7 +111,7 @@ namespace AlvoTo
                                 displayValue.Append(" is < " + number);
                                 test = new LimitTest
                                 {
-                                    LtType = ComparisonType.LessThan,
+                                    LtType = ComparisonType.CtLessThan,
                                     LtLessThan = dValue
                                 };
                                 break;
@@ -129,7 +129,7 @@ namespace AlvoTo
                                 displayValue.Append(" is > " + number);
                                 test = new LimitTest
                                 {
-                                    LtType = ComparisonType.GreaterThan,
+                                    LtType = ComparisonType.CtGreaterThan,
                                     LtGreaterThan = dValue
                                 };
                                 break;
@@ -189,7 +189,7 @@ namespace AlvoTo
                                 displayValue.Append(" is between " + range[0] + " and " + range[1] + " or ");
                                 test = new LimitTest
                                 {
-                                    LtType = ComparisonType.Between,
+                                    LtType = ComparisonType.CtLimits,
                                     LtGreaterThan = fromValue,
                                     LtLessThan = toValue
                                 };
@@ -316,7 +316,7 @@ namespace AlvoTo
                 }
 
                 if (_targetAnalysisGroup.CurrentRecord.EventRecord.DeSampleRecord.SrType ==
-                    SaveRecordType.QuickStats || e?.GridColumn == null)
+                    SaveRecordType.Calibration || e?.GridColumn == null)
                 {
                     // This repeats the entry check. With the early return above, it holds only if
                     // the record's state changed during the method.
@@ -352,7 +352,7 @@ namespace AlvoTo
                 }
 
                 if (_targetAnalysisGroup.CurrentRecord.EventRecord.DeSampleRecord.SrType ==
-                    SaveRecordType.QuickStats || e?.GridColumn == null)
+                    SaveRecordType.Calibration || e?.GridColumn == null)
                 {
                     _targetAnalysisGroup.CurrentRecord.EventRecord.DeFilters = null;
                     return;
@@ -400,7 +400,7 @@ namespace AlvoTo
 		            foreach (BlockadeViewerRecord record in group.Data)
 		            {
                         // Quick-stats records are never touched here.
-                        if (record.EventRecord.DeSampleRecord.SrType == SaveRecordType.QuickStats)
+                        if (record.EventRecord.DeSampleRecord.SrType == SaveRecordType.Calibration)
                         {
                             continue;
                         }
@@ -469,7 +469,7 @@ namespace AlvoTo
                     {
                         foreach (var item in record.Fractions.Where((item) =>
                         {
-                            return (item.FractionType == BlockadeFractionType.Unfractionated);
+                            return (item.FractionType == BlockadeFractionType.ConcentrationSizeFraction);
                         }))
                         {
                             fraction = item;
@@ -599,21 +599,21 @@ namespace AlvoTo
                         {
                             switch (filter.BfDuration.LtType)
                             {
-                                case ComparisonType.Equal:
+                                case ComparisonType.CtEquals:
                                     if (blockade.BlockadeDuration != filter.BfDuration.LtEqual)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.GreaterThan:
+                                case ComparisonType.CtGreaterThan:
                                     if (blockade.BlockadeDuration <= filter.BfDuration.LtGreaterThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.LessThan:
+                                case ComparisonType.CtLessThan:
                                     if (blockade.BlockadeDuration >= filter.BfDuration.LtLessThan)
                                     {
                                         include = false;
@@ -623,7 +623,7 @@ namespace AlvoTo
                                 // Between uses LtGreaterThan as the exclusive lower bound and
                                 // LtLessThan as the exclusive upper bound. For 2-5, values 2 and 5
                                 // are excluded and 3 is kept.
-                                case ComparisonType.Between:
+                                case ComparisonType.CtLimits:
                                     if (blockade.BlockadeDuration >= filter.BfDuration.LtLessThan ||
                                         blockade.BlockadeDuration <= filter.BfDuration.LtGreaterThan)
                                     {
@@ -637,28 +637,28 @@ namespace AlvoTo
                         {
                             switch (filter.BfFwhm.LtType)
                             {
-                                case ComparisonType.Equal:
+                                case ComparisonType.CtEquals:
                                     if (blockade.BlockadeFwhmDuration != filter.BfFwhm.LtEqual)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.GreaterThan:
+                                case ComparisonType.CtGreaterThan:
                                     if (blockade.BlockadeFwhmDuration <= filter.BfFwhm.LtGreaterThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.LessThan:
+                                case ComparisonType.CtLessThan:
                                     if (blockade.BlockadeFwhmDuration >= filter.BfFwhm.LtLessThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.Between:
+                                case ComparisonType.CtLimits:
                                     if (blockade.BlockadeFwhmDuration >= filter.BfFwhm.LtLessThan ||
                                         blockade.BlockadeFwhmDuration <=
                                         filter.BfFwhm.LtGreaterThan)
@@ -675,28 +675,28 @@ namespace AlvoTo
                         {
                             switch (filter.BfMagnitude.LtType)
                             {
-                                case ComparisonType.Equal:
+                                case ComparisonType.CtEquals:
                                     if (blockade.BlockadeMagnitude != filter.BfMagnitude.LtEqual)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.GreaterThan:
+                                case ComparisonType.CtGreaterThan:
                                     if (blockade.BlockadeMagnitude <= filter.BfMagnitude.LtGreaterThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.LessThan:
+                                case ComparisonType.CtLessThan:
                                     if (blockade.BlockadeMagnitude >= filter.BfMagnitude.LtLessThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.Between:
+                                case ComparisonType.CtLimits:
                                     if (blockade.BlockadeMagnitude >= filter.BfMagnitude.LtLessThan ||
                                         blockade.BlockadeMagnitude <= filter.BfMagnitude.LtGreaterThan)
                                     {
@@ -710,28 +710,28 @@ namespace AlvoTo
                         {
                             switch (filter.BfSize.LtType)
                             {
-                                case ComparisonType.Equal:
+                                case ComparisonType.CtEquals:
                                     if (blockade.BlockadeSize != filter.BfSize.LtEqual)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.GreaterThan:
+                                case ComparisonType.CtGreaterThan:
                                     if (blockade.BlockadeSize <= filter.BfSize.LtGreaterThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.LessThan:
+                                case ComparisonType.CtLessThan:
                                     if (blockade.BlockadeSize >= filter.BfSize.LtLessThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.Between:
+                                case ComparisonType.CtLimits:
                                     if (blockade.BlockadeSize >= filter.BfSize.LtLessThan ||
                                         blockade.BlockadeSize <= filter.BfSize.LtGreaterThan)
                                     {
@@ -745,28 +745,28 @@ namespace AlvoTo
                         {
                             switch (filter.BfVolume.LtType)
                             {
-                                case ComparisonType.Equal:
+                                case ComparisonType.CtEquals:
                                     if (blockade.BlockadeVolume != filter.BfVolume.LtEqual)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.GreaterThan:
+                                case ComparisonType.CtGreaterThan:
                                     if (blockade.BlockadeVolume <= filter.BfVolume.LtGreaterThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.LessThan:
+                                case ComparisonType.CtLessThan:
                                     if (blockade.BlockadeVolume >= filter.BfVolume.LtLessThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.Between:
+                                case ComparisonType.CtLimits:
                                     if (blockade.BlockadeVolume >= filter.BfVolume.LtLessThan ||
                                         blockade.BlockadeVolume <= filter.BfVolume.LtGreaterThan)
                                     {
@@ -780,28 +780,28 @@ namespace AlvoTo
                         {
                             switch (filter.BfTime.LtType)
                             {
-                                case ComparisonType.Equal:
+                                case ComparisonType.CtEquals:
                                     if (blockade.BlockadeStartTime != filter.BfTime.LtEqual)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.GreaterThan:
+                                case ComparisonType.CtGreaterThan:
                                     if (blockade.BlockadeStartTime <= filter.BfTime.LtGreaterThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.LessThan:
+                                case ComparisonType.CtLessThan:
                                     if (blockade.BlockadeStartTime >= filter.BfTime.LtLessThan)
                                     {
                                         include = false;
                                     }
                                     break;
 
-                                case ComparisonType.Between:
+                                case ComparisonType.CtLimits:
                                     if (blockade.BlockadeStartTime <= filter.BfTime.LtGreaterThan ||
                                         blockade.BlockadeStartTime >= filter.BfTime.LtLessThan)
                                     {
@@ -815,7 +815,7 @@ namespace AlvoTo
                         {
                             switch (filter.BfZetapotential.LtType)
                             {
-                                case ComparisonType.Equal:
+                                case ComparisonType.CtEquals:
                                     // A blockade with no charge value (NaN) never passes a charge
                                     // limit.
                                     if (Double.IsNaN(blockade.BlockadeZetaPotential) ||
@@ -825,7 +825,7 @@ namespace AlvoTo
                                     }
                                     break;
 
-                                case ComparisonType.GreaterThan:
+                                case ComparisonType.CtGreaterThan:
                                     if (Double.IsNaN(blockade.BlockadeZetaPotential) ||
                                         blockade.BlockadeZetaPotential <= filter.BfZetapotential.LtGreaterThan)
                                     {
@@ -833,7 +833,7 @@ namespace AlvoTo
                                     }
                                     break;
 
-                                case ComparisonType.LessThan:
+                                case ComparisonType.CtLessThan:
                                     if (Double.IsNaN(blockade.BlockadeZetaPotential) ||
                                         blockade.BlockadeZetaPotential >= filter.BfZetapotential.LtLessThan)
                                     {
@@ -841,7 +841,7 @@ namespace AlvoTo
                                     }
                                     break;
 
-                                case ComparisonType.Between:
+                                case ComparisonType.CtLimits:
                                     if (Double.IsNaN(blockade.BlockadeZetaPotential) ||
                                         blockade.BlockadeZetaPotential <= filter.BfZetapotential.LtGreaterThan ||
                                         blockade.BlockadeZetaPotential >= filter.BfZetapotential.LtLessThan)
@@ -856,7 +856,7 @@ namespace AlvoTo
                         {
                             switch (filter.BfZetapotentialR2.LtType)
                             {
-                                case ComparisonType.Equal:
+                                case ComparisonType.CtEquals:
                                     // R2 limits reject a blockade whose zeta potential, not its
                                     // R2, is NaN.
                                     if (Double.IsNaN(blockade.BlockadeZetaPotential) ||
@@ -866,7 +866,7 @@ namespace AlvoTo
                                     }
                                     break;
 
-                                case ComparisonType.GreaterThan:
+                                case ComparisonType.CtGreaterThan:
                                     if (Double.IsNaN(blockade.BlockadeZetaPotential) ||
                                         blockade.BlockadeZetaPotentialR2 <= filter.BfZetapotentialR2.LtGreaterThan)
                                     {
@@ -874,7 +874,7 @@ namespace AlvoTo
                                     }
                                     break;
 
-                                case ComparisonType.LessThan:
+                                case ComparisonType.CtLessThan:
                                     if (Double.IsNaN(blockade.BlockadeZetaPotential) ||
                                         blockade.BlockadeZetaPotentialR2 >= filter.BfZetapotentialR2.LtLessThan)
                                     {
@@ -882,7 +882,7 @@ namespace AlvoTo
                                     }
                                     break;
 
-                                case ComparisonType.Between:
+                                case ComparisonType.CtLimits:
                                     if (Double.IsNaN(blockade.BlockadeZetaPotential) ||
                                         blockade.BlockadeZetaPotentialR2 <= filter.BfZetapotentialR2.LtGreaterThan ||
                                         blockade.BlockadeZetaPotentialR2 >= filter.BfZetapotentialR2.LtLessThan)
@@ -923,26 +923,26 @@ namespace AlvoTo
 		    {
 		        switch (limitTest.LtType)
 		        {
-		            case ComparisonType.Equal:
-		                test.LtType = ComparisonType.Equal;
+		            case ComparisonType.CtEquals:
+		                test.LtType = ComparisonType.CtEquals;
 		                double value = Math.Pow(limitTest.LtEqual, 3);
 		                test.LtEqual = Math.Abs(eventRecord.DeStatistics.BsAverageTraceValue * value / eventRecord.DeSizeCalibrationFactor);
 		                break;
 
-		            case ComparisonType.GreaterThan:
-		                test.LtType = ComparisonType.GreaterThan;
+		            case ComparisonType.CtGreaterThan:
+		                test.LtType = ComparisonType.CtGreaterThan;
 		                value = Math.Pow(limitTest.LtGreaterThan, 3);
 		                test.LtGreaterThan = Math.Abs(eventRecord.DeStatistics.BsAverageTraceValue * value / eventRecord.DeSizeCalibrationFactor);
 		                break;
 
-		            case ComparisonType.LessThan:
-		                test.LtType = ComparisonType.LessThan;
+		            case ComparisonType.CtLessThan:
+		                test.LtType = ComparisonType.CtLessThan;
 		                value = Math.Pow(limitTest.LtLessThan, 3);
 		                test.LtLessThan = Math.Abs(eventRecord.DeStatistics.BsAverageTraceValue * value / eventRecord.DeSizeCalibrationFactor);
 		                break;
 
-		            case ComparisonType.Between:
-		                test.LtType = ComparisonType.Between;
+		            case ComparisonType.CtLimits:
+		                test.LtType = ComparisonType.CtLimits;
 		                value = Math.Pow(limitTest.LtGreaterThan, 3);
 		                test.LtGreaterThan = Math.Abs(eventRecord.DeStatistics.BsAverageTraceValue * value / eventRecord.DeSizeCalibrationFactor);
 		                value = Math.Pow(limitTest.LtLessThan, 3);
@@ -968,26 +968,26 @@ namespace AlvoTo
 		    {
 		        switch (limitTest.LtType)
 		        {
-		            case ComparisonType.Equal:
-		                test.LtType = ComparisonType.Equal;
+		            case ComparisonType.CtEquals:
+		                test.LtType = ComparisonType.CtEquals;
 		                double value = 3d * limitTest.LtEqual / 12.566370612;
 		                test.LtEqual = Math.Round(Math.Abs(factor * eventRecord.DeStatistics.BsAverageTraceValue * value / eventRecord.DeSizeCalibrationFactor), 2, MidpointRounding.AwayFromZero);
 		                break;
 
-		            case ComparisonType.GreaterThan:
-		                test.LtType = ComparisonType.GreaterThan;
+		            case ComparisonType.CtGreaterThan:
+		                test.LtType = ComparisonType.CtGreaterThan;
 		                value = 3d * limitTest.LtGreaterThan / 12.566370612;
 		                test.LtGreaterThan = Math.Round(Math.Abs(factor * eventRecord.DeStatistics.BsAverageTraceValue * value / eventRecord.DeSizeCalibrationFactor), 2, MidpointRounding.AwayFromZero);
 		                break;
 
-		            case ComparisonType.LessThan:
-		                test.LtType = ComparisonType.LessThan;
+		            case ComparisonType.CtLessThan:
+		                test.LtType = ComparisonType.CtLessThan;
 		                value = 3d * limitTest.LtLessThan / 12.566370612;
 		                test.LtLessThan = Math.Round(Math.Abs(factor * eventRecord.DeStatistics.BsAverageTraceValue * value / eventRecord.DeSizeCalibrationFactor), 2, MidpointRounding.AwayFromZero);
 		                break;
 
-		            case ComparisonType.Between:
-		                test.LtType = ComparisonType.Between;
+		            case ComparisonType.CtLimits:
+		                test.LtType = ComparisonType.CtLimits;
 		                value = 3d * limitTest.LtGreaterThan / 12.566370612;
 		                test.LtGreaterThan = Math.Round(Math.Abs(factor * eventRecord.DeStatistics.BsAverageTraceValue * value / eventRecord.DeSizeCalibrationFactor), 2, MidpointRounding.AwayFromZero);
 		                value = 3d * limitTest.LtLessThan / 12.566370612;

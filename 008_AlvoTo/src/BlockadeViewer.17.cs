@@ -46,7 +46,7 @@ namespace AlvoTo
                     foreach (var record in _targetAnalysisGroup.Data.Where(record =>
                          (_targetAnalysisGroup == _analysisGroups[0] && record.EventRecord.DePlot) ||
                          ((_targetAnalysisGroup != _analysisGroups[0]) &&
-                          (record.EventRecord.DeSampleRecord.SrType == SaveRecordType.Normal))))
+                          (record.EventRecord.DeSampleRecord.SrType == SaveRecordType.Sample))))
                     {
                         // _filterSet is set for each record just before its blockades are tested,
                         // so each record is tested against its own filters.
@@ -147,8 +147,8 @@ namespace AlvoTo
 
             switch (limitTest.LtType)
             {
-                case ComparisonType.Equal:
-                    limit.LtType = ComparisonType.Equal;
+                case ComparisonType.CtEquals:
+                    limit.LtType = ComparisonType.CtEquals;
                     // Math.Abs keeps the cube root real when the magnitude and average trace value
                     // have opposite signs. A zero average trace value gives infinity or NaN here
                     // rather than an exception.
@@ -157,23 +157,23 @@ namespace AlvoTo
                     limit.LtEqual = Math.Round(Math.Pow(equalSize, 1.0 / 3.0), 1, MidpointRounding.AwayFromZero);
                     break;
 
-                case ComparisonType.GreaterThan:
-                    limit.LtType = ComparisonType.GreaterThan;
+                case ComparisonType.CtGreaterThan:
+                    limit.LtType = ComparisonType.CtGreaterThan;
                     var greaterSize = Math.Abs(dEventRecord.DeSizeCalibrationFactor * limitTest.LtGreaterThan /
                                                dEventRecord.DeStatistics.BsAverageTraceValue);
                     limit.LtGreaterThan = Math.Round(Math.Pow(greaterSize, 1.0 / 3.0), 1, MidpointRounding.AwayFromZero);
                     break;
 
-                case ComparisonType.LessThan:
-                    limit.LtType = ComparisonType.LessThan;
+                case ComparisonType.CtLessThan:
+                    limit.LtType = ComparisonType.CtLessThan;
                     var lessSize = Math.Abs(dEventRecord.DeSizeCalibrationFactor * limitTest.LtLessThan /
                                             dEventRecord.DeStatistics.BsAverageTraceValue);
                     limit.LtLessThan = Math.Round(Math.Pow(lessSize, 1.0 / 3.0), 1, MidpointRounding.AwayFromZero);
                     break;
 
                 // A range limit converts both bounds independently, with the same formula.
-                case ComparisonType.GreaterThanOrLessThan:
-                    limit.LtType = ComparisonType.GreaterThanOrLessThan;
+                case ComparisonType.CtLimits:
+                    limit.LtType = ComparisonType.CtLimits;
                     var greaterOrLessSize = Math.Abs(dEventRecord.DeSizeCalibrationFactor * limitTest.LtGreaterThan /
                                                      dEventRecord.DeStatistics.BsAverageTraceValue);
                     limit.LtGreaterThan = Math.Round(Math.Pow(greaterOrLessSize, 1.0 / 3.0), 1,
@@ -204,23 +204,23 @@ namespace AlvoTo
                 var axialCorrectionFactor = eventRecord.DeSampleRecord.DeviceType == DeviceType.qNano_Gen2 ? 2.0 : 2000.0;
                 switch (limitTest.LtType)
                 {
-                    case ComparisonType.Equal:
-                        limit.LtType = ComparisonType.Equal;
+                    case ComparisonType.CtEquals:
+                        limit.LtType = ComparisonType.CtEquals;
                         limit.LtEqual = Math.Round(axialCorrectionFactor * Math.Pow(3.0 * limitTest.LtEqual / 12.566370612, 1.0 / 3.0), 1, MidpointRounding.AwayFromZero);
                         break;
 
-                    case ComparisonType.GreaterThan:
-                        limit.LtType = ComparisonType.GreaterThan;
+                    case ComparisonType.CtGreaterThan:
+                        limit.LtType = ComparisonType.CtGreaterThan;
                         limit.LtGreaterThan = Math.Round(axialCorrectionFactor * Math.Pow(3.0 * limitTest.LtGreaterThan / 12.566370612, 1.0 / 3.0), 1, MidpointRounding.AwayFromZero);
                         break;
 
-                    case ComparisonType.LessThan:
-                        limit.LtType = ComparisonType.LessThan;
+                    case ComparisonType.CtLessThan:
+                        limit.LtType = ComparisonType.CtLessThan;
                         limit.LtLessThan = Math.Round(axialCorrectionFactor * Math.Pow(3.0 * limitTest.LtLessThan / 12.566370612, 1.0 / 3.0), 1, MidpointRounding.AwayFromZero);
                         break;
 
-                    case ComparisonType.GreaterThanOrLessThan:
-                        limit.LtType = ComparisonType.GreaterThanOrLessThan;
+                    case ComparisonType.CtLimits:
+                        limit.LtType = ComparisonType.CtLimits;
                         limit.LtGreaterThan = Math.Round(axialCorrectionFactor * Math.Pow(3.0 * limitTest.LtGreaterThan / 12.566370612, 1.0 / 3.0), 1, MidpointRounding.AwayFromZero);
                         limit.LtLessThan = Math.Round(axialCorrectionFactor * Math.Pow(3.0 * limitTest.LtLessThan / 12.566370612, 1.0 / 3.0), 1, MidpointRounding.AwayFromZero);
                         break;
@@ -296,9 +296,9 @@ namespace AlvoTo
             var axialCorrectionFactor = dEventRecord.DeSampleRecord.DeviceType == DeviceType.qNano_Gen2 ? 8.0 : 8e9;
             switch (limitTest.LtType)
             {
-                case ComparisonType.Equal:
+                case ComparisonType.CtEquals:
                 {
-                    limit.LtType = ComparisonType.Equal;
+                    limit.LtType = ComparisonType.CtEquals;
                     // Unlike the size conversion, there is no Math.Abs here, so a negative ratio
                     // gives a negative volume. A zero average trace value gives infinity or NaN.
                     var equalCalibationFactor = dEventRecord.DeSizeCalibrationFactor * limitTest.LtEqual /
@@ -307,25 +307,25 @@ namespace AlvoTo
                     break;
                 }
                     
-                case ComparisonType.GreaterThan:
+                case ComparisonType.CtGreaterThan:
                 {
-                    limit.LtType = ComparisonType.GreaterThan;
+                    limit.LtType = ComparisonType.CtGreaterThan;
                     var greaterCalibationFactor = dEventRecord.DeSizeCalibrationFactor * limitTest.LtGreaterThan / dEventRecord.DeStatistics.BsAverageTraceValue;
                     limit.LtGreaterThan = Math.Round((12.566370612 * greaterCalibationFactor) / (3.0 * axialCorrectionFactor), 3, MidpointRounding.AwayFromZero);
                     break;
                 }
                     
-                case ComparisonType.LessThan:
+                case ComparisonType.CtLessThan:
                 {
-                    limit.LtType = ComparisonType.LessThan;
+                    limit.LtType = ComparisonType.CtLessThan;
                     var lessCalibationFactor = dEventRecord.DeSizeCalibrationFactor * limitTest.LtLessThan / dEventRecord.DeStatistics.BsAverageTraceValue;
                     limit.LtLessThan = Math.Round((12.566370612 * lessCalibationFactor) / (3.0 * axialCorrectionFactor), 3, MidpointRounding.AwayFromZero);
                     break;
                 }
                     
-                case ComparisonType.GreaterThanOrLessThan:
+                case ComparisonType.CtLimits:
                     {
-                        limit.LtType = ComparisonType.GreaterThanOrLessThan;
+                        limit.LtType = ComparisonType.CtLimits;
                         
                         var greaterCalibationFactor = dEventRecord.DeSizeCalibrationFactor * limitTest.LtGreaterThan / dEventRecord.DeStatistics.BsAverageTraceValue;
                         limit.LtGreaterThan = Math.Round((12.566370612 * greaterCalibationFactor) / (3.0 * axialCorrectionFactor), 3, MidpointRounding.AwayFromZero);
@@ -350,23 +350,23 @@ namespace AlvoTo
             var axialCorrectionFactor = eventRecord.DeSampleRecord.DeviceType == DeviceType.qNano_Gen2 ? 2.0 : 2000.0;
             switch (limitTest.LtType)
             {
-                case ComparisonType.Equal:
-                    limit.LtType = ComparisonType.Equal;
+                case ComparisonType.CtEquals:
+                    limit.LtType = ComparisonType.CtEquals;
                     limit.LtEqual = Math.Round(Math.Pow((limitTest.LtEqual / axialCorrectionFactor), 3.0) * 4.188790204, 3, MidpointRounding.AwayFromZero);
                     break;
 
-                case ComparisonType.GreaterThan:
-                    limit.LtType = ComparisonType.GreaterThan;
+                case ComparisonType.CtGreaterThan:
+                    limit.LtType = ComparisonType.CtGreaterThan;
                     limit.LtGreaterThan = Math.Round(Math.Pow((limitTest.LtGreaterThan / axialCorrectionFactor), 3.0) * 4.188790204, 3, MidpointRounding.AwayFromZero);
                     break;
 
-                case ComparisonType.LessThan:
-                    limit.LtType = ComparisonType.LessThan;
+                case ComparisonType.CtLessThan:
+                    limit.LtType = ComparisonType.CtLessThan;
                     limit.LtLessThan = Math.Round(Math.Pow((limitTest.LtLessThan / axialCorrectionFactor), 3.0) * 4.188790204, 3, MidpointRounding.AwayFromZero);
                     break;
 
-                case ComparisonType.GreaterThanOrLessThan:
-                    limit.LtType = ComparisonType.GreaterThanOrLessThan;
+                case ComparisonType.CtLimits:
+                    limit.LtType = ComparisonType.CtLimits;
                     limit.LtGreaterThan = Math.Round(Math.Pow((limitTest.LtGreaterThan / axialCorrectionFactor), 3.0) * 4.188790204, 3, MidpointRounding.AwayFromZero);
                     limit.LtLessThan = Math.Round(Math.Pow((limitTest.LtLessThan / axialCorrectionFactor), 3.0) * 4.188790204, 3, MidpointRounding.AwayFromZero);
                     break;
@@ -495,7 +495,7 @@ namespace AlvoTo
                         // otherwise pile up on every redraw.
                         series1.ClearDataPoints(); 
 
-                        var temp = _targetAnalysisGroup.CurrentRecord.Analyser.CategoryResponse("BlockadeAppliedPressure", DetectedEventRecordAnalyser.ResponseType.Frequency);
+                        var temp = _targetAnalysisGroup.CurrentRecord.Analyser.CategoryResponse("BlockadeAppliedPressure", DetectedEventRecordAnalyser.ResponseType.Count);
 
                         // A null response leaves the series empty but still present on the chart.
                         if (temp != null)
@@ -535,7 +535,7 @@ namespace AlvoTo
 
                                     seriesN.ClearDataPoints();
 
-                                    var temp = x.Analyser.CategoryResponse("BlockadeAppliedPressure", DetectedEventRecordAnalyser.ResponseType.Frequency);
+                                    var temp = x.Analyser.CategoryResponse("BlockadeAppliedPressure", DetectedEventRecordAnalyser.ResponseType.Count);
 
                                     if (temp != null)
                                     {

@@ -93,7 +93,7 @@ namespace AlvoTo
                         List<DataPair> sortedData = _targetAnalysisGroup.CurrentRecord.Analyser.CategoryResponse(
                            "BlockadeAppliedPressure",
                            "BlockadeFwhmDuration",
-                           DetectedEventRecordAnalyser.ResponseType.Mean);
+                           DetectedEventRecordAnalyser.ResponseType.Average);
                         if (sortedData == null)
                         {
                             return;
@@ -126,7 +126,7 @@ namespace AlvoTo
                                     List<DataPair> sortedData = record.Analyser.CategoryResponse(
                                        "BlockadeAppliedPressure",
                                        "BlockadeFwhmDuration",
-                                       DetectedEventRecordAnalyser.ResponseType.Mean);
+                                       DetectedEventRecordAnalyser.ResponseType.Average);
                                     // A record with no response keeps its now empty series and the
                                     // following records still take the next series.
                                     if (sortedData == null)
@@ -212,7 +212,7 @@ namespace AlvoTo
                         // of a mean of a second category.
                         List<DataPair> sortedData = _targetAnalysisGroup.CurrentRecord.Analyser.CategoryResponse(
                           "BlockadeAppliedPressure",
-                          DetectedEventRecordAnalyser.ResponseType.PeakRate);
+                          DetectedEventRecordAnalyser.ResponseType.Rate);
                         if (sortedData != null)
                         {
                             foreach (DataPair d in sortedData)
@@ -239,7 +239,7 @@ namespace AlvoTo
                                     var series = (NLineSeries)(chart.Series[i]);
                                     i++;
                                     series.ClearDataPoints();
-                                    List<DataPair> sortedData = record.Analyser.CategoryResponse("BlockadeAppliedPressure", DetectedEventRecordAnalyser.ResponseType.PeakRate);
+                                    List<DataPair> sortedData = record.Analyser.CategoryResponse("BlockadeAppliedPressure", DetectedEventRecordAnalyser.ResponseType.Rate);
                                     if (sortedData != null)
                                     {
                                         foreach (DataPair d in sortedData)
@@ -618,7 +618,7 @@ namespace AlvoTo
                 // Tunable records are added before resistive ones and count advances across both
                 // loops, so styles are handed out in that order rather than the stored order;
                 // records of any other type are skipped and use no style.
-                foreach (var der in analysisGroup.Data.Where(der => der.DeSampleRecord.SrType == SaveRecordType.Tunable))
+                foreach (var der in analysisGroup.Data.Where(der => der.DeSampleRecord.SrType == SaveRecordType.Sample))
                 {
                     // The record ID is taken from the sample GUID so the audit and lookups use the
                     // same key as the sample.
@@ -638,7 +638,7 @@ namespace AlvoTo
                     loadAnalysisGroup.Data.Add(record);
                 }
 
-                foreach (var der in analysisGroup.Data.Where(der => der.DeSampleRecord.SrType == SaveRecordType.Resistive))
+                foreach (var der in analysisGroup.Data.Where(der => der.DeSampleRecord.SrType == SaveRecordType.Calibration))
                 {
                     der.DeID = der.DeSampleRecord.SrGuid;
                     BlockadeViewerRecord record = new BlockadeViewerRecord

@@ -140,14 +140,14 @@ namespace AlvoTo
                             {
                                 // Only OmniDetected records are pruned. Normal fractions with no
                                 // magnitude filter are removed.
-                                if ((analysisGroup.Data[i].EventRecord.DeSampleRecord.SrType == SaveRecordType.OmniDetected)
+                                if ((analysisGroup.Data[i].EventRecord.DeSampleRecord.SrType == SaveRecordType.Calibration)
                                     && (analysisGroup.Data[i].Fractions != null))
                                 {
                                     // The loop runs backwards so that RemoveAt does not shift
                                     // fractions that have not been checked yet.
                                     for (var j = analysisGroup.Data[i].Fractions.Count - 1; j >= 0; j--)
                                     {
-                                        if ((analysisGroup.Data[i].Fractions[j].FractionType == BlockadeFractionType.Normal)
+                                        if ((analysisGroup.Data[i].Fractions[j].FractionType == BlockadeFractionType.ConcentrationSizeFraction)
                                             && (analysisGroup.Data[i].Fractions[j].FractionFilter.BfMagnitude == null))
                                         {
                                             analysisGroup.Data[i].Fractions.RemoveAt(j);

@@ -13,7 +13,7 @@ namespace AlvoTo {
         /// </summary>
         private void AddNewConcentrationFractionToDataSet(SyvoVik.AnalysisGroup analysisGroup, SyvoVik.BlockadeViewerRecord record) {
             bool calSample = record.EventRecord.DeSampleRecord.SrType == SyvoVik.SaveRecordType.Calibration;
-            bool isBelvoniaSample = record.EventRecord.DeSampleRecord.DeviceType == SyvoVik.DeviceType.belvoniaSample;
+            bool isBelvoniaSample = record.EventRecord.DeSampleRecord.DeviceType == SyvoVik.DeviceType.Qmicro;
             ConcentrationFractionDialog dialog = new ConcentrationFractionDialog(calSample, isBelvoniaSample);
             // The ID is made once so that every copy added under ApplyToAll carries the same ID
             // and the copies can be matched as one fraction.
@@ -23,9 +23,9 @@ namespace AlvoTo {
                 // The record's own sample type picks the filtered quantity, so calibration and
                 // non-calibration datasets never share a filter field.
                 if (calSample) {
-                    filter.BfMagnitude = new SyvoVik.aData.LimitTest { LtType = SyvoVik.aData.ComparisonType.Between, LtGreaterThan = dialog.LowerLimit, LtLessThan = dialog.UpperLimit };
+                    filter.BfMagnitude = new SyvoVik.aData.LimitTest { LtType = SyvoVik.aData.ComparisonType.CtLimits, LtGreaterThan = dialog.LowerLimit, LtLessThan = dialog.UpperLimit };
                 } else {
-                    filter.BfSize = new SyvoVik.aData.LimitTest { LtType = SyvoVik.aData.ComparisonType.Between, LtGreaterThan = dialog.LowerLimit, LtLessThan = dialog.UpperLimit };
+                    filter.BfSize = new SyvoVik.aData.LimitTest { LtType = SyvoVik.aData.ComparisonType.CtLimits, LtGreaterThan = dialog.LowerLimit, LtLessThan = dialog.UpperLimit };
                 }
                 bool didChange = false;
                 // The format rounds each limit to a whole number. For example, limits 50.4 and
@@ -43,13 +43,13 @@ namespace AlvoTo {
                         }
                         // Each dataset gets its own clone of the filter instead of sharing one
                         // filter instance.
-                        SyvoVik.BlockadeFraction fraction = new SyvoVik.BlockadeFraction(name) { FractionFilter = filter.Clone(), FractionType = SyvoVik.BlockadeFractionType.ConcentrationFilter, ID = guid };
+                        SyvoVik.BlockadeFraction fraction = new SyvoVik.BlockadeFraction(name) { FractionFilter = filter.Clone(), FractionType = SyvoVik.BlockadeFractionType.ConcentrationSizeFraction, ID = guid };
                         fraction.Update(dataset, isCalibrated);
                         bool replaced = false;
                         // Only the first concentration fraction is swapped out. Fractions of other
                         // types keep their place and order.
                         for (int i = 0; i < dataset.Fractions.Count; i++) {
-                            if (dataset.Fractions[i].FractionType == SyvoVik.BlockadeFractionType.ConcentrationFilter) {
+                            if (dataset.Fractions[i].FractionType == SyvoVik.BlockadeFractionType.ConcentrationSizeFraction) {
                                 dataset.Fractions[i] = fraction;
                                 replaced = true;
                                 break;
@@ -72,13 +72,13 @@ namespace AlvoTo {
                     if (record.Fractions == null) {
                         record.Fractions = new List<SyvoVik.BlockadeFraction>();
                     }
-                    SyvoVik.BlockadeFraction fraction = new SyvoVik.BlockadeFraction(name) { FractionFilter = filter.Clone(), FractionType = SyvoVik.BlockadeFractionType.ConcentrationFilter, ID = guid };
+                    SyvoVik.BlockadeFraction fraction = new SyvoVik.BlockadeFraction(name) { FractionFilter = filter.Clone(), FractionType = SyvoVik.BlockadeFractionType.ConcentrationSizeFraction, ID = guid };
                     // The fraction is updated against the group's current record, using this
                     // record's own calibrated flag.
                     fraction.Update(_targetAnalysisGroup.CurrentRecord, record.EventRecord.DeCalibrated);
                     bool replaced = false;
                     for (int i = 0; i < record.Fractions.Count; i++) {
-                        if (record.Fractions[i].FractionType == SyvoVik.BlockadeFractionType.ConcentrationFilter) {
+                        if (record.Fractions[i].FractionType == SyvoVik.BlockadeFractionType.ConcentrationSizeFraction) {
                             record.Fractions[i] = fraction;
                             replaced = true;
                             break;
@@ -638,13 +638,13 @@ namespace AlvoTo {
 
         private void calibrateMeanButton_Click(object sender, EventArgs e) {
             // The calibration handlers differ only in CalibrationMode.
-            SignalProcessor.Calibration.Calibrater.CalibrateGroup(_targetAnalysisGroup, true, UseVolumeForSize, QMicro, _lsRate, SignalProcessor.Calibration.CalibrationMode.BlockageMean);
+            SignalProcessor.Calibration.Calibrater.CalibrateGroup(_targetAnalysisGroup, true, UseVolumeForSize, QMicro, _lsRate, SignalProcessor.Calibration.CalibrationMode.Mean);
             UpdateStats();
             RenderTree(false);
             UpdateViews();
         }
         private void calibrateMedianButton_Click(object sender, EventArgs e) {
-            SignalProcessor.Calibration.Calibrater.CalibrateGroup(_targetAnalysisGroup, true, UseVolumeForSize, QMicro, _lsRate, SignalProcessor.Calibration.CalibrationMode.BlockageMedian);
+            SignalProcessor.Calibration.Calibrater.CalibrateGroup(_targetAnalysisGroup, true, UseVolumeForSize, QMicro, _lsRate, SignalProcessor.Calibration.CalibrationMode.Median);
             UpdateStats();
             RenderTree(false);
             UpdateViews();

@@ -14,6 +14,7 @@ using SyvoVik.Part11;
 using ProtoBuf;
 using SignalProcessor;
 using SolFS;
+using Point = System.Drawing.Point;
 
 namespace AlvoTo
 {

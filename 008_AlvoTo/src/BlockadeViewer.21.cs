@@ -19,6 +19,7 @@ using SignalProcessor;
 using Archive;
 
 using SolFS;
+using Point = System.Drawing.Point;
 
 namespace AlvoTo {
     public partial class BlockadeViewer : Office2007Form{

@@ -7,6 +7,7 @@ using DevComponents.DotNetBar;
 using DevComponents.Editors;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
+using AlvoTo.Editors;
 
 namespace AlvoTo
 {
@@ -649,7 +650,7 @@ namespace AlvoTo
                 SyvoVik.BlockadeFraction firstFraction = null;
                 if (temp.Fractions != null)
                 {
-                    firstFraction = temp.Fractions.FirstOrDefault(fraction => fraction.FractionType == SyvoVik.BlockadeFractionType.First);
+                    firstFraction = temp.Fractions.FirstOrDefault(fraction => fraction.FractionType == SyvoVik.BlockadeFractionType.ConcentrationSizeFraction);
                 }
 
                 // When the first fraction has a size filter, its bounds are shown rounded to whole
@@ -683,7 +684,7 @@ namespace AlvoTo
             }
             catch (Exception ex)
             {
-                HandleError("ConfigureManualLegendItem", ex, showForm: false);
+                HandleError("ConfigureManualLegendItem", ex, showDialog: false);
             }
         }
 

@@ -9,6 +9,7 @@ using SyvoVik;
 using FastReport;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
+using AlvoTo.Editors;
 
 namespace AlvoTo
 {
@@ -545,9 +546,9 @@ namespace AlvoTo
             string directoryName = Path.GetDirectoryName(Application.ExecutablePath);
             if (directoryName != null)
             {
-                // The directory is lower-cased; on Windows paths are case-insensitive, so the file
-                // still resolves.
-                string path = Path.Combine(directoryName.ToLowerInvariant(), "Reports");
+                // The directory keeps its case, so the file also resolves on case-sensitive file
+                // systems.
+                string path = Path.Combine(directoryName, "Reports");
                 if (part11)
                 {
                     // With part11 set the file name gets a "_p11" suffix, e.g. "BasicReport"

@@ -317,10 +317,10 @@ namespace AlvoTo
 
 					data.Signatures = _targetAnalysisGroup.Signed ? _targetAnalysisGroup.Signatures : null;
 
-					// TrimEnd removes any trailing run of these letters from the lowercased
-					// executable folder before "Reports\\" is appended. It strips characters, not
+					// TrimEnd removes any trailing run of these letters, in either case, from the
+					// executable folder before "Reports\\" is added to it. It strips characters, not
 					// a whole word, so any folder name ending in these letters is shortened.
-					var trimStartingValues = new[] { 'r','l','a','s','d','e','b','u','g','i','n' };
+					var trimStartingValues = new[] { 'r','l','a','s','d','e','b','u','g','i','n','R','L','A','S','D','E','B','U','G','I','N' };
 
 					string fileName = "";
 					// More than one calibration file selects the multi-file layout. With zero or
@@ -329,7 +329,7 @@ namespace AlvoTo
 					{
 						if (Part11Compliant)
                         {
-							fileName = Path.GetDirectoryName(Application.ExecutablePath).ToLowerInvariant().TrimEnd(trimStartingValues) + "Reports\\sizeconc_multi_p11.frx";
+							fileName = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath).TrimEnd(trimStartingValues), "Reports\\sizeconc_multi_p11.frx");
                         }
 							
 						else
@@ -340,7 +340,7 @@ namespace AlvoTo
 					}
 					else if (Part11Compliant)
                     {
-						fileName = Path.GetDirectoryName(Application.ExecutablePath).ToLowerInvariant().TrimEnd(trimStartingValues) + "Reports\\sizeconc_p11.frx";
+						fileName = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath).TrimEnd(trimStartingValues), "Reports\\sizeconc_p11.frx");
                     }
 						
 					else
@@ -414,7 +414,7 @@ namespace AlvoTo
 
 					deBindingSource.DataSource = data;
 
-					var trimStartingValues = new[] { 'r', 'l', 'a', 's', 'd', 'e', 'b', 'u', 'g', 'i', 'n' };
+					var trimStartingValues = new[] { 'r', 'l', 'a', 's', 'd', 'e', 'b', 'u', 'g', 'i', 'n', 'R', 'L', 'A', 'S', 'D', 'E', 'B', 'U', 'G', 'I', 'N' };
 					bool isMultiFile = false;
 					FastReport.Report report = standard;
 					string fileName = "";
@@ -422,7 +422,7 @@ namespace AlvoTo
                     {
 						if (Part11Compliant)
 						{
-							fileName = Path.GetDirectoryName(Application.ExecutablePath).ToLowerInvariant().TrimEnd(trimStartingValues) + "Reports\\standard_multi_p11.frx";
+							fileName = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath).TrimEnd(trimStartingValues), "Reports\\standard_multi_p11.frx");
 						}
 						else
 						{
@@ -433,7 +433,7 @@ namespace AlvoTo
                     }
 					else if (Part11Compliant)
 					{
-						fileName = Path.GetDirectoryName(Application.ExecutablePath).ToLowerInvariant().TrimEnd(trimStartingValues) + "Reports\\standard_p11.frx";
+						fileName = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath).TrimEnd(trimStartingValues), "Reports\\standard_p11.frx");
 					}
 					else
 					{
@@ -573,7 +573,7 @@ namespace AlvoTo
 
 			// The RMS multiple is meaningful only for the RMS model, so magnitude-threshold runs
 			// print N/A.
-			if (model.ModelType == ModelType.MagnitudeThreshold)
+			if (model.ModelType == ModelType.EmaThreshold)
 			{
 				report.SetParameterValue("AnalysisModelType", "Magnitude Threshold");
 				report.SetParameterValue("AnalysisRMSThreshold", "N/A");
@@ -629,8 +629,8 @@ namespace AlvoTo
 
 			report.SetParameterValue("softwareVersion", Application.ProductVersion);
 			// This overwrites the record's Assistant for qNano devices before it is printed.
-			if (data.EventRecord.DeSampleRecord.DeviceType == DeviceType.qNano)
-				data.Assistant = AssistantType.x;
+			if (data.EventRecord.DeSampleRecord.DeviceType == DeviceType.Qnano)
+				data.Assistant = AssistantType.None;
 
 			report.SetParameterValue("captureAssistant", data.Assistant);
 

@@ -473,7 +473,7 @@ namespace AlvoTo
         // are PreDefinedColors(3), then (4), and so on, until a colour not used in the group is
         // found.
         var nextPredefinedColour = ag.Data.Count;
-        if (detectedEvents.EventRecord.DeSampleRecord.SrType == SaveRecordType.Normal && CalibrationFileCount(ag) > 0)
+        if (detectedEvents.EventRecord.DeSampleRecord.SrType == SaveRecordType.Sample && CalibrationFileCount(ag) > 0)
         {
           var insertPoint = GetIndexOfFirstCalibrationFile(ag);
           AddDataToAnalysisGroup(ag, detectedEvents, insertPoint);

@@ -152,7 +152,7 @@ namespace AlvoTo
                                 // it through RenderTree once calibration has actually been
                                 // applied.
                                 onCell.Checked = false;
-                                if (item.EventRecord.DeSampleRecord.SrType == SaveRecordType.CALIBRATION)
+                                if (item.EventRecord.DeSampleRecord.SrType == SaveRecordType.Calibration)
                                 {
                                     MessageBoxEx.Show("Cannot calibrate a Calibration File");
                                     item.EventRecord.DeCalibrated = false;
@@ -232,7 +232,7 @@ namespace AlvoTo
                                     ChangeAnalysisGroupTo(GetAnalysisGroup(item));
                                     foreach (var drec in _targetAnalysisGroup.Data)
                                     {
-                                        if (drec.EventRecord.DeSampleRecord.SrType == SaveRecordType.CALIBRATION)
+                                        if (drec.EventRecord.DeSampleRecord.SrType == SaveRecordType.Calibration)
                                         {
                                             calibs.Add(drec);
                                         }
@@ -249,7 +249,7 @@ namespace AlvoTo
                                     if (item != null && item.Fractions != null && item.Fractions.Count > 0)
                                     {
                                         hasSpikeFraction =
-                                            item.Fractions.Any(fraction => fraction.FractionType == BlockadeFractionType.SPIKE);
+                                            item.Fractions.Any(fraction => fraction.FractionType == BlockadeFractionType.CalibrationSpike);
                                     }
 
                                     if (calibs.Count < 1 && !hasSpikeFraction)
@@ -297,7 +297,7 @@ namespace AlvoTo
                                             {
                                                 var c = samples[i];
                                                 if (c.EventRecord.DeSampleRecord.SrType ==
-                                                    SaveRecordType.SAMPLE && cd.CalibrateSample(i))
+                                                    SaveRecordType.Sample && cd.CalibrateSample(i))
                                                 {
                                                     c.EventRecord.DeStatistics.BsUsesVolumeForSize =
                                                         c.EventRecord.DeUseVolumeForSize = UseVolumeForSize;
@@ -569,7 +569,7 @@ namespace AlvoTo
                 return -1;
             for (var d = 0; d < ag.Data.Count; d++)
             {
-                if (ag.Data[d].EventRecord.DeSampleRecord.SrType == SaveRecordType.CALIBRATION)
+                if (ag.Data[d].EventRecord.DeSampleRecord.SrType == SaveRecordType.Calibration)
                     return d;
             }
             return -1;
@@ -876,20 +876,20 @@ namespace AlvoTo
                             Style = _normalStyle,
                             Editable = false,
                             Image = Resources.flow_chart_16,
-                            CheckBoxVisible = fract.FractionType == BlockadeFractionType.UNKNOWN
+                            CheckBoxVisible = fract.FractionType == BlockadeFractionType.Other
                         };
                         var text = "";
                         switch (fract.FractionType)
                         {
-                            case BlockadeFractionType.SPIKE:
+                            case BlockadeFractionType.CalibrationSpike:
                                 text = "Calibration Spike Fraction:[" +
                                        $"{fract.FractionFilter.BfMagnitude.LtGreaterThan:0}-{fract.FractionFilter.BfMagnitude.LtLessThan:0}]";
                                 break;
-                            case BlockadeFractionType.CAL:
+                            case BlockadeFractionType.ConcentrationSizeFraction:
                                 // Calibration files describe CAL fractions by magnitude with two
                                 // decimals, and samples describe them by size. If the matching
                                 // filter is missing, the text is left empty.
-                                if (record.EventRecord.DeSampleRecord.SrType == SaveRecordType.CALIBRATION)
+                                if (record.EventRecord.DeSampleRecord.SrType == SaveRecordType.Calibration)
                                 {
                                     if (fract.FractionFilter == null || fract.FractionFilter.BfMagnitude == null) break;
                                     text = "Calibration Fraction:[" +

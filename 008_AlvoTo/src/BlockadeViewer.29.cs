@@ -8,6 +8,7 @@ using DevComponents.AdvTree;
 using DevComponents.DotNetBar;
 using AlvoTo.Properties;
 using SyvoVik;
+using Point = System.Drawing.Point;
 
 namespace AlvoTo;
 
@@ -272,7 +273,7 @@ public partial class BlockadeViewer : Office2007Form
 		}
 		catch (Exception e)
 		{
-			HandleError("", e, suppress: false);
+			HandleError("", e, terminate: false);
 			return null;
 		}
 	}
@@ -289,12 +290,12 @@ public partial class BlockadeViewer : Office2007Form
 		}
 		catch (Exception e)
 		{
-			HandleError("", e, suppress: false);
+			HandleError("", e, terminate: false);
 			return null;
 		}
 	}
 
-	private void RenderTree(bool recordChanged)
+	private void RenderTree(bool recordChanged = false)
 	{
 		try
 		{
@@ -482,7 +483,7 @@ public partial class BlockadeViewer : Office2007Form
 		}
 		catch (Exception e)
 		{
-			HandleError("", e, suppress: false);
+			HandleError("", e, terminate: false);
 		}
 		finally
 		{
@@ -557,7 +558,7 @@ public partial class BlockadeViewer : Office2007Form
 		}
 		catch (Exception e)
 		{
-			HandleError("", e, suppress: false);
+			HandleError("", e, terminate: false);
 		}
 	}
 
@@ -599,7 +600,7 @@ public partial class BlockadeViewer : Office2007Form
 		}
 		catch (Exception e)
 		{
-			HandleError("", e, suppress: false);
+			HandleError("", e, terminate: false);
 		}
 		return node2;
 	}

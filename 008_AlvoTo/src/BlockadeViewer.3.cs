@@ -845,7 +845,7 @@ namespace AlvoTo
 						BlockadeFraction FractionFilter = new BlockadeFraction(editFractionDialog.Label)
 						{
 							FractionFilter = _targetAnalysisGroup.CurrentRecord.EventRecord.DeFilters[0].Clone(),
-							FractionType = BlockadeFractionType.Filter,
+							FractionType = BlockadeFractionType.SubPopulation,
 							ID = guid
 						};
 						FractionFilter.Update(Dataset, CalibrationEnabled);
@@ -863,7 +863,7 @@ namespace AlvoTo
 						BlockadeFraction FractionFilter = new BlockadeFraction(editFractionDialog.Label)
 						{
 							FractionFilter = _targetAnalysisGroup.CurrentRecord.EventRecord.DeFilters[0].Clone(),
-							FractionType = BlockadeFractionType.Filter,
+							FractionType = BlockadeFractionType.SubPopulation,
 							ID = guid
 						};
 						FractionFilter.Update(_targetAnalysisGroup.CurrentRecord, CalibrationEnabled);
@@ -882,7 +882,7 @@ namespace AlvoTo
 					BlockadeFraction FractionFilter = new BlockadeFraction(editFractionDialog.Label)
 					{
 						FractionFilter = _targetAnalysisGroup.CurrentRecord.EventRecord.DeFilters[0].Clone(),
-						FractionType = BlockadeFractionType.Filter,
+						FractionType = BlockadeFractionType.SubPopulation,
 						ID = guid
 					};
 					FractionFilter.Update(_targetAnalysisGroup.CurrentRecord,

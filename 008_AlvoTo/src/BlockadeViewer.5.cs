@@ -37,7 +37,7 @@ namespace AlvoTo
 			{
 				BfMagnitude = new LimitTest
 				{
-					LtType = ComparisonType.GreaterThan_LessThan,
+					LtType = ComparisonType.CtLimits,
 					LtGreaterThan = dialog.LowerLimit,
 					LtLessThan = dialog.UpperLimit
 				}
@@ -56,7 +56,7 @@ namespace AlvoTo
 					BlockadeFraction modifiedFraction = new BlockadeFraction(label)
 					{
 						FractionFilter = fractionFilter.Clone(),
-						FractionType = BlockadeFractionType.Calibration,
+						FractionType = BlockadeFractionType.CalibrationSpike,
 						ID = existingFraction.ID,
 						CalibrationMode = dialog.CalibrationSize,
 						CalibrationConcentration = dialog.Concentration,
@@ -76,7 +76,7 @@ namespace AlvoTo
 			if (changesMade)
 			{
 				analysisGroup.ContainsModifiedData = true;
-				RenderTree(restoreNormalSelection: false);
+				RenderTree(recordChanged: false);
 			}
 		}
 
@@ -98,11 +98,11 @@ namespace AlvoTo
 			ConcentrationFractionDialog dialog;
 			if (calSample)
 			{
-				dialog = new ConcentrationFractionDialog(calSample, isNanogel: false, existingFraction.FractionFilter.BfMagnitude.LtGreaterThan, existingFraction.FractionFilter.BfMagnitude.LtLessThan);
+				dialog = new ConcentrationFractionDialog(calSample, qMicro: false, existingFraction.FractionFilter.BfMagnitude.LtGreaterThan, existingFraction.FractionFilter.BfMagnitude.LtLessThan);
 			}
 			else
 			{
-				bool omodeSample = record.EventRecord.DeSampleRecord.DeviceType == DeviceType.OModeSensor;
+				bool omodeSample = record.EventRecord.DeSampleRecord.DeviceType == DeviceType.Qmicro;
 				// For non-calibration samples the dialog also needs to know whether the device is
 				// an O-mode sensor.
 				dialog = new ConcentrationFractionDialog(calSample, omodeSample, existingFraction.FractionFilter.BfSize.LtGreaterThan, existingFraction.FractionFilter.BfSize.LtLessThan);
@@ -117,7 +117,7 @@ namespace AlvoTo
 			{
 				fractionFilter.BfMagnitude = new LimitTest
 				{
-					LtType = ComparisonType.GreaterThan_LessThan,
+					LtType = ComparisonType.CtLimits,
 					LtGreaterThan = dialog.LowerLimit,
 					LtLessThan = dialog.UpperLimit
 				};
@@ -126,7 +126,7 @@ namespace AlvoTo
 			{
 				fractionFilter.BfSize = new LimitTest
 				{
-					LtType = ComparisonType.GreaterThan_LessThan,
+					LtType = ComparisonType.CtLimits,
 					LtGreaterThan = dialog.LowerLimit,
 					LtLessThan = dialog.UpperLimit
 				};
@@ -147,7 +147,7 @@ namespace AlvoTo
 						BlockadeFraction modifiedFraction = new BlockadeFraction(label)
 						{
 							FractionFilter = fractionFilter.Clone(),
-							FractionType = BlockadeFractionType.Concentration,
+							FractionType = BlockadeFractionType.ConcentrationSizeFraction,
 							ID = existingFraction.ID
 						};
 						// Each dataset gets its own cloned filter, and Update runs against that
@@ -170,7 +170,7 @@ namespace AlvoTo
 				// Graphs are redrawn here but not in the calibration edit, because concentration
 				// edits can change every plotted dataset.
 				UpdateGraphs();
-				RenderTree(restoreNormalSelection: false);
+				RenderTree(recordChanged: false);
 			}
 		}
 
@@ -186,10 +186,10 @@ namespace AlvoTo
 			}
 			switch (_currentEditFraction.FractionType)
 			{
-			case BlockadeFractionType.Concentration:
+			case BlockadeFractionType.ConcentrationSizeFraction:
 				AddConcentrationFractionToCurrentDataSet(editExisting: true);
 				break;
-			case BlockadeFractionType.Calibration:
+			case BlockadeFractionType.CalibrationSpike:
 				AddCalibrationFractionToCurrentDataSet(editExisting: true);
 				break;
 			}
@@ -429,7 +429,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -452,7 +452,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -469,7 +469,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -486,7 +486,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -503,7 +503,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -520,7 +520,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -537,7 +537,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -565,7 +565,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -593,7 +593,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -610,7 +610,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -627,7 +627,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -644,7 +644,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -661,7 +661,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -689,7 +689,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());
@@ -717,7 +717,7 @@ namespace AlvoTo
 				if (!_targetAnalysisGroup.ContainsModifiedData)
 				{
 					_targetAnalysisGroup.ContainsModifiedData = true;
-					RenderTree(restoreNormalSelection: false);
+					RenderTree(recordChanged: false);
 					if (Settings.Default.CollectImprovementData)
 					{
 						UsageCounter.ReportUsage(Features.SettingsChange.ToString());

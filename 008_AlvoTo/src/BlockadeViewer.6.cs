@@ -9,6 +9,7 @@ using AlvoTo.Properties;
 using SyvoVik;
 using SyvoVik.aData.Dialogs;
 using SmartAssembly.ReportUsage;
+using Point = System.Drawing.Point;
 
 namespace AlvoTo
 {
@@ -284,15 +285,15 @@ namespace AlvoTo
 			// checked.
 			switch (Settings.Default.LegendPosition)
 			{
-			case "Top":
+			case "top":
 				legendPositionTopCheckBox.Checked = true;
 				legendPositionLeftCheckBox.Checked = (legendPositionRightCheckBox.Checked = (legendPositionBottomCheckBox.Checked = false));
 				break;
-			case "Left":
+			case "left":
 				legendPositionLeftCheckBox.Checked = true;
 				legendPositionTopCheckBox.Checked = (legendPositionRightCheckBox.Checked = (legendPositionBottomCheckBox.Checked = false));
 				break;
-			case "Bottom":
+			case "bottom":
 				legendPositionBottomCheckBox.Checked = true;
 				legendPositionLeftCheckBox.Checked = (legendPositionRightCheckBox.Checked = (legendPositionTopCheckBox.Checked = false));
 				break;

@@ -493,7 +493,7 @@ namespace AlvoTo
                     if (this.saveRecordBindingSource != null &&
                         this.saveRecordBindingSource.Current != null)
                         ((SaveRecord)this.saveRecordBindingSource.Current)
-                            .SrType = SaveRecordType.BelvoniaSusGSense;
+                            .SrType = SaveRecordType.Sample;
                 }
                 else
                 {
@@ -503,7 +503,7 @@ namespace AlvoTo
                         this.saveRecordBindingSource.Current == null)
                         return;
                     ((SaveRecord)this.saveRecordBindingSource.Current).SrType =
-                        SaveRecordType.Uncalibrated;
+                        SaveRecordType.Calibration;
                     if (this._targetAnalysisGroup != null &&
                         this._targetAnalysisGroup.CurrentRecord != null)
                     {

@@ -172,7 +172,7 @@ namespace AlvoTo
                         UpdateFiltersInBlockadeRecord(record);
                     }
                     // The QMicro flag follows the last record added, not all open records.
-                    QMicro = record.EventRecord.DeSampleRecord.DeviceType == DeviceType.QMicro; 
+                    QMicro = record.EventRecord.DeSampleRecord.DeviceType == DeviceType.Qmicro; 
                     UpdateStats(record, true);
                     
                 }

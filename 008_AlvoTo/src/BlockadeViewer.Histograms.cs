@@ -7,6 +7,7 @@ using SyvoVik;
 using SyvoVik.aData;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
+using AlvoTo.Editors;
 
 namespace AlvoTo
 {
@@ -37,7 +38,7 @@ namespace AlvoTo
             if (temp.Fractions != null)
             {
 
-                resistiveMagnitudeHistogramFraction = temp.Fractions.FirstOrDefault(fraction => fraction.FractionType == BlockadeFractionType.RestiveMagnitude);
+                resistiveMagnitudeHistogramFraction = temp.Fractions.FirstOrDefault(fraction => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction);
             }
 
 
@@ -539,7 +540,7 @@ namespace AlvoTo
                     }
                 }
                 // QMicro must be set before Calculate so the calculation sees it.
-                sizeHistogram.QMicro = record.EventRecord.DeSampleRecord.DeviceType == DeviceType.ManualCustom;
+                sizeHistogram.QMicro = record.EventRecord.DeSampleRecord.DeviceType == DeviceType.Qmicro;
                 sizeHistogram.Calculate();
                 sizeHistogram.CalculateMoments();
                 record.BvrSizeHistogram = sizeHistogram;

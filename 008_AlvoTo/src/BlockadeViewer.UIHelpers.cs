@@ -596,7 +596,7 @@ namespace AlvoTo
                     {
                         result = true;
                         //if #(not a qmicro file count) > 0
-                        foreach (var t in _targetAnalysisGroup.Data.Where(eventRecord => eventRecord.EventRecord.DePlot && !(eventRecord.EventRecord.DeSampleRecord.DeviceType == DeviceType.qMicro)))
+                        foreach (var t in _targetAnalysisGroup.Data.Where(eventRecord => eventRecord.EventRecord.DePlot && !(eventRecord.EventRecord.DeSampleRecord.DeviceType == DeviceType.Qmicro)))
                         {
                             result = false;
                         }
@@ -604,7 +604,7 @@ namespace AlvoTo
                 }
                 else if (_targetAnalysisGroup != null && _targetAnalysisGroup.CurrentRecord != null)//single record selected
                 {
-                    result = _targetAnalysisGroup.CurrentRecord.EventRecord.DeSampleRecord.DeviceType == DeviceType.qMicro;
+                    result = _targetAnalysisGroup.CurrentRecord.EventRecord.DeSampleRecord.DeviceType == DeviceType.Qmicro;
                 }
                 return result;
             }
@@ -637,7 +637,7 @@ namespace AlvoTo
                         //         if #(uncalibrated files) > 0
                         foreach (var t in _targetAnalysisGroup.Data
                             .Where(eventRecord => eventRecord.EventRecord.DePlot && (double.IsNaN(eventRecord.EventRecord.DeConcentrationCalibrationFactor) || eventRecord.EventRecord.DeConcentrationCalibrationFactor <= 0))
-                            .Where(eventRecord => !(eventRecord.EventRecord.DeSampleRecord.DeviceType == DeviceType.qMicro)))
+                            .Where(eventRecord => !(eventRecord.EventRecord.DeSampleRecord.DeviceType == DeviceType.Qmicro)))
                         {
                             result = false;
                         }

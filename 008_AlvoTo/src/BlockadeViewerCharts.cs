@@ -8,6 +8,7 @@ using Nevron.Chart;
 using Nevron.Chart.WinForm;
 using Nevron.GraphicsCore;
 using AlvoTo.Properties;
+using AlvoTo.Editors;
 
 namespace AlvoTo
 {

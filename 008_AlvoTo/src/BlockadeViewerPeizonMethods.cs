@@ -396,7 +396,7 @@ namespace AlvoTo
                     // Only the first fraction of type Concentration sets the range. With none, the
                     // range label falls back to "[0-∞]".
                     var concentrationFraction = (from fraction in data.Fractions
-                                                 where fraction.FractionType == BlockadeFractionType.Concentration
+                                                 where fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction
                                                  select fraction.FractionFilter.BfSize).FirstOrDefault();
                     if (concentrationFraction != null)
                     {

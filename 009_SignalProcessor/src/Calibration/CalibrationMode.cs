@@ -5,6 +5,6 @@ namespace SignalProcessor.Calibration
     /// </summary>
     public enum CalibrationMode
     {
-        Mean, Median, Mode
+        Mean, Median, Mode, CalibrationFactor
     }
 }
