@@ -17,6 +17,68 @@ namespace AlvoTo
         public bool IsMultiPressureResult { get; private set; }
         public bool IsChargeAnalysis { get; private set; }
 
+        /// <summary>
+        /// Opened for the sample at clickedSample of samples, with the group's calibration files.
+        /// Each sample grid holds one row per sample in the order of samples, so row i is sample
+        /// i; the calibration grid holds one row per calibration file. The check boxes are set
+        /// when the dialogue loads.
+        /// </summary>
+        public CalibrateDialogue(List<BlockadeViewerRecord> samples, int clickedSample, List<BlockadeViewerRecord> cal,
+            bool regressOnMode, bool usedioveri, bool qMicro, bool lsRate, AnalysisGroup group)
+        {
+            InitializeComponent();
+            calSamples = samples;
+            _clickedSample = clickedSample;
+            calFiles = cal;
+            _regressOnMode = regressOnMode;
+            _usedioveri = usedioveri;
+            _qMicro = qMicro;
+            _lsRate = lsRate;
+
+            foreach (BlockadeViewerRecord sample in samples)
+            {
+                singlePressureSampleGrid.Rows.Add(RecordRow(sample, false, false));
+                MultiPressureSampleDataGrid.Rows.Add(RecordRow(sample, false, false));
+                DataGridViewRow spikedRow = RecordRow(sample, false, false);
+                spikedRow.Tag = sample;
+                spikedSampleGrid.Rows.Add(spikedRow);
+                dataGridViewX3.Rows.Add(false);
+            }
+
+            foreach (BlockadeViewerRecord calibrationFile in cal)
+            {
+                singlePressureCalGrid.Rows.Add(RecordRow(calibrationFile, false, true));
+            }
+
+            EnableMultiPressureOption();
+            SetupChargeTab(samples, clickedSample, cal, group);
+        }
+
+        /// <summary>
+        /// A grid row for a record: the check box, sample ID, nanopore, electrolyte, dilution and
+        /// pressure, and for a calibration file also its size and raw concentration.
+        /// </summary>
+        private static DataGridViewRow RecordRow(BlockadeViewerRecord record, bool selected, bool calibrationFile)
+        {
+            var row = new DataGridViewRow();
+            row.Cells.Add(new DataGridViewCheckBoxCell { Value = selected });
+            var values = new List<object>
+            {
+                record.EventRecord.DeSampleName, record.EventRecord.DeAperture, record.EventRecord.DeElectrolyteId,
+                record.EventRecord.DeDilution, record.EventRecord.DePressure
+            };
+            if (calibrationFile)
+            {
+                values.Add(record.EventRecord.DeSize);
+                values.Add(record.EventRecord.DeRawConcentration);
+            }
+            foreach (object value in values)
+            {
+                row.Cells.Add(new DataGridViewTextBoxCell { Value = value });
+            }
+            return row;
+        }
+
         public List<BlockadeViewerRecord> CalibrationFiles
         {
             get
@@ -159,7 +221,7 @@ namespace AlvoTo
                         bool hasFrequency = false;
                         if (calibrationFile.Fractions != null)
                         {
-                            foreach (var fraction in calibrationFile.Fractions.Where(fraction => fraction.FractionType == BlockadeFractionType.BlockadeFraction))
+                            foreach (var fraction in calibrationFile.Fractions.Where(fraction => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction))
                             {
                                 if ((fraction != null) && (fraction.Stats != null))
                                 {
@@ -196,7 +258,7 @@ namespace AlvoTo
                         if (calibrationFile.Fractions != null)
                         {
                             bf = calibrationFile.Fractions.FirstOrDefault(fraction =>
-                                fraction.FractionType == BlockadeFractionType.BlockadeFraction);
+                                fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction);
                         }
 
                         if (UseOls)
@@ -304,7 +366,7 @@ namespace AlvoTo
 
                     // Only detect-type records whose row is checked are calibrated; other rows
                     // keep their previous values.
-                    if (sampleFile.EventRecord.DeSampleRecord.SrType != SaveRecordType.Detect ||
+                    if (sampleFile.EventRecord.DeSampleRecord.SrType != SaveRecordType.Sample ||
                         !this.CalibrateSample(i))
                     {
                         continue;
@@ -332,7 +394,7 @@ namespace AlvoTo
                                     magTimesSF = block.BlockadeMagnitude * sampleFile.EventRecord.DeSizeCalibrationFactor;
                                 }
 
-                                double k = sampleFile.EventRecord.DeSampleRecord.DeviceType == DeviceType.qMicroV2 ? 8.0 : 8000000000.0;
+                                double k = sampleFile.EventRecord.DeSampleRecord.DeviceType == DeviceType.Qmicro ? 8.0 : 8000000000.0;
                                 // Volume of a sphere, 4/3·π·(mag·SF/k); with k = 8 on qMicroV2 and
                                 // 8e9 otherwise, a mag·SF of 8 gives about 4.19 on qMicroV2.
                                 block.BlockadeVolume = 4 * (magTimesSF / k) * 3.141592653 / 3;
@@ -372,7 +434,7 @@ namespace AlvoTo
                                     {
                                         foreach (var fraction in sampleFile.Fractions)
                                         {
-                                            if (fraction.FractionType == BlockadeFractionType.BlockadeFraction)
+                                            if (fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction)
                                             {
                                                 bf = fraction;
                                                 break;

@@ -219,7 +219,7 @@ namespace AlvoTo
             // A sample qualifies only when at least one of its fractions is a Concentration
             // fraction. No fraction list fails the check.
             if (blockadeViewerRecord.Fractions == null) return false;
-            else return blockadeViewerRecord.Fractions.Any(fraction => fraction.FractionType == BlockadeFractionType.Concentration);
+            else return blockadeViewerRecord.Fractions.Any(fraction => fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction);
         }
 
         private void dataGridViewX2_CellEndEdit(object sender, DataGridViewCellEventArgs e)

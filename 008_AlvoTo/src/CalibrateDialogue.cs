@@ -65,7 +65,7 @@ namespace AlvoTo
                                 if (currentPair.CalibrationFile.Fractions != null)
                                 {
                                     fraction = (from f1 in currentPair.CalibrationFile.Fractions
-                                        where f1.FractionType == BlockadeFractionType.AllData
+                                        where f1.FractionType == BlockadeFractionType.ConcentrationSizeFraction
                                         select f1).FirstOrDefault<BlockadeFraction>();
                                 }
 
@@ -206,7 +206,7 @@ namespace AlvoTo
                             if (pair.CalibrationFile.Fractions != null)
                             {
                                 foreach (BlockadeFraction fraction in pair.CalibrationFile.Fractions.Where(fraction =>
-                                    fraction.FractionType == BlockadeFractionType.AllData))
+                                    fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction))
                                 {
                                     if (fraction == null || fraction.Stats == null) continue;
                                     // This refresh of the AllData fraction statistics happens only
@@ -247,7 +247,7 @@ namespace AlvoTo
                             if (pair.SampleFile.Fractions != null)
                             {
                                 foreach (BlockadeFraction fraction in pair.SampleFile.Fractions.Where(fraction =>
-                                    fraction.FractionType == BlockadeFractionType.AllData))
+                                    fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction))
                                 {
                                     if (fraction == null || fraction.Stats == null) continue;
                                     freq = fraction.Stats.BsBlockadeFrequency;
@@ -316,7 +316,7 @@ namespace AlvoTo
                             if (pair.SampleFile.Fractions != null)
                             {
                                 foreach (BlockadeFraction fraction in pair.SampleFile.Fractions.Where(fraction =>
-                                    fraction.FractionType == BlockadeFractionType.AllData))
+                                    fraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction))
                                 {
                                     if (fraction == null || fraction.Stats == null) continue;
                                     freq = fraction.Stats.BsBlockadeFrequency;
@@ -733,6 +733,16 @@ namespace AlvoTo
             }
         }
 
+        private void AddToChargeCalGrid(BlockadeViewerRecord record, bool selected)
+        {
+            chargeCalGrid.Rows.Add(RecordRow(record, selected, true));
+        }
+
+        private void AddToChargeSampleGrid(BlockadeViewerRecord record, bool selected)
+        {
+            chargeSampleGrid.Rows.Add(RecordRow(record, selected, false));
+        }
+
         private int SelectedCalibrationFileCount()
         {
             int result = 0;
@@ -896,7 +906,7 @@ namespace AlvoTo
                     }
 
                     BlockadeFraction fraction = record.Fractions.FirstOrDefault(fraction =>
-                        fraction.FractionType == BlockadeFractionType.Spiked);
+                        fraction.FractionType == BlockadeFractionType.CalibrationSpike);
 
 
                     if (fraction == null)
@@ -1027,7 +1037,7 @@ namespace AlvoTo
 
                             // The volume divisor depends on the device type: 8 for QNP and 8e9
                             // otherwise.
-                            double sensorMeanMag = record.EventRecord.DeSampleRecord.DeviceType == DeviceType.QNP
+                            double sensorMeanMag = record.EventRecord.DeSampleRecord.DeviceType == DeviceType.Qmicro
                                 ? 8
                                 : 8000000000;
                             blockade1.BlockadeVolume = (4 * (vol / sensorMeanMag) * 3.141592653) / 3.0;
@@ -1052,7 +1062,7 @@ namespace AlvoTo
 
                     // QNP records never get a concentration here, and their concentration fields
                     // are left untouched.
-                    if (record.EventRecord.DeSampleRecord.DeviceType != DeviceType.QNP)
+                    if (record.EventRecord.DeSampleRecord.DeviceType != DeviceType.Qmicro)
                     {
                         if (!double.IsNaN(calibrationFactor) && Math.Abs(record.EventRecord.DePressure) >
                                                              TOLERANCE)
@@ -1065,7 +1075,7 @@ namespace AlvoTo
                                 BlockadeFraction stest = null;
                                 foreach (BlockadeFraction brFraction in record.Fractions)
                                 {
-                                    if (brFraction.FractionType == BlockadeFractionType.AllData)
+                                    if (brFraction.FractionType == BlockadeFractionType.ConcentrationSizeFraction)
                                     {
                                         stest = brFraction;
                                         break;
