@@ -342,7 +342,13 @@ namespace AlvoTo
                     Time = form.TimeStamp
                 });
                 signature.Code = SignatureCode(analysisGroup, signature);
+                // The group takes the signature only when it was written to the file.
                 SetSignature(analysisGroup, signature);
+                if (analysisGroup.Signatures != signature)
+                {
+                    MessageBoxEx.Show("The data file could not be signed", "Sign", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
                 Audit.WriteEvent(Login.UserID, DateTime.Now, "Data File signed: " + form.Type, "data", analysisGroup.ID);
             }
         }
