@@ -93,6 +93,9 @@ namespace DevComponents.DotNetBar
 
         internal SubItemsCollection(object parent) { Parent = parent; }
 
+        // Adds the item and gives its index, as the document bars' SelectedDockTab takes it.
+        public new int Add(BaseItem item) { base.Add(item); return Count - 1; }
+
         public void AddRange(BaseItem[] items)
         {
             foreach (var item in items) { Items.Add(item); item.Owner = this; }
