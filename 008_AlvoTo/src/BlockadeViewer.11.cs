@@ -10,19 +10,14 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using SyvoVik;
 using SyvoVik.aData;
-using SyvoVik.dData;
-using SyvoVik.iData;
 using Ionic.Zip;
-using Nevron.System;
-using Nevron.Presentation;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
-using Nevron.Association.Dom;
-using Nevron.Association.Dom.Xml.Schema;
 using System.Diagnostics;
 using System.Data.SqlServerCe;
 using Archive;
 using DevComponents.DotNetBar.SuperGrid;
+using Point = System.Drawing.Point;
 
 namespace AlvoTo
 {
@@ -797,7 +792,7 @@ namespace AlvoTo
             switch (p)
             {
                 case "blockadePlotDocument":
-                    CurrentEditChart = _blockadePlot;
+                    CurrentEditChart = _blockadeTracePlot;
                     break;
                 case "durationHistogramDocument":
                     CurrentEditChart = _durationHistogram;

@@ -12,23 +12,12 @@ using System.Security;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.Controls;
-using DevComponents.Schedule.Model;
 using Nevron.Chart.WinForm;
 using Nevron.Chart;
 using Nevron.GraphicsCore;
-using Nevron.Editors;
-using Nevron.Diagram.Serialization;
-using Nevron.Diagram;
-using Nevron.Diagram.WinForm;
-using Nevron.UI.WinForm.Controls;
-using Nevron.UI.WinForm.LayoutManager;
-using Nevron.UI.WinForm.Shapes;
-using Nevron.UI.WinForm.Docking;
 using ExConfig;
-using DocsTabWindow=DevComponents.DotNetBar.TabWindow;
 using SignalProcessor;
 using SyvoVik;
-using MarsDxHardwareAPI;
 using Ionic.Zip;
 using SmartAssembly.ReportUsage;
 
@@ -1027,7 +1016,7 @@ namespace AlvoTo
         {
             try
             {
-                SaveImage(_blockadePlot);
+                SaveImage(_blockadeTracePlot);
             }
             catch (Exception ex)
             {
@@ -1039,7 +1028,7 @@ namespace AlvoTo
         {
             try
             {
-                ExportImage(_blockadePlot);
+                ExportImage(_blockadeTracePlot);
             }
             catch (Exception ex)
             {

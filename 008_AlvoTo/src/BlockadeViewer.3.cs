@@ -15,24 +15,15 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using System.Collections.Generic;
 using System.Data.OleDb;
-using Nevron.UI.WinForm.Controls;
-using DevComponents.DotNetBar.Metro;
-using FastReport.Dialog;
 using Nevron.Chart.WinForm;
 using System.Runtime.InteropServices;
-using Cassandra.Framework.Bonnie;
-using SimulatorHelper;
 
-using Nevron.Presentation;
 using FastReport;
-using Nevron.Nov.Graphics;
 using Nevron.Dom;
 using Nevron.Chart;
-using FastReport.Data;
 using Archive;
 using SyvoVik;
 using SyvoVik.aData;
-using SolFS5Net;
 using Ionic.Zip;
 using Nevron.GraphicsCore;
 using Microsoft.VisualBasic;
@@ -854,7 +845,7 @@ namespace AlvoTo
 						BlockadeFraction FractionFilter = new BlockadeFraction(editFractionDialog.Label)
 						{
 							FractionFilter = _targetAnalysisGroup.CurrentRecord.EventRecord.DeFilters[0].Clone(),
-							FractionType = BlockadeFractionType.Filter,
+							FractionType = BlockadeFractionType.SubPopulation,
 							ID = guid
 						};
 						FractionFilter.Update(Dataset, CalibrationEnabled);
@@ -872,7 +863,7 @@ namespace AlvoTo
 						BlockadeFraction FractionFilter = new BlockadeFraction(editFractionDialog.Label)
 						{
 							FractionFilter = _targetAnalysisGroup.CurrentRecord.EventRecord.DeFilters[0].Clone(),
-							FractionType = BlockadeFractionType.Filter,
+							FractionType = BlockadeFractionType.SubPopulation,
 							ID = guid
 						};
 						FractionFilter.Update(_targetAnalysisGroup.CurrentRecord, CalibrationEnabled);
@@ -891,7 +882,7 @@ namespace AlvoTo
 					BlockadeFraction FractionFilter = new BlockadeFraction(editFractionDialog.Label)
 					{
 						FractionFilter = _targetAnalysisGroup.CurrentRecord.EventRecord.DeFilters[0].Clone(),
-						FractionType = BlockadeFractionType.Filter,
+						FractionType = BlockadeFractionType.SubPopulation,
 						ID = guid
 					};
 					FractionFilter.Update(_targetAnalysisGroup.CurrentRecord,

@@ -6,10 +6,10 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using AlvoTo.Part11;
 using AlvoTo.Properties;
-using AlvoTo.Security;
 using SyvoVik;
 using SyvoVik.aData.Dialogs;
 using SmartAssembly.ReportUsage;
+using Point = System.Drawing.Point;
 
 namespace AlvoTo
 {
@@ -285,15 +285,15 @@ namespace AlvoTo
 			// checked.
 			switch (Settings.Default.LegendPosition)
 			{
-			case "Top":
+			case "top":
 				legendPositionTopCheckBox.Checked = true;
 				legendPositionLeftCheckBox.Checked = (legendPositionRightCheckBox.Checked = (legendPositionBottomCheckBox.Checked = false));
 				break;
-			case "Left":
+			case "left":
 				legendPositionLeftCheckBox.Checked = true;
 				legendPositionTopCheckBox.Checked = (legendPositionRightCheckBox.Checked = (legendPositionBottomCheckBox.Checked = false));
 				break;
-			case "Bottom":
+			case "bottom":
 				legendPositionBottomCheckBox.Checked = true;
 				legendPositionLeftCheckBox.Checked = (legendPositionRightCheckBox.Checked = (legendPositionTopCheckBox.Checked = false));
 				break;

@@ -24,7 +24,6 @@ namespace AlvoTo
     using ProtoBuf;
     using SignalProcessor;
     using SmartAssembly.ReportUsage;
-    using ResultsTreeBuilder = SyvoVik.ResultsTreeBuilder;
     using SaveRecord = SyvoVik.SaveRecord;
 
     public partial class BlockadeViewer : Office2007Form
@@ -173,7 +172,7 @@ namespace AlvoTo
                         UpdateFiltersInBlockadeRecord(record);
                     }
                     // The QMicro flag follows the last record added, not all open records.
-                    QMicro = record.EventRecord.DeSampleRecord.DeviceType == DeviceType.QMicro; 
+                    QMicro = record.EventRecord.DeSampleRecord.DeviceType == DeviceType.Qmicro; 
                     UpdateStats(record, true);
                     
                 }

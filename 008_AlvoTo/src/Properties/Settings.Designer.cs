@@ -71,6 +71,15 @@ namespace AlvoTo.Properties {
             }
         }
         
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/belvonia/updates.txt")]
+        public string UpdateAddress {
+            get {
+                return ((string)(this["UpdateAddress"]));
+            }
+        }
+        
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
@@ -416,6 +425,29 @@ namespace AlvoTo.Properties {
             }
             set {
                 this["LegendColumns"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool CreateSubDirectories {
+            get {
+                return ((bool)(this["CreateSubDirectories"]));
+            }
+            set {
+                this["CreateSubDirectories"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public global::SyvoVik.SettingsModel AnalysisModel {
+            get {
+                return ((global::SyvoVik.SettingsModel)(this["AnalysisModel"]));
+            }
+            set {
+                this["AnalysisModel"] = value;
             }
         }
     }
