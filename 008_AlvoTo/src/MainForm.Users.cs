@@ -52,10 +52,6 @@ namespace AlvoTo
                 table.Columns["Role"].DefaultValue = (int)Part11.Login.Roles.User;
                 table.Columns["Password"].DefaultValue = "";
                 table.Columns["OldData"].DefaultValue = false;
-                foreach (DataColumn column in table.Columns)
-                {
-                    column.ReadOnly = false;
-                }
 
                 var current = usersBindingSource.Current as DataRowView;
                 var currentID = current == null ? null : current["UserID"] as string;
