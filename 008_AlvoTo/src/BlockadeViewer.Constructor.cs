@@ -151,6 +151,7 @@ namespace AlvoTo
             AnalysisSettingsForm = new AnalysisSettings();
             AnalysisSettingsForm.OnShowWarningsChanged += analysisSettingsForm_OnShowWarningsChanged;
             _reportPreview = new ReportViewer(part11);
+            _saveDialog = new BelvoniaSaveDialog();
 
             // The reports used without Part 11 are kept loaded; their templates lie in Reports
             // beside the program. In Part 11 mode the reports load their own before each use.
