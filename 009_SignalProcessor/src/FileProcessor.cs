@@ -31,7 +31,9 @@ namespace SignalProcessor
 
         public static string GroupItem => Archive.IDFS.GroupItem;
 
-        public static string ArchiveExtension => ".idfs";
+        // The extension the viewer saves analysis groups under: it updates a group's archive in
+        // place only under this name and gives new archives ".idf2".
+        public static string ArchiveExtension => ".idf2";
         #endregion
 
         /// <summary>

@@ -75,7 +75,10 @@ namespace DevComponents.DotNetBar
         public bool CanCustomize { get; set; } = true;
         public bool CanDockLeft { get; set; } = true;
         public bool CanDockRight { get; set; } = true;
-        public bool AutoHide { get; set; }
+        // An auto-hide bar stays on its form (collapsed to its tab in the real suite, shown whole
+        // here), so turning auto-hide on brings a hidden bar back.
+        private bool _autoHide;
+        public bool AutoHide { get { return _autoHide; } set { _autoHide = value; if (value) Visible = true; } }
         public bool AutoHideVisible { get; set; }
         public bool TabNavigation { get; set; }
         public bool DockTabCloseButtonVisible { get; set; }

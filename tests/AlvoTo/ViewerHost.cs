@@ -1,0 +1,327 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AlvoTo;
+using AlvoTo.Part11;
+using Archive;
+using ExoidLogger;
+using DevComponents.AdvTree;
+using Nevron.Chart;
+using Nevron.Chart.WinForm;
+using ProtoBuf;
+using SignalProcessor;
+using SignalProcessor.IO;
+using SignalProcessor.Settings;
+using SolFS;
+using SyvoVik;
+using VCA;
+using Tests.SignalProcessor;
+
+namespace Tests.AlvoTo
+{
+    /// <summary>
+    /// The viewer as the main window makes it (MainForm.InitializeBlockadeViewer): an MDI child of
+    /// a main window, with the audit trail and login set and its events wired. Modal windows the
+    /// viewer opens are noted and answered: by Answer when it takes them, else closed.
+    /// </summary>
+    internal sealed class ViewerHost : IDisposable
+    {
+        private static readonly int[] DipCentres = { 20000, 35000, 50000, 65000, 80000 };
+
+        private readonly object _dataDirectory = AppDomain.CurrentDomain.GetData("DataDirectory");
+        private readonly Timer _timer = new Timer { Interval = 50 };
+        private readonly HashSet<Form> _answered = new HashSet<Form>();
+
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "bv-" + Guid.NewGuid().ToString("N"));
+        public readonly Form Main = new Form { IsMdiContainer = true, Width = 1280, Height = 900 };
+        public readonly BlockadeViewer Viewer;
+        public readonly AuditTrail Audit = new AuditTrail();
+
+        /// <summary>The modal windows shown, as "type: caption".</summary>
+        public readonly List<string> Shown = new List<string>();
+
+        /// <summary>Takes a modal window the viewer opened; returns false to leave it to be closed.</summary>
+        public Func<Form, bool> Answer = form => false;
+
+        /// <summary>The files to give the next file dialogs, in turn.</summary>
+        public readonly Queue<string> Files = new Queue<string>();
+
+        /// <summary>The events the viewer raised, by name.</summary>
+        public readonly List<string> Raised = new List<string>();
+
+        // The viewer finds its report templates in Reports beside the program; under the test
+        // host that is beside the host, so the built copy (in the tests' output) is put there.
+        private static readonly string Reports = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Reports");
+        private readonly bool _reportsCopied = !Directory.Exists(Reports);
+
+        public ViewerHost(bool part11 = false)
+        {
+            Directory.CreateDirectory(Folder);
+            if (_reportsCopied)
+            {
+                Directory.CreateDirectory(Reports);
+                foreach (var template in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
+                    File.Copy(template, Path.Combine(Reports, Path.GetFileName(template)));
+            }
+            AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
+            Main.Show();
+            Viewer = new BlockadeViewer(part11, false, false, true, new Logger(LoggerAppEnum.AlvoTo, false));
+            Viewer.Audit = Audit;
+            Viewer.OnFilterOn += on => Raised.Add("FilterOn " + on);
+            Viewer.OnFilterInverted += on => Raised.Add("FilterInverted " + on);
+            Viewer.OnResultsLoadedChange += loaded => Raised.Add("ResultsLoaded " + loaded);
+            Viewer.OnSignChanged += signed => Raised.Add("Signed " + signed);
+            Viewer.MdiParent = Main;
+            Viewer.Visible = false;
+            Viewer.Login = new Login(Audit, part11);
+            Viewer.DataDirectory = Folder;
+            // The detection settings the analysis settings dialog keeps (saved settings aside).
+            Viewer.AnalysisSettingsForm.AnalysisModel = new SettingsModel
+            {
+                ModelType = ModelType.EmaAuto,
+                AnalysisWindowSize = 10,
+                RmsThreshold = 8,
+                ExtractBlockades = true,
+                DetectResistiveBlockades = true,
+                MaximumResistiveDuration = 0.05,
+                MaximumResistiveMagnitude = 50,
+                MinimumResistiveMagnitude = 0.005,
+                OutputVelocityData = true,
+                IncludeTrace = true
+            };
+            // As the main window shows it when data is loaded.
+            Viewer.Visible = true;
+            Viewer.Displayed();
+            _timer.Tick += (sender, e) => AnswerModalWindows();
+            _timer.Start();
+        }
+
+        public void Dispose()
+        {
+            _timer.Dispose();
+            Viewer.LockedOut = true;
+            Viewer.Close();
+            Main.Close();
+            Main.Dispose();
+            AppDomain.CurrentDomain.SetData("DataDirectory", _dataDirectory);
+            Directory.Delete(Folder, true);
+            if (_reportsCopied)
+                Directory.Delete(Reports, true);
+        }
+
+        /// <summary>The handled errors (the error dialogs) shown while the test ran.</summary>
+        public IEnumerable<string> Errors => Shown.Where(s => s.StartsWith(nameof(ErrorDialog)) || s.Contains(": Error"));
+
+        private void AnswerModalWindows()
+        {
+            // A window shown again (the viewer keeps some) is answered again.
+            _answered.RemoveWhere(form => !form.Visible);
+            foreach (var form in Application.OpenForms.Cast<Form>().Except(_answered).ToList())
+            {
+                if (!form.Visible || !form.Modal || form is global::SyvoVik.aData.Dialogs.ProgressWindow)
+                    continue;
+                _answered.Add(form);
+                Shown.Add(form.GetType().Name + ": " + form.Text + string.Concat(All(form).Where(c => c.Text.Contains("will go on")).Select(c => " - " + c.Text)));
+                // Answered from the window's own message loop, so a window the answer opens is
+                // answered in turn.
+                form.BeginInvoke((Action)(() =>
+                {
+                    if (!(Files.Count > 0 && ChooseFile(form, Files.Peek()) && Files.Dequeue() != null) && !Answer(form))
+                        form.Close();
+                }));
+            }
+        }
+
+        /// <summary>Answers a message box with OK or Yes.</summary>
+        public static bool Confirm(Form form) => Click(form, "OK") || Click(form, "Yes");
+
+        /// <summary>Clicks the button of a message box (or any window) with the given text.</summary>
+        public static bool Click(Form form, string text)
+        {
+            var button = All(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == text);
+            button?.PerformClick();
+            return button != null;
+        }
+
+        /// <summary>Types the file name into a file dialog and presses its Save or Open button.</summary>
+        private static bool ChooseFile(Form form, string path)
+        {
+            var name = All(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+            if (name == null)
+                return false;
+            name.Text = path;
+            return Click(form, "Save") || Click(form, "Open");
+        }
+
+        public static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (var inner in All(child))
+                    yield return inner;
+            }
+        }
+
+        #region The viewer's members
+
+        public T Get<T>(string name)
+        {
+            return (T)Field(name).GetValue(Viewer);
+        }
+
+        public void Set(string name, object value)
+        {
+            Field(name).SetValue(Viewer, value);
+        }
+
+        /// <summary>Calls a member of the viewer (a handler or a method the main window calls).</summary>
+        public object Call(string name, params object[] args)
+        {
+            var method = typeof(BlockadeViewer).GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .Single(m => m.Name == name && m.GetParameters().Length == args.Length
+                             && m.GetParameters().Zip(args, (p, a) => a == null || p.ParameterType.IsInstanceOfType(a)).All(ok => ok));
+            try
+            {
+                return method.Invoke(method.IsStatic ? null : Viewer, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        /// <summary>Calls a member of another window, as its control would.</summary>
+        public static void CallOn(object target, string name, params object[] args)
+        {
+            target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+
+        /// <summary>Calls a control's event handler as the control raises it.</summary>
+        public void Handle(string handler)
+        {
+            Call(handler, Viewer, EventArgs.Empty);
+        }
+
+        private static FieldInfo Field(string name)
+        {
+            return typeof(BlockadeViewer).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        }
+
+        public AnalysisGroup Group => Get<AnalysisGroup>("_targetAnalysisGroup");
+
+        public List<AnalysisGroup> Groups => Get<List<AnalysisGroup>>("_analysisGroups");
+
+        /// <summary>The data tree's nodes, depth first.</summary>
+        public IEnumerable<Node> Nodes(NodeCollection nodes = null)
+        {
+            foreach (Node node in nodes ?? Get<AdvTree>("advTree1").Nodes)
+            {
+                yield return node;
+                foreach (var child in Nodes(node.Nodes))
+                    yield return child;
+            }
+        }
+
+        /// <summary>Chooses the record in the data tree, as a click on it does.</summary>
+        public void Select(BlockadeViewerRecord record)
+        {
+            Get<AdvTree>("advTree1").SelectedNode = Nodes().First(node => node.Tag == record);
+            Application.DoEvents();
+        }
+
+        /// <summary>The number of points of each series of the viewer's chart.</summary>
+        public int[] Points(string chart)
+        {
+            return Get<NChartControl>(chart).Panels.OfType<NChart>().SelectMany(c => c.Series).Select(s => s.Values.Count).ToArray();
+        }
+
+        public BlockadeViewerRecord Record => Group.CurrentRecord;
+
+        #endregion
+
+        #region Data made the way the program makes it
+
+        /// <summary>
+        /// An archive of the given recordings (two seconds at 50 kHz each, a 100 nA baseline with
+        /// five 2 nA dips, as the instrument records), processed by the file processor into its group.
+        /// </summary>
+        public string ProcessedArchive(string name, params string[] samples)
+        {
+            string archive = RawArchive(name, samples);
+            var processor = new FileProcessor(false, false);
+            processor.ProcessDataFile(archive, null, Viewer.AnalysisSettingsForm.AnalysisModel, false, false, true);
+            if (!processor.LastRunSucessful)
+                throw new InvalidOperationException("not processed: " + archive);
+            return archive;
+        }
+
+        public string RawArchive(string name, params string[] samples)
+        {
+            string archive = Path.Combine(Folder, name + FileProcessor.ArchiveExtension);
+            foreach (var sample in samples)
+            {
+                // Recordings are stored under their sample's GUID, as the main window names them.
+                var guid = Guid.NewGuid();
+                var record = new SaveRecord
+                {
+                    SrSampleID = sample,
+                    SrGuid = guid,
+                    SrType = sample.StartsWith("cal") ? SaveRecordType.Calibration : SaveRecordType.Sample,
+                    SrSize = sample.StartsWith("cal") ? 200 : double.NaN,
+                    SrAperture = "NP200",
+                    SrElectrolyteID = "PBS",
+                    SrPressure = 0.5,
+                    SrDilution = 1,
+                    SrRawConcentration = 1e9,
+                    DeviceType = DeviceType.NPS,
+                    RawFile = Path.Combine(Folder, guid + ".vcax")
+                };
+                var settings = new ExoidSettings { VcaSettings = new VcaSettings(50, 100, 0, 0, 100) };
+                var writer = new DataWriter(archive, record, settings, null);
+                writer.Write(SyntheticTrace.WithDips(100000, 100, sample.StartsWith("cal") ? 2 : 1.5, 10, DipCentres));
+                writer.Close(false);
+            }
+            return archive;
+        }
+
+        /// <summary>
+        /// Opens an archive's group as the main window does (MainForm.LoadIdfs, LoadIGFX2) and
+        /// hands it to the viewer.
+        /// </summary>
+        public BlockadeViewer.OpenMessage Open(string archive)
+        {
+            AnalysisGroup group = ReadGroup(archive);
+            if (IDFS.GetGuid(archive).Equals(Guid.Empty))
+                group.External = true;
+            // The group's file name is not stored: the main window gives it the archive's name with
+            // the extension .idf2.
+            group.FileName = group.OldGroup = Path.ChangeExtension(archive, ".idf2");
+            foreach (var record in group.Data)
+                record.ArchiveFile = record.OldArchiveFile = group.FileName;
+                        return Viewer.SafeAdd(group);
+        }
+
+        /// <summary>The archive entry of a data set's recording, or of its details with ending "_details.xml".</summary>
+        public static string RawEntry(BlockadeViewerRecord record, string ending = ".vcax")
+        {
+            return Path.Combine(IDFS.RawDataDirectory, record.EventRecord.DeID + ending);
+        }
+
+        /// <summary>The group stored in an archive.</summary>
+        public static AnalysisGroup ReadGroup(string archive)
+        {
+            using (var storage = new SolFSStorage { FileName = archive, PageSize = 65536 })
+            {
+                storage.Open(StorageOpenMode.somOpenExisting);
+                using (var stream = new SolFSStream(storage, FileProcessor.GroupItem, false, true))
+                    return Serializer.Deserialize<AnalysisGroup>(stream);
+            }
+        }
+
+        #endregion
+    }
+}
