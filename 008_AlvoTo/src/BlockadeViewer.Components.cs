@@ -1823,6 +1823,7 @@ namespace AlvoTo
             // 
             // labelX35
             // 
+            this.labelX35.Enabled = false;
             this.labelX35.Location = new System.Drawing.Point(6, 4);
             this.labelX35.Name = "labelX35";
             this.labelX35.Size = new System.Drawing.Size(54, 20);
@@ -1831,6 +1832,7 @@ namespace AlvoTo
             // 
             // sizeBinSizeDoubleInput
             // 
+            this.sizeBinSizeDoubleInput.Enabled = false;
             this.sizeBinSizeDoubleInput.Increment = 1D;
             this.sizeBinSizeDoubleInput.Location = new System.Drawing.Point(62, 4);
             this.sizeBinSizeDoubleInput.MinValue = 0D;
@@ -1842,6 +1844,7 @@ namespace AlvoTo
             // 
             // histogramBinsizeLabel
             // 
+            this.histogramBinsizeLabel.Enabled = false;
             this.histogramBinsizeLabel.Location = new System.Drawing.Point(156, 4);
             this.histogramBinsizeLabel.Name = "histogramBinsizeLabel";
             this.histogramBinsizeLabel.Size = new System.Drawing.Size(30, 20);
@@ -1850,6 +1853,8 @@ namespace AlvoTo
             // 
             // sizeHistogramAutoBinCheckBox
             // 
+            this.sizeHistogramAutoBinCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.sizeHistogramAutoBinCheckBox.Checked = true;
             this.sizeHistogramAutoBinCheckBox.Location = new System.Drawing.Point(190, 4);
             this.sizeHistogramAutoBinCheckBox.Name = "sizeHistogramAutoBinCheckBox";
             this.sizeHistogramAutoBinCheckBox.Size = new System.Drawing.Size(54, 20);
@@ -1949,6 +1954,7 @@ namespace AlvoTo
             // 
             // labelX38
             // 
+            this.labelX38.Enabled = false;
             this.labelX38.Location = new System.Drawing.Point(6, 4);
             this.labelX38.Name = "labelX38";
             this.labelX38.Size = new System.Drawing.Size(54, 20);
@@ -1957,6 +1963,7 @@ namespace AlvoTo
             // 
             // durationBinSizeDoubleInput
             // 
+            this.durationBinSizeDoubleInput.Enabled = false;
             this.durationBinSizeDoubleInput.Increment = 1D;
             this.durationBinSizeDoubleInput.Location = new System.Drawing.Point(62, 4);
             this.durationBinSizeDoubleInput.MinValue = 0D;
@@ -1968,6 +1975,7 @@ namespace AlvoTo
             // 
             // labelX30
             // 
+            this.labelX30.Enabled = false;
             this.labelX30.Location = new System.Drawing.Point(156, 4);
             this.labelX30.Name = "labelX30";
             this.labelX30.Size = new System.Drawing.Size(30, 20);
@@ -1976,6 +1984,8 @@ namespace AlvoTo
             // 
             // durationHistogramAutoBinCheckBox
             // 
+            this.durationHistogramAutoBinCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.durationHistogramAutoBinCheckBox.Checked = true;
             this.durationHistogramAutoBinCheckBox.Location = new System.Drawing.Point(190, 4);
             this.durationHistogramAutoBinCheckBox.Name = "durationHistogramAutoBinCheckBox";
             this.durationHistogramAutoBinCheckBox.Size = new System.Drawing.Size(54, 20);
@@ -2059,6 +2069,7 @@ namespace AlvoTo
             // 
             // labelX22
             // 
+            this.labelX22.Enabled = false;
             this.labelX22.Location = new System.Drawing.Point(6, 4);
             this.labelX22.Name = "labelX22";
             this.labelX22.Size = new System.Drawing.Size(54, 20);
@@ -2067,6 +2078,7 @@ namespace AlvoTo
             // 
             // fwhmBinSizeDoubleInput
             // 
+            this.fwhmBinSizeDoubleInput.Enabled = false;
             this.fwhmBinSizeDoubleInput.Increment = 1D;
             this.fwhmBinSizeDoubleInput.Location = new System.Drawing.Point(62, 4);
             this.fwhmBinSizeDoubleInput.MinValue = 0D;
@@ -2078,6 +2090,7 @@ namespace AlvoTo
             // 
             // labelX27
             // 
+            this.labelX27.Enabled = false;
             this.labelX27.Location = new System.Drawing.Point(156, 4);
             this.labelX27.Name = "labelX27";
             this.labelX27.Size = new System.Drawing.Size(30, 20);
@@ -2086,6 +2099,8 @@ namespace AlvoTo
             // 
             // fwhmAutoCheckBox
             // 
+            this.fwhmAutoCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.fwhmAutoCheckBox.Checked = true;
             this.fwhmAutoCheckBox.Location = new System.Drawing.Point(190, 4);
             this.fwhmAutoCheckBox.Name = "fwhmAutoCheckBox";
             this.fwhmAutoCheckBox.Size = new System.Drawing.Size(54, 20);

@@ -570,7 +570,7 @@ namespace AlvoTo
                     axisTitle = "Population %";
                     break;
             }
-            NLinearScaleConfigurator yScale = ConfigureAxis(chart, StandardAxis.PrimaryY, chartStyle?.YAxis, axisTitle, true);
+            NNumericScaleConfigurator yScale = ConfigureAxis(chart, StandardAxis.PrimaryY, chartStyle?.YAxis, axisTitle, true);
             yScale.UseOrigin = true;
             if (HistogramYAxisMode == YAxisMode.Concentration)
             {
@@ -613,16 +613,19 @@ namespace AlvoTo
         }
 
         /// <summary>
-        /// Gives the chart's axis a linear scale with a dotted grid on the back wall and the title,
-        /// then applies the axis style when there is one: a custom range is shown exactly, an
-        /// automatic range starts at zero when the style sets its minimum to zero (and
-        /// allowMinToZero), the title and label fonts and the title position are applied, and a Y
-        /// axis gets interlaced beige strips unless its background is blank.
+        /// Gives the chart's axis a linear scale (logarithmic when the style asks for it) with a
+        /// dotted grid on the back wall and the title, then applies the axis style when there is
+        /// one: a custom range is shown exactly, an automatic linear range starts at zero when the
+        /// style sets its minimum to zero (and allowMinToZero), the title and label fonts and the
+        /// title position are applied, and a Y axis gets interlaced beige strips unless its
+        /// background is blank.
         /// </summary>
-        private static NLinearScaleConfigurator ConfigureAxis(NCartesianChart chart, StandardAxis axisId, CSAxis axisStyle, string axisTitle, bool allowMinToZero)
+        private static NNumericScaleConfigurator ConfigureAxis(NCartesianChart chart, StandardAxis axisId, CSAxis axisStyle, string axisTitle, bool allowMinToZero)
         {
             NAxis axis = chart.Axis(axisId);
-            var scale = new NLinearScaleConfigurator { Title = { Text = axisTitle } };
+            bool log = axisStyle != null && axisStyle.Log;
+            NNumericScaleConfigurator scale = log ? (NNumericScaleConfigurator)new NLogarithmicScaleConfigurator() : new NLinearScaleConfigurator();
+            scale.Title.Text = axisTitle;
             axis.ScaleConfigurator = scale;
             scale.MajorGridStyle.SetShowAtWall(ChartWallType.Back, true);
             scale.MajorGridStyle.LineStyle.Pattern = LinePattern.Dot;
@@ -638,7 +641,7 @@ namespace AlvoTo
                 scale.RoundToTickMin = false;
                 scale.RoundToTickMax = false;
             }
-            else if (allowMinToZero && axisStyle.SetMinToZero)
+            else if (allowMinToZero && axisStyle.SetMinToZero && !log)
             {
                 axis.View = new NRangeAxisView(new NRange1DD(0, 1), true, false);
             }

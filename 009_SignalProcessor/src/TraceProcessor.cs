@@ -590,6 +590,12 @@ namespace SignalProcessor
                     return;
                 }
 
+                if (rawFile != null && rawFile.EndsWith(".vcax", StringComparison.OrdinalIgnoreCase))
+                {
+                    _traceData = ReadVcax(archive, rawFile);
+                    return;
+                }
+
                 // in the 5th generation trace, a trace point object takes at least 13 bytes, so the
                 // number of points is at most the file length divided by 13.  The raw file is
                 // processed in blocks of 39MB.
@@ -695,6 +701,41 @@ namespace SignalProcessor
                 throw;
             }
         }
+        /// <summary>
+        /// A .vcax recording (VCA amplifier) is read through DataReader from a temporary copy; it
+        /// holds the signal only, so no fitted baseline is given (NaN).
+        /// </summary>
+        private static TraceBlockData[] ReadVcax(string archive, string rawFile)
+        {
+            var copy = Path.Combine(FileProcessor.GetTempDirectory(), Guid.NewGuid() + ".vcax");
+            try
+            {
+                using (var storage = new SolFS.SolFSStorage { FileName = archive, PageSize = 65536 })
+                {
+                    storage.Open(SolFS.StorageOpenMode.somOpenExisting);
+                    using (var source = new SolFS.SolFSStream(storage, rawFile, false, true))
+                    using (var target = File.Create(copy))
+                    {
+                        source.CopyTo(target);
+                    }
+                }
+                var readings = new List<TraceBlockData>();
+                using (var reader = new IO.DataReader(copy))
+                {
+                    EnigmaDataRecord edr;
+                    while ((edr = reader.NextReading()) != null)
+                    {
+                        readings.Add(new TraceBlockData { Time = (float)edr.EdrTime, Signal = (float)edr.EdrSignal, Fitted = float.NaN });
+                    }
+                }
+                return readings.ToArray();
+            }
+            finally
+            {
+                File.Delete(copy);
+            }
+        }
+
         #region Support Read Functions
 
         /// <summary>

@@ -149,6 +149,9 @@ namespace Nevron.Chart
 
     public class NLinearScaleConfigurator : NNumericScaleConfigurator { }
 
+    /// <summary>A scale in powers of ten; values at or below zero are left off.</summary>
+    public class NLogarithmicScaleConfigurator : NNumericScaleConfigurator { }
+
     public abstract class NAxisView { }
 
     /// <summary>Fixes the begin and/or the end of the axis range to the given range.</summary>
@@ -165,6 +168,7 @@ namespace Nevron.Chart
         /// <summary>The range the axis shows, set when the chart is calculated.</summary>
         public NRange1DD RulerRange { get; internal set; } = new NRange1DD(0, 1);
         internal double Step { get; set; } = 0.2;
+        internal bool Log { get; set; }
     }
 
     public class NAxis : NChartElement

@@ -29,9 +29,10 @@ namespace Nevron.Chart
         private static void CalculateScale(NChart chart, NAxis axis, bool horizontal)
         {
             double min = double.PositiveInfinity, max = double.NegativeInfinity;
+            bool log = axis.Scale.Log = axis.ScaleConfigurator is NLogarithmicScaleConfigurator;
             void Take(double v)
             {
-                if (!IsFinite(v)) return;
+                if (!IsFinite(v) || log && v <= 0) return;
                 min = Math.Min(min, v);
                 max = Math.Max(max, v);
             }
@@ -54,6 +55,20 @@ namespace Nevron.Chart
             }
 
             var config = axis.ScaleConfigurator as NStandardScaleConfigurator;
+            if (log)
+            {
+                // Whole decades around the data, unless a range view fixes an end.
+                min = double.IsInfinity(min) ? 1 : Math.Pow(10, Math.Floor(Math.Log10(min)));
+                max = double.IsInfinity(max) ? 10 : Math.Pow(10, Math.Ceiling(Math.Log10(max)));
+                if (axis.View is NRangeAxisView logView)
+                {
+                    if (logView.FixBegin && logView.Range.Begin > 0) min = logView.Range.Begin;
+                    if (logView.FixEnd && logView.Range.End > 0) max = logView.Range.End;
+                }
+                if (max <= min) max = min * 10;
+                axis.Scale.RulerRange = new NRange1DD(min, max);
+                return;
+            }
             if (config?.UseOrigin == true)
                 Take(0);
             if (double.IsInfinity(min)) { min = 0; max = 1; }
@@ -92,6 +107,12 @@ namespace Nevron.Chart
         private static IEnumerable<double> Ticks(NAxisScale scale)
         {
             var range = scale.RulerRange;
+            if (scale.Log)
+            {
+                for (double v = Math.Pow(10, Math.Ceiling(Math.Log10(range.Begin) - 1e-9)); v <= range.End * (1 + 1e-9); v *= 10)
+                    yield return v;
+                yield break;
+            }
             double step = scale.Step;
             for (double k = Math.Ceiling(range.Begin / step - 1e-9); k * step <= range.End + step * 1e-9; k++)
                 yield return Math.Abs(k) < 1e-9 ? 0 : k * step;
@@ -310,18 +331,28 @@ namespace Nevron.Chart
         private sealed class Mapper
         {
             private readonly RectangleF _plot;
-            private readonly NRange1DD _x, _y;
+            private readonly NAxisScale _x, _y;
 
             public Mapper(NChart chart)
             {
                 _plot = chart.PlotArea;
-                _x = chart.Axis(StandardAxis.PrimaryX).Scale.RulerRange;
-                _y = chart.Axis(StandardAxis.PrimaryY).Scale.RulerRange;
+                _x = chart.Axis(StandardAxis.PrimaryX).Scale;
+                _y = chart.Axis(StandardAxis.PrimaryY).Scale;
             }
 
-            public float X(double v) => Clamp(_plot.Left + (v - _x.Begin) / (_x.End - _x.Begin) * _plot.Width);
-            public float Y(double v) => Clamp(_plot.Bottom - (v - _y.Begin) / (_y.End - _y.Begin) * _plot.Height);
-            public float Base => Y(Math.Max(_y.Begin, Math.Min(_y.End, 0)));
+            public float X(double v) => Clamp(_plot.Left + Fraction(_x, v) * _plot.Width);
+            public float Y(double v) => Clamp(_plot.Bottom - Fraction(_y, v) * _plot.Height);
+            public float Base => _y.Log ? _plot.Bottom : Y(Math.Max(_y.RulerRange.Begin, Math.Min(_y.RulerRange.End, 0)));
+
+            // Where the value lies along the axis range, 0 at its begin and 1 at its end; a value at
+            // or below zero on a logarithmic scale lies below the begin.
+            private static double Fraction(NAxisScale scale, double v)
+            {
+                var r = scale.RulerRange;
+                if (!scale.Log)
+                    return (v - r.Begin) / (r.End - r.Begin);
+                return v <= 0 ? -1 : Math.Log10(v / r.Begin) / Math.Log10(r.End / r.Begin);
+            }
             private static float Clamp(double v) => double.IsNaN(v) ? float.NaN : (float)Math.Max(-1e6, Math.Min(1e6, v));
         }
 
