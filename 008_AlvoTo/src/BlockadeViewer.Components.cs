@@ -1701,6 +1701,15 @@ namespace AlvoTo
             this.chartPointShapeCombo2.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.chartPointShapeCombo2.FormattingEnabled = true;
             this.chartPointShapeCombo2.ItemHeight = 14;
+            this.chartPointShapeCombo2.Items.AddRange(new object[] {
+            "Square",
+            "Triangle",
+            "Inverted triangle",
+            "Diamond",
+            "Cross",
+            "Diagonal cross",
+            "Bar",
+            "Circle"});
             this.chartPointShapeCombo2.Location = new System.Drawing.Point(90, 4);
             this.chartPointShapeCombo2.Name = "chartPointShapeCombo2";
             this.chartPointShapeCombo2.Size = new System.Drawing.Size(150, 20);
@@ -1752,6 +1761,15 @@ namespace AlvoTo
             this.chartMarkerShapeCombo2.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.chartMarkerShapeCombo2.FormattingEnabled = true;
             this.chartMarkerShapeCombo2.ItemHeight = 14;
+            this.chartMarkerShapeCombo2.Items.AddRange(new object[] {
+            "Square",
+            "Triangle",
+            "Inverted triangle",
+            "Diamond",
+            "Cross",
+            "Diagonal cross",
+            "Bar",
+            "Circle"});
             this.chartMarkerShapeCombo2.Location = new System.Drawing.Point(90, 4);
             this.chartMarkerShapeCombo2.Name = "chartMarkerShapeCombo2";
             this.chartMarkerShapeCombo2.Size = new System.Drawing.Size(150, 20);

@@ -147,6 +147,110 @@ namespace Tests.AlvoTo
             }
         }
 
+        [Fact]
+        public void EachChartPrintsThroughItsPrintManager()
+        {
+            using (var host = new ViewerHost())
+            {
+                host.Open(host.ProcessedArchive("run1", "sample1", "cal1"));
+                // Each chart's own Print Preview... (menu), or the chart menu's for the chart chosen.
+                var previews = new (string Show, string Preview)[]
+                {
+                    ("ShowSizeHistogram", "buttonItem36_Click"), ("ShowDurationHistogram", "buttonItem43_Click"),
+                    ("ShowFwhmHistogram", "buttonItem50_Click"), ("ShowDurationvsSizePlot", "buttonItem23_Click"),
+                    ("ShowFWHMvsSizePlot", "buttonItem30_Click"), ("ShowDurationVFwhmPlot", "buttonItem65_Click"),
+                    ("ShowParticleRatePlot", "ButtonItem71Click"), ("ShowMeanSizeRatePlot", "buttonItem78_Click"),
+                    ("ShowMeanDurationRatePlot", "ButtonItem85Click"), ("ShowBlockadeTracePlot", "buttonItem56_Click"),
+                    ("ShowChargeHistogram", "SetCurrentChartToChargeHistogram"), ("ShowChargevSizePlot", "SetCurrentChartToChargevSizePlot"),
+                    ("ShowCumulativeChargePlot", "SetCurrentChartToCumulativeChargePlot"), ("ShowDurationvsSizeDensityPlot", "SetCurrentChartToDurationvSizeDensityPlot"),
+                    ("ShowFullTracePlot", "SetCurrentChartToFullTracePlot"), ("ShowZoomTracePlot", "SetCurrentChartToZoomTracePlot"),
+                    ("ShowRMSTracePlot", "SetCurrentChartToRMSTracePlot")
+                };
+                // No printer here: the preview's pages are printed to a bitmap.
+                var pages = new List<Bitmap>();
+                host.Answer = form => form is PrintPreviewDialog preview && pages.Add(ViewerHost.PrintToBitmap(preview.Document)) is object && false;
+                foreach (var (show, preview) in previews)
+                {
+                    host.Call(show);
+                    if (preview.StartsWith("SetCurrentChart"))
+                    {
+                        host.Call(preview);
+                        host.Handle("buttonItem112_Click");
+                    }
+                    else
+                        host.Handle(preview);
+                }
+                Assert.Equal(previews.Length, pages.Count);
+                // Each page shows its chart: dark axes, labels and data on the white page.
+                Assert.All(pages, page => Assert.InRange(DarkPixels(page), 300, page.Width * page.Height / 8));
+                Assert.Empty(host.Errors);
+
+                // Quick Print and Print go to the printer, which is missing.
+                host.Handle("buttonItem34_Click");
+                host.Handle("buttonItem111_Click");
+                Assert.Equal(2, host.Errors.Count(e => e.EndsWith("No printers are installed.")));
+            }
+        }
+
+        [Fact]
+        public void GraphSettingsStyleTheChartsFontsLegendsRangesColoursAndMarkers()
+        {
+            using (var host = new ViewerHost())
+            {
+                host.Open(host.ProcessedArchive("run1", "sample1", "cal1"));
+                host.Call("ShowDurationvsSizePlot");
+                host.Call("ShowSizeHistogram");
+                host.Call("SetCurrentChartToSizeHistogram");
+
+                // X title font...: 14 points chosen in the font dialog.
+                host.Answer = form => form.Text == "Font" && ChooseFontSize(form, "14") && ViewerHost.Click(form, "OK");
+                host.Handle("buttonX5_Click");
+                Assert.Equal(14, Axis(host, "_sizeHistogram", StandardAxis.PrimaryX).Title.TextStyle.FontStyle.EmSize.Value, 1);
+
+                // A legend on top, then none.
+                host.Get<CheckBox>("legendVisibleCheckBox").Checked = true;
+                host.Get<CheckBox>("legendPositionTopCheckBox").Checked = true;
+                Assert.Equal(DockStyle.Top, host.Get<NChartControl>("_sizeHistogram").Legends[0].Dock);
+                host.Get<CheckBox>("legendVisibleCheckBox").Checked = false;
+                Assert.DoesNotContain(host.Get<NChartControl>("_sizeHistogram").Panels.OfType<NLegend>(), legend => legend.Visible);
+
+                // A fixed X range, shown on Redraw.
+                host.Get<CheckBox>("sizeHistogramAutoRangeCheckBox").Checked = false;
+                host.Get<DoubleInput>("sizeHistogramXaxisMinInput").Value = 1;
+                host.Get<DoubleInput>("sizeHistogramXaxisMaxInput").Value = 2;
+                host.Handle("UpdateGraphics");
+                var range = Chart(host, "_sizeHistogram").Axis(StandardAxis.PrimaryX).Scale.RulerRange;
+                Assert.Equal((1.0, 2.0), (range.Begin, range.End));
+
+                // The data set's colour and its point shape in the scatter plot.
+                host.Get<DevComponents.DotNetBar.ColorPickerButton>("datasetColorButton").SelectedColor = Color.DarkGreen;
+                Assert.Equal(Color.DarkGreen.ToArgb(), Color.FromArgb(255, Chart(host, "_sizeHistogram").Series[0].BorderStyle.Color).ToArgb());
+                host.Get<ComboBox>("chartPointShapeCombo2").SelectedIndex = 2;
+                Assert.Equal(2, host.Record.DataStyle.PointShape);
+                Assert.Equal(host.Record.DataStyle.PointShape, (int)((NPointSeries)Chart(host, "_durationVsizePlot").Series[0]).PointShape);
+                Assert.True(host.Group.ContainsModifiedData);
+                Assert.Empty(host.Errors);
+            }
+        }
+
+        /// <summary>Picks the size in the font dialog's list of sizes.</summary>
+        private static bool ChooseFontSize(Form form, string size)
+        {
+            var sizes = ViewerHost.All(form).OfType<ListBox>().First(list => list.Items.Cast<object>().Any(item => item.ToString() == size));
+            sizes.SelectedIndex = sizes.Items.Cast<object>().Select(item => item.ToString()).ToList().IndexOf(size);
+            return true;
+        }
+
+        private static int DarkPixels(Bitmap page)
+        {
+            int dark = 0;
+            for (int x = 0; x < page.Width; x += 2)
+                for (int y = 0; y < page.Height; y += 2)
+                    if (page.GetPixel(x, y).GetBrightness() < 0.5)
+                        dark++;
+            return dark;
+        }
+
         private static IEnumerable<(double, double)> Pairs(ViewerHost host, string chart)
         {
             var series = Chart(host, chart).Series[0];

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -133,6 +135,22 @@ namespace Tests.AlvoTo
                         form.Close();
                 }));
             }
+        }
+
+        /// <summary>
+        /// Prints a document's first page onto a letter-sized bitmap at 100 dots per inch, as a
+        /// printer would get it.
+        /// </summary>
+        public static Bitmap PrintToBitmap(PrintDocument document)
+        {
+            var page = new Bitmap(850, 1100);
+            using (var graphics = Graphics.FromImage(page))
+            {
+                graphics.Clear(Color.White);
+                var args = new PrintPageEventArgs(graphics, new Rectangle(100, 100, 650, 900), new Rectangle(0, 0, 850, 1100), null);
+                typeof(PrintDocument).GetMethod("OnPrintPage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new object[] { args });
+            }
+            return page;
         }
 
         /// <summary>Answers a message box with OK or Yes.</summary>
