@@ -870,7 +870,7 @@ namespace AlvoTo
                     {
                         var fnode = new Node
                         {
-                            Tag = record,
+                            Tag = fract,
                             CheckBoxStyle = eCheckBoxStyle.RadioButton,
                             Checked = false,
                             Style = _normalStyle,
