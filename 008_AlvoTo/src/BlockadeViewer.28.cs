@@ -121,7 +121,7 @@ namespace AlvoTo
                     if (node.Level == 2 && node.Tag != null && node.Tag is BlockadeViewerRecord)
                     {
                         var onCell = advTree1.GetCellAt(e.X, e.Y);
-                        if (onCell != null && onCell.Tag != null)
+                        if (onCell != null)
                         {
                             if (onCell.Tag is BlockadeViewerRecord)
                             {

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using AlvoTo;
+using DevComponents.AdvTree;
 using DevComponents.DotNetBar.Controls;
 using DevComponents.DotNetBar.SuperGrid;
 using SyvoVik;
@@ -95,6 +96,70 @@ namespace Tests.AlvoTo
             }
         }
 
+        [Fact]
+        public void SamplesAreCalibratedAgainstTheGroupsCalibrationFiles()
+        {
+            using (var host = new ViewerHost())
+            {
+                host.Open(host.ProcessedArchive("run1", "sample1", "cal1"));
+                BlockadeViewerRecord sample = host.Record, calibration = host.Group.Data.Single(r => !r.IsSample);
+                var calibrationMagnitudes = calibration.EventRecord.DeData.Select(b => b.BlockadeMagnitude).OrderBy(m => m).ToList();
+                // Size goes with the cube root of the blocked current: the 200 nm calibration
+                // particles size the sample's.
+                double[] Sizes(double reference) => sample.EventRecord.DeData.Select(b => 200 * Math.Pow(b.BlockadeMagnitude / reference, 1 / 3.0)).ToArray();
+                double[] Calibrated() => sample.EventRecord.DeData.Select(b => b.BlockadeSize).ToArray();
+
+                // Calibration Files > Edit Calibration Group...: a set of the sample and the
+                // calibration file, made by dragging them into a new group.
+                host.Answer = form => form is CalibrationGroupEditor editor && EditCalibrationSet(editor);
+                host.Handle("calibrationGroupEditButton_Click");
+                CalibrationSet set = host.Group.CalibrationSets.Single();
+                Assert.Equal((sample.EventRecord.DeID, calibration.EventRecord.DeID), (set.SampleIds.Single(), set.CalibrationIds.Single()));
+
+                // Calibrate (Mean), (Median) and (Factor).
+                host.Handle("calibrateMeanButton_Click");
+                Assert.True(sample.EventRecord.DeCalibrated);
+                Assert.Equal(Sizes(calibrationMagnitudes.Average()), Calibrated(), new Tolerance(0.01));
+                host.Handle("calibrateMedianButton_Click");
+                Assert.Equal(Sizes(calibrationMagnitudes[2]), Calibrated(), new Tolerance(0.01));
+                host.Handle("buttonItem98_Click");
+                Assert.True(sample.EventRecord.DeCalibrated);
+
+                // The sample's calibrated box in the tree: a click takes the calibration off, the
+                // next opens the calibration dialogue, whose OK calibrates the sample again.
+                Cell calibrated() => host.Nodes().First(n => n.Tag == sample).Cells.Cast<Cell>().First(c => c.TagString == "calibrated");
+                host.ClickCell(calibrated());
+                Assert.False(sample.EventRecord.DeCalibrated);
+                host.Answer = form => form is CalibrateDialogue && ViewerHost.Click(form, "OK");
+                host.ClickCell(calibrated());
+                Assert.Contains("CalibrateDialogue: ", host.Shown.Last());
+                Assert.True(sample.EventRecord.DeCalibrated);
+                Assert.Equal(Sizes(calibrationMagnitudes.Average()), Calibrated(), new Tolerance(1));
+
+                // Plotted (the data set's box in the tree) and calibrated, the sample makes the
+                // stitched size histogram: its share of each size as a concentration.
+                host.ClickCell(host.Nodes().First(n => n.Tag == sample).Cells[0]);
+                Assert.True(sample.EventRecord.DePlot);
+                host.Call("ShowStitchedSizeHistogram");
+                var stitched = ViewerHost.All(host.Viewer).OfType<Nevron.Chart.WinForm.NChartControl>()
+                    .Select(chart => chart.Charts[0].Series[0]).Single(series => series.Name == "Combined Histogram Data");
+                Assert.InRange(stitched.Values.Max(), sample.EventRecord.DeRawConcentration / 5, sample.EventRecord.DeRawConcentration);
+                Assert.Empty(host.Errors);
+            }
+        }
+
+        /// <summary>Adds a calibration set and drops every data set of the group into it.</summary>
+        private static bool EditCalibrationSet(CalibrationGroupEditor editor)
+        {
+            ViewerHost.CallOn(editor, "addGroupButton_Click", editor, EventArgs.Empty);
+            var tree = (DevComponents.AdvTree.AdvTree)editor.GetType().GetField("mainTree", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(editor);
+            var dataSets = (DevComponents.AdvTree.AdvTree)editor.GetType().GetField("samplesTree", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(editor);
+            foreach (var node in dataSets.Nodes.Cast<Node>().SelectMany(branch => branch.Nodes.Cast<Node>()).ToList())
+                ViewerHost.CallOn(editor, "mainTree_AfterNodeDrop", tree, new DevComponents.AdvTree.TreeDragDropEventArgs(node, node.Parent, tree.Nodes[0], -1));
+            ViewerHost.CallOn(editor, "okButton_Click", editor, EventArgs.Empty);
+            return true;
+        }
+
         /// <summary>Enters a lower duration limit in the filter form and adds it.</summary>
         private static bool AddLongerThan(BlockadeFilterForm form, string duration)
         {
@@ -107,6 +172,14 @@ namespace Tests.AlvoTo
         private static IEnumerable<Blockade> Included(ViewerHost host)
         {
             return host.Record.EventRecord.DeData.Where(b => b.BlockadeIncludeInAnalysis);
+        }
+
+        private sealed class Tolerance : IEqualityComparer<double>
+        {
+            private readonly double _within;
+            public Tolerance(double within) { _within = within; }
+            public bool Equals(double x, double y) => Math.Abs(x - y) <= _within;
+            public int GetHashCode(double value) => 0;
         }
     }
 }

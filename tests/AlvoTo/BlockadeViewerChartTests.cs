@@ -168,7 +168,12 @@ namespace Tests.AlvoTo
                 };
                 // No printer here: the preview's pages are printed to a bitmap.
                 var pages = new List<Bitmap>();
-                host.Answer = form => form is PrintPreviewDialog preview && pages.Add(ViewerHost.PrintToBitmap(preview.Document)) is object && false;
+                host.Answer = form =>
+                {
+                    if (form is PrintPreviewDialog preview)
+                        pages.Add(ViewerHost.PrintToBitmap(preview.Document));
+                    return false;
+                };
                 foreach (var (show, preview) in previews)
                 {
                     host.Call(show);

@@ -251,6 +251,15 @@ namespace Tests.AlvoTo
             Application.DoEvents();
         }
 
+        /// <summary>Clicks a cell of the data tree where it is shown, as the mouse does.</summary>
+        public void ClickCell(Cell cell)
+        {
+            var tree = Get<AdvTree>("advTree1");
+            var point = Enumerable.Range(0, tree.ClientSize.Height / 2).SelectMany(y => Enumerable.Range(0, tree.ClientSize.Width / 2).Select(x => new System.Drawing.Point(2 * x, 2 * y)))
+                .First(p => tree.GetCellAt(p.X, p.Y) == cell);
+            Call("DataTreeMouseClick", tree, new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
+        }
+
         /// <summary>The number of points of each series of the viewer's chart.</summary>
         public int[] Points(string chart)
         {
