@@ -148,6 +148,66 @@ namespace Tests.AlvoTo
             }
         }
 
+        [Fact]
+        public void ConcentrationAndCalibrationFractionsCountTheBlockadesInTheirLimits()
+        {
+            using (var host = new ViewerHost())
+            {
+                host.Open(host.ProcessedArchive("run1", "sample1", "cal1"));
+                BlockadeViewerRecord sample = host.Record;
+                host.Answer = form => form is CalibrationGroupEditor editor && EditCalibrationSet(editor);
+                host.Handle("calibrationGroupEditButton_Click");
+                host.Handle("calibrateMeanButton_Click");
+                int Within(double low, double high, Func<Blockade, double> value) => sample.EventRecord.DeData.Count(b => value(b) > low && value(b) < high);
+
+                // Data Set > Concentration Fraction...: the sample's particles of 182 to 190 nm.
+                host.Answer = form => SetLimits(form, 182, 190);
+                host.Handle("buttonItem96_Click");
+                BlockadeFraction concentration = sample.Fractions.Single();
+                Assert.Equal(BlockadeFractionType.ConcentrationSizeFraction, concentration.FractionType);
+                Assert.Equal(Within(182, 190, b => b.BlockadeSize), concentration.Stats.BsBlockadeCount);
+
+                // Fraction > Edit Fraction... (the fraction's menu in the tree) narrows it.
+                host.ClickCell(host.Nodes().First(n => n.Tag == concentration).Cells[0], MouseButtons.Right);
+                host.Answer = form => SetLimits(form, 183, 190);
+                host.Handle("editFractionButton_Click");
+                concentration = sample.Fractions.Single();
+                Assert.Equal("Concentration Fraction[183,190]", concentration.Label);
+                Assert.Equal(Within(183, 190, b => b.BlockadeSize), concentration.Stats.BsBlockadeCount);
+
+                // Data Set > Calibration Fraction...: calibration particles spiked into the sample,
+                // known by their blocked current, size and concentration.
+                host.Answer = form => SetLimits(form, 1.5, 1.56);
+                host.Handle("buttonItem97_Click_2");
+                BlockadeFraction spike = sample.Fractions.Single(f => f.FractionType == BlockadeFractionType.CalibrationSpike);
+                Assert.Equal((1.5, 1.56), (spike.FractionFilter.BfMagnitude.LtGreaterThan, spike.FractionFilter.BfMagnitude.LtLessThan));
+                Assert.Equal((200.0, 1e9), (spike.CalibrationMode, spike.CalibrationConcentration));
+
+                // Fraction > Delete Fraction.
+                host.ClickCell(host.Nodes().First(n => n.Tag == spike).Cells[0], MouseButtons.Right);
+                host.Answer = ViewerHost.Confirm;
+                host.Handle("deleteFractionButton_Click");
+                Assert.Equal(new[] { concentration }, sample.Fractions);
+                Assert.True(host.Group.ContainsModifiedData);
+                Assert.Empty(host.Errors);
+            }
+        }
+
+        /// <summary>Enters the lower and upper limits in a fraction dialog and presses OK.</summary>
+        private static bool SetLimits(Form form, double lower, double upper)
+        {
+            Get<DevComponents.Editors.DoubleInput>(form, "lowerLimitInput").Value = lower;
+            Get<DevComponents.Editors.DoubleInput>(form, "upperLimitInput").Value = upper;
+            if (form is SizeFractionDialog)
+            {
+                // The calibration particles: 200 nm at 1e9 per mL.
+                Get<DevComponents.Editors.DoubleInput>(form, "sizeInput").Value = 200;
+                Get<DevComponents.Editors.DoubleInput>(form, "concentrationInput").Value = 1e9;
+            }
+            Click(form, "okButton");
+            return true;
+        }
+
         /// <summary>Adds a calibration set and drops every data set of the group into it.</summary>
         private static bool EditCalibrationSet(CalibrationGroupEditor editor)
         {

@@ -252,12 +252,15 @@ namespace Tests.AlvoTo
         }
 
         /// <summary>Clicks a cell of the data tree where it is shown, as the mouse does.</summary>
-        public void ClickCell(Cell cell)
+        public void ClickCell(Cell cell, MouseButtons button = MouseButtons.Left)
         {
             var tree = Get<AdvTree>("advTree1");
+            // The branches above it are opened first, as the user opens them to reach it.
+            for (var parent = Nodes().First(n => n.Cells.Contains(cell)).Parent; parent != null; parent = parent.Parent)
+                parent.Expanded = true;
             var point = Enumerable.Range(0, tree.ClientSize.Height / 2).SelectMany(y => Enumerable.Range(0, tree.ClientSize.Width / 2).Select(x => new System.Drawing.Point(2 * x, 2 * y)))
                 .First(p => tree.GetCellAt(p.X, p.Y) == cell);
-            Call("DataTreeMouseClick", tree, new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
+            Call("DataTreeMouseClick", tree, new MouseEventArgs(button, 1, point.X, point.Y, 0));
         }
 
         /// <summary>The number of points of each series of the viewer's chart.</summary>
