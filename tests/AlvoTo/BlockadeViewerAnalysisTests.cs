@@ -193,6 +193,37 @@ namespace Tests.AlvoTo
             }
         }
 
+        [Fact]
+        public void ChargeCalibrationGivesTheSampleParticlesTheirZetaPotential()
+        {
+            using (var host = new ViewerHost())
+            {
+                // Particles cross at rate = 0.02·pressure + 0.1·(zeta + 11) per ms (at 100 mV, in
+                // a -11 mV pore): calibration particles of -25 mV at two pressures, the sample's of
+                // -30 mV.
+                double Rate(double pressure, double zeta) => 0.02 * pressure + 0.1 * (zeta + 11);
+                int[] centres = { 20000, 35000, 50000, 65000, 80000 };
+                string archive = System.IO.Path.Combine(host.Folder, "charge" + global::SignalProcessor.FileProcessor.ArchiveExtension);
+                host.Recording(archive, "cal1", Tests.SignalProcessor.SyntheticTrace.WithTransits(100000, 100, 10, Rate(100, -25), centres), 100);
+                host.Recording(archive, "cal2", Tests.SignalProcessor.SyntheticTrace.WithTransits(100000, 100, 10, Rate(150, -25), centres), 150);
+                host.Recording(archive, "sample1", Tests.SignalProcessor.SyntheticTrace.WithTransits(100000, 100, 10, Rate(125, -30), centres), 125);
+                host.Open(host.Process(archive));
+                BlockadeViewerRecord sample = host.Record;
+
+                // Calibration Files > Charge Calibration.
+                host.Handle("calibrateGroupForChargeButton_Click");
+                Assert.All(sample.EventRecord.DeData, blockade => Assert.Equal(-30, blockade.BlockadeZetaPotential, 0));
+
+                // The charge histogram counts them, the charge plots show each.
+                host.Handle("frequencyModeCheckBox_Click");
+                host.Call("ShowChargeHistogram");
+                host.Call("ShowChargevSizePlot");
+                Assert.Equal(5, host.Get<Nevron.Chart.WinForm.NChartControl>("_chargeHistogram").Charts[0].Series[0].Values.Sum() / 2);
+                Assert.Equal(sample.EventRecord.DeData.Select(b => b.BlockadeZetaPotential), host.Get<Nevron.Chart.WinForm.NChartControl>("_chargevSizePlot").Charts[0].Series[0].Values);
+                Assert.Empty(host.Errors);
+            }
+        }
+
         /// <summary>Enters the lower and upper limits in a fraction dialog and presses OK.</summary>
         private static bool SetLimits(Form form, double lower, double upper)
         {

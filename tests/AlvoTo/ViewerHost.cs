@@ -281,7 +281,15 @@ namespace Tests.AlvoTo
         /// </summary>
         public string ProcessedArchive(string name, params string[] samples)
         {
-            string archive = RawArchive(name, samples);
+            string archive = Path.Combine(Folder, name + FileProcessor.ArchiveExtension);
+            foreach (var sample in samples)
+                Recording(archive, sample, SyntheticTrace.WithDips(100000, 100, sample.StartsWith("cal") ? 2 : 1.5, 10, DipCentres));
+            return Process(archive);
+        }
+
+        /// <summary>Processes the archive's recordings with the viewer's analysis settings.</summary>
+        public string Process(string archive)
+        {
             var processor = new FileProcessor(false, false);
             processor.ProcessDataFile(archive, null, Viewer.AnalysisSettingsForm.AnalysisModel, false, false, true);
             if (!processor.LastRunSucessful)
@@ -289,33 +297,36 @@ namespace Tests.AlvoTo
             return archive;
         }
 
-        public string RawArchive(string name, params string[] samples)
+        /// <summary>
+        /// Records a trace (at 50 kHz, 100 mV, at the pressure given) into the archive with its
+        /// details, in PBS of -11 mV nanopore zeta; names starting with "cal" are calibration files
+        /// of 200 nm particles of -25 mV.
+        /// </summary>
+        public SaveRecord Recording(string archive, string sample, float[] trace, int pressure = 0)
         {
-            string archive = Path.Combine(Folder, name + FileProcessor.ArchiveExtension);
-            foreach (var sample in samples)
+            // Recordings are stored under their sample's GUID, as the main window names them.
+            var guid = Guid.NewGuid();
+            var record = new SaveRecord
             {
-                // Recordings are stored under their sample's GUID, as the main window names them.
-                var guid = Guid.NewGuid();
-                var record = new SaveRecord
-                {
-                    SrSampleID = sample,
-                    SrGuid = guid,
-                    SrType = sample.StartsWith("cal") ? SaveRecordType.Calibration : SaveRecordType.Sample,
-                    SrSize = sample.StartsWith("cal") ? 200 : double.NaN,
-                    SrAperture = "NP200",
-                    SrElectrolyteID = "PBS",
-                    SrPressure = 0.5,
-                    SrDilution = 1,
-                    SrRawConcentration = 1e9,
-                    DeviceType = DeviceType.NPS,
-                    RawFile = Path.Combine(Folder, guid + ".vcax")
-                };
-                var settings = new ExoidSettings { VcaSettings = new VcaSettings(50, 100, 0, 0, 100) };
-                var writer = new DataWriter(archive, record, settings, null);
-                writer.Write(SyntheticTrace.WithDips(100000, 100, sample.StartsWith("cal") ? 2 : 1.5, 10, DipCentres));
-                writer.Close(false);
-            }
-            return archive;
+                SrSampleID = sample,
+                SrGuid = guid,
+                SrType = sample.StartsWith("cal") ? SaveRecordType.Calibration : SaveRecordType.Sample,
+                SrSize = sample.StartsWith("cal") ? 200 : double.NaN,
+                SrAperture = "NP200",
+                SrElectrolyteID = "PBS",
+                SrPressure = 0.5,
+                SrDilution = 1,
+                SrRawConcentration = 1e9,
+                SrMembraneCharge = -11,
+                SrParticleCharge = sample.StartsWith("cal") ? -25 : double.NaN,
+                DeviceType = DeviceType.NPS,
+                RawFile = Path.Combine(Folder, guid + ".vcax")
+            };
+            var settings = new ExoidSettings { VcaSettings = new VcaSettings(50, 100, 0, 0, 100), ApsSettings = new global::SolvaNex.APS.ApsSettings { AppliedPressure = pressure } };
+            var writer = new DataWriter(archive, record, settings, null);
+            writer.Write(trace);
+            writer.Close(false);
+            return record;
         }
 
         /// <summary>
@@ -332,7 +343,7 @@ namespace Tests.AlvoTo
             group.FileName = group.OldGroup = Path.ChangeExtension(archive, ".idf2");
             foreach (var record in group.Data)
                 record.ArchiveFile = record.OldArchiveFile = group.FileName;
-                        return Viewer.SafeAdd(group);
+            return Viewer.SafeAdd(group);
         }
 
         /// <summary>The archive entry of a data set's recording, or of its details with ending "_details.xml".</summary>

@@ -21,5 +21,19 @@ namespace Tests.SignalProcessor
             }
             return trace;
         }
+
+        /// <summary>
+        /// Particles crossing the pore at the given rate (per ms, at 50 kHz): each dip is as deep as
+        /// given and as wide at level f of its depth as a transit takes, (f^(-3/4) - 1) / rate ms.
+        /// </summary>
+        public static float[] WithTransits(int samples, double baseline, double depth, double rate, params int[] centres)
+        {
+            float[] trace = WithDips(samples, baseline, 0, 1);
+            for (int i = 0; i < samples; i++)
+            {
+                trace[i] -= (float)centres.Sum(centre => depth * Math.Pow(1 + 2 * rate * Math.Abs(i - centre) / 50.0, -4 / 3.0));
+            }
+            return trace;
+        }
     }
 }
