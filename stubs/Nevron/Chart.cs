@@ -556,11 +556,10 @@ namespace Nevron.Chart
                 ((NImageFormat)format).Save(bitmap, fileName);
         }
 
-        public void CopyToClipboard(NSize size, NResolution resolution, INImageFormat format)
-        {
-            using (var bitmap = _control.Document.Render(size, resolution, false))
-                Clipboard.SetImage(bitmap);
-        }
+        // The clipboard keeps the image it is given (Mono reads it only when asked), so it is not
+        // disposed here.
+        public void CopyToClipboard(NSize size, NResolution resolution, INImageFormat format) =>
+            Clipboard.SetImage(_control.Document.Render(size, resolution, false));
     }
 
     /// <summary>Page settings kept without a printer; they are handed to the printer's settings when printing.</summary>

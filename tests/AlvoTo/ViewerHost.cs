@@ -62,6 +62,8 @@ namespace Tests.AlvoTo
         public ViewerHost(bool part11 = false)
         {
             Directory.CreateDirectory(Folder);
+            // Mono's file dialogs open on the desktop and refuse a name typed while it is missing.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             if (_reportsCopied)
             {
                 Directory.CreateDirectory(Reports);
@@ -119,13 +121,13 @@ namespace Tests.AlvoTo
 
         private void AnswerModalWindows()
         {
-            // A window shown again (the viewer keeps some) is answered again.
-            _answered.RemoveWhere(form => !form.Visible);
             foreach (var form in Application.OpenForms.Cast<Form>().Except(_answered).ToList())
             {
                 if (!form.Visible || !form.Modal || form is global::SyvoVik.aData.Dialogs.ProgressWindow)
                     continue;
                 _answered.Add(form);
+                // A window shown again (the viewer keeps some, file dialogs among them) is answered again.
+                form.VisibleChanged += (sender, e) => _answered.Remove(form);
                 Shown.Add(form.GetType().Name + ": " + form.Text + string.Concat(All(form).Where(c => c.Text.Contains("will go on")).Select(c => " - " + c.Text)));
                 // Answered from the window's own message loop, so a window the answer opens is
                 // answered in turn.
