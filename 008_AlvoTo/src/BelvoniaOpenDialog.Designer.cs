@@ -151,7 +151,7 @@ namespace AlvoTo
             this.filterLabel.Name = "filterLabel";
             this.filterLabel.Size = new System.Drawing.Size(374, 23);
             this.filterLabel.TabIndex = 8;
-            this.filterLabel.Text = "Datasets (*.idf2, *.idax, *.ibfx, *.ibfx2, *.igfx, *.igfx2)";
+            this.filterLabel.Text = "Datasets (*.idfs, *.idf2, *.idax, *.ibfx, *.ibfx2, *.igfx, *.igfx2)";
             // 
             // cancelButton
             // 

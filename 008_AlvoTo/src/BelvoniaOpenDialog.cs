@@ -37,7 +37,7 @@ namespace AlvoTo
         /// The processed datasets MainForm.LoadFile opens: archives, group files and the older
         /// blockade files it converts.
         /// </summary>
-        private static readonly string[] NPSExtensions = { ".idf2", ".idax", ".ibfx", ".ibfx2", ".igfx", ".igfx2" };
+        private static readonly string[] NPSExtensions = { ".idfs", ".idf2", ".idax", ".ibfx", ".ibfx2", ".igfx", ".igfx2" };
 
         private static readonly Image[,] FolderImages =
         {

@@ -657,7 +657,7 @@ namespace AlvoTo
                 }
                 else
                 {
-                    _blockadeViewer.CloseChargeHistogram();
+                    _blockadeViewer.CloseCumulativeChargePlot();
                 }
             }
             catch (Exception ex)
@@ -802,7 +802,7 @@ namespace AlvoTo
                 // means a file was passed. It is opened only when no startup check failed.
                 if (!(_mssg.Failed) && args != null && args.Count() > 1)
                 {
-                    LoadExternalFile(args);
+                    LoadExternalFile(args.Skip(1).ToArray());
                     GoToAnalysisTab();
                     if (AlvoTo.Properties.Settings.Default.CollectImprovementData)
                     { UsageCounter.ReportUsage(Features.FileLoad.ToString()); }

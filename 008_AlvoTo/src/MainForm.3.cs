@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data.SqlServerCe;
 
 using System.Drawing;
+using Point = System.Drawing.Point;
 
 using System.IO;
 using System.Linq;
@@ -42,7 +43,7 @@ namespace AlvoTo
         #region private variables
         private string _directory;
         private BelvoniaOpenDialog _openDialog;
-        internal ReleaseStatus _status = ReleaseStatus.Preview;
+        internal ReleaseStatus _status = ReleaseStatus.Beta;
         private WebClient wc;
         private string _updates;
         private readonly Logger _logger;
@@ -59,7 +60,6 @@ namespace AlvoTo
         private DevComponents.DotNetBar.ButtonX buttonX3;
         private NotifyIcon notifyIcon1;
         #endregion
-        public sealed override String Text { get; set; }
 
         private void ButtonItem38Click(Object sender, EventArgs e)
         {
@@ -642,7 +642,7 @@ namespace AlvoTo
             ribbonControl1.SelectedRibbonTabItem = analyseRibbonTab;
         }
 
-        private void HandleError(String mssg, Exception e, Boolean terminate, Boolean showDialog)
+        private void HandleError(String mssg, Exception e, Boolean terminate = false, Boolean showDialog = true)
         {
             var strBuildMssg = String.Format("System error = {0}", mssg);
             try

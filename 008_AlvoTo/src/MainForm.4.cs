@@ -267,7 +267,7 @@ namespace AlvoTo
         /// bad path, an unlisted extension, a null load result or an exception all return true. The
         /// callback may be null.
         /// </summary>
-        bool LoadFile(string fileName, SyvoVik.aData.Dialogs.IProgressCallback callback)
+        bool LoadFile(string fileName, SyvoVik.aData.Dialogs.IProgressCallback callback = null)
         {
           
             // Begin runs before the early returns, so progress is started even when nothing is
@@ -293,8 +293,10 @@ namespace AlvoTo
             // stepping progress to 50.
             switch (fileExtension)
             {
-                // Only .idf2 is opened directly. Every other format is first converted into a
-                // temporary IDFS archive and then opened through LoadIdfs.
+                // Only the archives (.idfs, the older name .idf2) are opened directly. The other
+                // datasets are first converted into a temporary IDFS archive and then opened
+                // through LoadIdfs; a CSV trace becomes a raw record.
+                case ".idfs":
                 case ".idf2":
                     if (callback != null) callback.SetTitle("Loading Dataset");
                     if (callback != null) callback.SetMarquee(true);
@@ -342,6 +344,10 @@ namespace AlvoTo
                     if (callback != null) callback.SetMarquee(true);
                     if (callback != null) callback.SetText("Converting Dataset: " + Path.GetFileNameWithoutExtension(fileName));
                     result = LoadIrbd(fileName);
+                    break;
+
+                case ".csv":
+                    result = LoadCSV(fileName);
                     break;
             }
 

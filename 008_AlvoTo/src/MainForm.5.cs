@@ -168,7 +168,7 @@ namespace AlvoTo
                                             // does not block loading, because the catch below only
                                             // shows the stack trace. Only a readable record with
                                             // another device type stops the load.
-                                            if(record.DeviceType != SyvoVik.DeviceType.Pulsoid)
+                                            if(record.DeviceType != SyvoVik.DeviceType.NPS)
                                                 {
                                                     var message = string.Format("File {0} is not a file from an NPS unit " +
                                                                             "\nand will not be loaded.", fileName);
@@ -315,7 +315,7 @@ namespace AlvoTo
                                     storage.FindClose(ref search);
                                     // The device check comes after FindClose, so a rejected record
                                     // still releases the search.
-                                    if(record.DeviceType != SyvoVik.DeviceType.Pulsoid)
+                                    if(record.DeviceType != SyvoVik.DeviceType.NPS)
                                         {
                                         var message = string.Format("File {0} is not a file from an NPS unit " +
                                                                         "\nand will not be loaded.", fileName);

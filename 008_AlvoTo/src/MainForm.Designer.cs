@@ -300,7 +300,7 @@ namespace AlvoTo
             }
 
             traceButton.Enabled = histogramButton.Enabled = dynamicsButton.Enabled = scatterChartButton.Enabled = reportPreviewButton.Enabled = flag;
-            if (_status == ReleaseStatus.FullRelease)
+            if (_status == ReleaseStatus.Release)
             {
                 chargeButton.Enabled = flag;
             }

@@ -256,26 +256,37 @@ namespace DevComponents.DotNetBar
         }
     }
 
-    // A group of items on a ribbon tab, with its caption below.
+    // A group of items on a ribbon tab, with its caption below and, when visible, the dialog
+    // launcher button at the caption's right.
     public class RibbonBar : Control
     {
         protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
 
         private readonly Label _caption;
+        private readonly Button _launcher;
 
         public RibbonBar()
         {
             Items = new SubItemsCollection(this);
             var strip = new ItemStrip(Items) { Dock = DockStyle.Fill };
-            _caption = new Label { Dock = DockStyle.Bottom, Height = 16, TextAlign = ContentAlignment.MiddleCenter };
+            _caption = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter };
+            _launcher = new Button { Dock = DockStyle.Right, Width = 18, Text = "\u2198", FlatStyle = FlatStyle.Flat, Visible = false };
+            _launcher.FlatAppearance.BorderSize = 0;
+            _launcher.Click += (s, e) => LaunchDialog?.Invoke(this, EventArgs.Empty);
+            var bottom = new Panel { Dock = DockStyle.Bottom, Height = 16 };
+            bottom.Controls.Add(_caption);
+            bottom.Controls.Add(_launcher);
             Controls.Add(strip);
-            Controls.Add(_caption);
+            Controls.Add(bottom);
         }
 
         protected override Size DefaultSize => new Size(120, 90);
 
         public SubItemsCollection Items { get; }
-        public bool DialogLauncherVisible { get; set; }
+        private bool _launcherVisible;
+        public bool DialogLauncherVisible { get { return _launcherVisible; } set { _launcherVisible = value; _launcher.Visible = value; } }
+
+        public event EventHandler LaunchDialog;
 
         public override string Text { get { return base.Text; } set { base.Text = value; _caption.Text = value; } }
     }
@@ -293,7 +304,8 @@ namespace DevComponents.DotNetBar
 
     public class QatCustomizeDialogEventArgs : EventArgs { }
 
-    // A ribbon: a row of tabs above the panel of the selected tab.
+    // A ribbon: a row of tabs (with its other items, such as the start button) above the panel of
+    // the selected tab.
     public class RibbonControl : Control
     {
         protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
@@ -339,11 +351,12 @@ namespace DevComponents.DotNetBar
         private void ShowTabs()
         {
             _tabStrip.Items.Clear();
-            foreach (var tab in Items.OfType<RibbonTabItem>())
+            foreach (var item in Items)
             {
-                var view = (ToolStripButton)tab.GetView();
-                if (view.Tag == null) { view.Tag = tab; view.Click += (s, e) => SelectedRibbonTabItem = tab; }
+                var view = item.GetView();
                 _tabStrip.Items.Add(view);
+                if (!(item is RibbonTabItem tab)) continue;
+                if (view.Tag == null) { view.Tag = tab; view.Click += (s, e) => SelectedRibbonTabItem = tab; }
                 if (tab.Panel != null && tab.Panel.Parent != this) { tab.Panel.Dock = DockStyle.Fill; Controls.Add(tab.Panel); tab.Panel.BringToFront(); }
             }
             SelectedRibbonTabItem = _selected ?? Items.OfType<RibbonTabItem>().FirstOrDefault();

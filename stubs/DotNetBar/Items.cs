@@ -124,6 +124,8 @@ namespace DevComponents.DotNetBar
 
         public Image Image { get { return _image; } set { _image = value; UpdateView(); } }
         public eButtonStyle ButtonStyle { get; set; }
+        // A click turns Checked over before the Click handlers run.
+        public bool AutoCheckOnClick { get; set; }
         public Size FixedSize { get; set; }
 
         public bool Checked
@@ -134,6 +136,12 @@ namespace DevComponents.DotNetBar
 
         public event EventHandler CheckedChanged;
         public event EventHandler<PopupOpenEventArgs> PopupOpen;
+
+        protected override void OnClick(EventArgs e)
+        {
+            if (AutoCheckOnClick) Checked = !Checked;
+            base.OnClick(e);
+        }
 
         // Shows the sub-items as a context menu at the given screen point.
         public void Popup(int x, int y)
