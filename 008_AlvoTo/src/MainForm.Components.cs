@@ -200,7 +200,7 @@ namespace AlvoTo
             this.dataLocationButton});
             this.ribbonBar1.Location = new System.Drawing.Point(3, 0);
             this.ribbonBar1.Name = "ribbonBar1";
-            this.ribbonBar1.Size = new System.Drawing.Size(250, 108);
+            this.ribbonBar1.Size = new System.Drawing.Size(260, 108);
             this.ribbonBar1.TabIndex = 0;
             this.ribbonBar1.Text = "Data";
             this.ribbonBar1.LaunchDialog += new System.EventHandler(this.RibbonBar1LaunchDialog);
@@ -215,14 +215,14 @@ namespace AlvoTo
             // openRawFilesButton
             // 
             this.openRawFilesButton.Name = "openRawFilesButton";
-            this.openRawFilesButton.Text = "Open Raw Data";
+            this.openRawFilesButton.Text = "Open Raw";
             this.openRawFilesButton.Tooltip = "Open raw recordings, or a folder of them, to process";
             this.openRawFilesButton.Click += new System.EventHandler(this.OpenRawFilesButtonClick);
             // 
             // dataLocationButton
             // 
             this.dataLocationButton.Name = "dataLocationButton";
-            this.dataLocationButton.Text = "Data Location";
+            this.dataLocationButton.Text = "Location";
             this.dataLocationButton.Click += new System.EventHandler(this.DataLocationButton_Click);
             // 
             // ribbonBar11
@@ -231,9 +231,9 @@ namespace AlvoTo
             this.ribbonBar11.Dock = System.Windows.Forms.DockStyle.Left;
             this.ribbonBar11.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.buttonItem38});
-            this.ribbonBar11.Location = new System.Drawing.Point(253, 0);
+            this.ribbonBar11.Location = new System.Drawing.Point(263, 0);
             this.ribbonBar11.Name = "ribbonBar11";
-            this.ribbonBar11.Size = new System.Drawing.Size(130, 108);
+            this.ribbonBar11.Size = new System.Drawing.Size(120, 108);
             this.ribbonBar11.TabIndex = 1;
             this.ribbonBar11.Text = "Analysis";
             this.ribbonBar11.LaunchDialog += new System.EventHandler(this.RibbonBar11LaunchDialog);
@@ -241,7 +241,7 @@ namespace AlvoTo
             // buttonItem38
             // 
             this.buttonItem38.Name = "buttonItem38";
-            this.buttonItem38.Text = "Analyse Raw Data";
+            this.buttonItem38.Text = "Analyse Raw";
             this.buttonItem38.Click += new System.EventHandler(this.ButtonItem38Click);
             // 
             // ribbonBar7
@@ -257,7 +257,7 @@ namespace AlvoTo
             this.graphSettingsButton});
             this.ribbonBar7.Location = new System.Drawing.Point(383, 0);
             this.ribbonBar7.Name = "ribbonBar7";
-            this.ribbonBar7.Size = new System.Drawing.Size(440, 108);
+            this.ribbonBar7.Size = new System.Drawing.Size(470, 108);
             this.ribbonBar7.TabIndex = 2;
             this.ribbonBar7.Text = "Charts";
             // 
@@ -303,7 +303,7 @@ namespace AlvoTo
             this.baselinevSizeCheckbox,
             this.fwhmvSizeCheckbox,
             this.fwhmvBaselineCheckbox});
-            this.scatterChartButton.Text = "Scatter Plots";
+            this.scatterChartButton.Text = "Scatter";
             this.scatterChartButton.Tooltip = "Shows or hides all scatter plots; the list shows or hides each";
             this.scatterChartButton.Click += new System.EventHandler(this.scatterChartButton_Click);
             // 
@@ -427,7 +427,7 @@ namespace AlvoTo
             this.graphSettingsButton.BeginGroup = true;
             this.graphSettingsButton.Enabled = false;
             this.graphSettingsButton.Name = "graphSettingsButton";
-            this.graphSettingsButton.Text = "Chart Settings";
+            this.graphSettingsButton.Text = "Settings";
             this.graphSettingsButton.Click += new System.EventHandler(this.graphSettingsButton_Click);
             // 
             // ribbonBar6
@@ -438,9 +438,9 @@ namespace AlvoTo
             this.ribbonBar6.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.buttonItem25,
             this.buttonItem26});
-            this.ribbonBar6.Location = new System.Drawing.Point(823, 0);
+            this.ribbonBar6.Location = new System.Drawing.Point(853, 0);
             this.ribbonBar6.Name = "ribbonBar6";
-            this.ribbonBar6.Size = new System.Drawing.Size(130, 108);
+            this.ribbonBar6.Size = new System.Drawing.Size(110, 108);
             this.ribbonBar6.TabIndex = 3;
             this.ribbonBar6.Text = "Filters";
             this.ribbonBar6.LaunchDialog += new System.EventHandler(this.RibbonBar6LaunchDialog);
@@ -468,7 +468,7 @@ namespace AlvoTo
             this.ribbonBar2.Dock = System.Windows.Forms.DockStyle.Left;
             this.ribbonBar2.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.reportPreviewButton});
-            this.ribbonBar2.Location = new System.Drawing.Point(953, 0);
+            this.ribbonBar2.Location = new System.Drawing.Point(963, 0);
             this.ribbonBar2.Name = "ribbonBar2";
             this.ribbonBar2.Size = new System.Drawing.Size(90, 108);
             this.ribbonBar2.TabIndex = 4;
@@ -538,9 +538,9 @@ namespace AlvoTo
             this.ribbonBar3.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.buttonItem1,
             this.buttonItem24});
-            this.ribbonBar3.Location = new System.Drawing.Point(1043, 0);
+            this.ribbonBar3.Location = new System.Drawing.Point(1053, 0);
             this.ribbonBar3.Name = "ribbonBar3";
-            this.ribbonBar3.Size = new System.Drawing.Size(130, 108);
+            this.ribbonBar3.Size = new System.Drawing.Size(125, 108);
             this.ribbonBar3.TabIndex = 5;
             this.ribbonBar3.Text = "Options";
             this.ribbonBar3.LaunchDialog += new System.EventHandler(this.RibbonBar3LaunchDialog1);
