@@ -169,9 +169,9 @@ namespace AlvoTo
                 localPath = Path.Combine(localPath, @"analysedata_2.htm");
 
 
-            // Only the directory part is lower-cased. Windows paths are case-insensitive, so the
-            // file still resolves.
-            var fullPath = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath).ToLowerInvariant(), localPath);
+            // The directory is kept as it is: lower-cased, it names no folder where paths are
+            // case-sensitive.
+            var fullPath = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), localPath);
 
             return fullPath;
         }

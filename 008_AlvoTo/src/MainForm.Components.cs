@@ -171,7 +171,7 @@ namespace AlvoTo
             this.userStatusButton});
             this.ribbonControl1.Location = new System.Drawing.Point(0, 0);
             this.ribbonControl1.Name = "ribbonControl1";
-            this.ribbonControl1.Size = new System.Drawing.Size(1184, 136);
+            this.ribbonControl1.Size = new System.Drawing.Size(1240, 136);
             this.ribbonControl1.TabIndex = 0;
             this.ribbonControl1.BeforeQatCustomizeDialog += new System.EventHandler<DevComponents.DotNetBar.QatCustomizeDialogEventArgs>(this.ribbonControl1_BeforeQatCustomizeDialog);
             // 
@@ -187,7 +187,7 @@ namespace AlvoTo
             this.ribbonPanel1.Location = new System.Drawing.Point(0, 25);
             this.ribbonPanel1.Name = "ribbonPanel1";
             this.ribbonPanel1.Padding = new System.Windows.Forms.Padding(3, 0, 3, 3);
-            this.ribbonPanel1.Size = new System.Drawing.Size(1184, 111);
+            this.ribbonPanel1.Size = new System.Drawing.Size(1240, 111);
             this.ribbonPanel1.TabIndex = 1;
             // 
             // ribbonBar1
@@ -257,7 +257,7 @@ namespace AlvoTo
             this.graphSettingsButton});
             this.ribbonBar7.Location = new System.Drawing.Point(383, 0);
             this.ribbonBar7.Name = "ribbonBar7";
-            this.ribbonBar7.Size = new System.Drawing.Size(470, 108);
+            this.ribbonBar7.Size = new System.Drawing.Size(520, 108);
             this.ribbonBar7.TabIndex = 2;
             this.ribbonBar7.Text = "Charts";
             // 
@@ -438,7 +438,7 @@ namespace AlvoTo
             this.ribbonBar6.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.buttonItem25,
             this.buttonItem26});
-            this.ribbonBar6.Location = new System.Drawing.Point(853, 0);
+            this.ribbonBar6.Location = new System.Drawing.Point(903, 0);
             this.ribbonBar6.Name = "ribbonBar6";
             this.ribbonBar6.Size = new System.Drawing.Size(110, 108);
             this.ribbonBar6.TabIndex = 3;
@@ -468,7 +468,7 @@ namespace AlvoTo
             this.ribbonBar2.Dock = System.Windows.Forms.DockStyle.Left;
             this.ribbonBar2.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.reportPreviewButton});
-            this.ribbonBar2.Location = new System.Drawing.Point(963, 0);
+            this.ribbonBar2.Location = new System.Drawing.Point(1013, 0);
             this.ribbonBar2.Name = "ribbonBar2";
             this.ribbonBar2.Size = new System.Drawing.Size(90, 108);
             this.ribbonBar2.TabIndex = 4;
@@ -538,7 +538,7 @@ namespace AlvoTo
             this.ribbonBar3.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.buttonItem1,
             this.buttonItem24});
-            this.ribbonBar3.Location = new System.Drawing.Point(1053, 0);
+            this.ribbonBar3.Location = new System.Drawing.Point(1103, 0);
             this.ribbonBar3.Name = "ribbonBar3";
             this.ribbonBar3.Size = new System.Drawing.Size(125, 108);
             this.ribbonBar3.TabIndex = 5;
@@ -607,9 +607,9 @@ namespace AlvoTo
             this.bar2.Dock = System.Windows.Forms.DockStyle.Right;
             this.bar2.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.instructionsItem});
-            this.bar2.Location = new System.Drawing.Point(924, 136);
+            this.bar2.Location = new System.Drawing.Point(980, 136);
             this.bar2.Name = "bar2";
-            this.bar2.Size = new System.Drawing.Size(260, 625);
+            this.bar2.Size = new System.Drawing.Size(260, 644);
             this.bar2.TabIndex = 1;
             this.bar2.Text = "Instructions";
             // 
@@ -636,7 +636,7 @@ namespace AlvoTo
             this.superTabControl1.Location = new System.Drawing.Point(0, 136);
             this.superTabControl1.Name = "superTabControl1";
             this.superTabControl1.SelectedTabIndex = 0;
-            this.superTabControl1.Size = new System.Drawing.Size(924, 625);
+            this.superTabControl1.Size = new System.Drawing.Size(980, 644);
             this.superTabControl1.TabAlignment = DevComponents.DotNetBar.eTabStripAlignment.Left;
             this.superTabControl1.TabIndex = 2;
             this.superTabControl1.Tabs.AddRange(new DevComponents.DotNetBar.BaseItem[] {
@@ -1234,7 +1234,7 @@ namespace AlvoTo
             // 
             // MainForm
             // 
-            this.ClientSize = new System.Drawing.Size(1184, 761);
+            this.ClientSize = new System.Drawing.Size(1240, 780);
             this.Controls.Add(this.superTabControl1);
             this.Controls.Add(this.bar2);
             this.Controls.Add(this.ribbonControl1);

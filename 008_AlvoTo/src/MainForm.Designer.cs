@@ -675,6 +675,8 @@ namespace AlvoTo
         private void BackStageOpen()
         {
             var flag = office2007StartButton1.Expanded;
+            superTabControl1.Visible = flag;
+            if (flag) superTabControl1.BringToFront();
         }
         private void DataLocationButton_Click(object sender, EventArgs e)
         {

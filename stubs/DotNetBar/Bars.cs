@@ -263,15 +263,14 @@ namespace DevComponents.DotNetBar
         protected override void OnCreateControl() { base.OnCreateControl(); PerformLayout(); }
 
         private readonly Label _caption;
-        private readonly Button _launcher;
+        private readonly Label _launcher;
 
         public RibbonBar()
         {
             Items = new SubItemsCollection(this);
             var strip = new ItemStrip(Items) { Dock = DockStyle.Fill };
             _caption = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter };
-            _launcher = new Button { Dock = DockStyle.Right, Width = 18, Text = "\u2198", FlatStyle = FlatStyle.Flat, Visible = false };
-            _launcher.FlatAppearance.BorderSize = 0;
+            _launcher = new Label { Dock = DockStyle.Right, Width = 16, Text = "\u00bb", TextAlign = ContentAlignment.MiddleCenter, Cursor = Cursors.Hand, Visible = false };
             _launcher.Click += (s, e) => LaunchDialog?.Invoke(this, EventArgs.Empty);
             var bottom = new Panel { Dock = DockStyle.Bottom, Height = 16 };
             bottom.Controls.Add(_caption);
@@ -348,6 +347,13 @@ namespace DevComponents.DotNetBar
 
         public event EventHandler<QatCustomizeDialogEventArgs> BeforeQatCustomizeDialog;
 
+        // Choosing a tab closes the start button's back stage.
+        private void SelectTab(RibbonTabItem tab)
+        {
+            foreach (var start in Items.OfType<Office2007StartButton>()) start.Expanded = false;
+            SelectedRibbonTabItem = tab;
+        }
+
         private void ShowTabs()
         {
             _tabStrip.Items.Clear();
@@ -356,7 +362,7 @@ namespace DevComponents.DotNetBar
                 var view = item.GetView();
                 _tabStrip.Items.Add(view);
                 if (!(item is RibbonTabItem tab)) continue;
-                if (view.Tag == null) { view.Tag = tab; view.Click += (s, e) => SelectedRibbonTabItem = tab; }
+                if (view.Tag == null) { view.Tag = tab; view.Click += (s, e) => SelectTab(tab); }
                 if (tab.Panel != null && tab.Panel.Parent != this) { tab.Panel.Dock = DockStyle.Fill; Controls.Add(tab.Panel); tab.Panel.BringToFront(); }
             }
             SelectedRibbonTabItem = _selected ?? Items.OfType<RibbonTabItem>().FirstOrDefault();

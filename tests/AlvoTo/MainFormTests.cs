@@ -1,0 +1,310 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using AlvoTo;
+using AlvoTo.Part11;
+using DevComponents.DotNetBar;
+using DevComponents.DotNetBar.Controls;
+using ExoidLogger;
+using SignalProcessor;
+using SignalProcessor.IO;
+using SignalProcessor.Settings;
+using SolFS;
+using SyvoVik;
+using SyvoVik.aData.Dialogs;
+using Tests.SignalProcessor;
+using VCA;
+using Xunit;
+using static Tests.AlvoTo.FormControls;
+using Timer = System.Windows.Forms.Timer;
+
+namespace Tests.AlvoTo
+{
+    /// <summary>
+    /// The main window's jobs, each from a start made as Program.Main makes it.
+    /// </summary>
+    [Collection("Windows")]
+    public class MainFormTests : IDisposable
+    {
+        private static readonly int[] DipCentres = { 30000, 45000, 60000, 75000, 90000 };
+
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "alvoto-main-" + Guid.NewGuid().ToString("N"));
+        private readonly object _dataDirectory = AppDomain.CurrentDomain.GetData("DataDirectory");
+        private Splash _splash;
+
+        public MainFormTests()
+        {
+            // The data directory as a person sets it, with the output settings.
+            using (var output = new DataOutputSettings(null))
+            {
+                output.Show();
+                Type(output, "directoryTextBox", _data);
+                Click(output, "okButton");
+            }
+        }
+
+        public void Dispose()
+        {
+            AppDomain.CurrentDomain.SetData("DataDirectory", _dataDirectory);
+            Directory.Delete(_data, true);
+        }
+
+        [Fact]
+        public void StartShowsTheSplashThenTheMainWindowWithItsRibbonAndAboutPage()
+        {
+            using (var form = Start())
+            {
+                Assert.True(_splash.IsDisposed);
+                var ribbon = Get<RibbonControl>(form, "ribbonControl1");
+                Assert.Equal("Analyse", ribbon.SelectedRibbonTabItem.Text);
+                Assert.StartsWith("Brirorex Data Suite Beta - " + Application.ProductVersion, form.Text);
+                Assert.Contains("About Brirorex Data Suite", Field<string>(form, "_aboutSoftware"));
+                // The viewer is the window's MDI child, shown empty.
+                Assert.Same(Field<BlockadeViewer>(form, "_blockadeViewer"), form.MdiChildren.Single());
+                Assert.True(form.MdiChildren.Single().Visible);
+                // Without Part 11 the data directory check only makes sure it is there.
+                Assert.True(Directory.Exists(_data));
+            }
+        }
+
+        [Fact]
+        public void AnalysisSettingsAndDataLocationAreSetFromTheRibbon()
+        {
+            using (var form = Start())
+            {
+                Answer(() => LaunchDialog(form, "ribbonBar11"), dialog =>
+                {
+                    Type(dialog, "windowInput", "25");
+                    Click(dialog, "okButton");
+                });
+                Assert.Equal(25, Field<AnalysisSettings>(form, "_analysisSettingsForm").AnalysisModel.AnalysisWindowSize);
+
+                var moved = Path.Combine(_data, "moved");
+                Answer(() => ClickItem(form, "dataLocationButton"), dialog =>
+                {
+                    Type(dialog, "directoryTextBox", moved);
+                    Click(dialog, "okButton");
+                });
+                Assert.Equal(moved, Field<DataOutputSettings>(form, "_dataSettings").DataDirectory);
+                Assert.True(Directory.Exists(moved));
+            }
+        }
+
+        [Fact]
+        public void BackStageExportsRawDataRepairsAnArchiveSendsTheReportAndExits()
+        {
+            string irbd = RecordIrbd("run1");
+            string archive = RecordArchive("run2");
+            using (var form = Start())
+            {
+                // The options bar's launcher opens the back stage.
+                LaunchDialog(form, "ribbonBar3");
+                Assert.True(Get<SuperTabControl>(form, "superTabControl1").Visible);
+
+                var reports = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Belvonia", "Logs");
+                var before = Directory.Exists(reports) ? Directory.GetFiles(reports, "ErrorReport_*").Length : 0;
+                Assert.Contains("System Report", Answer(() => Click(form, "buttonX6"), CloseWindow));
+                Assert.Equal(before + 1, Directory.GetFiles(reports, "ErrorReport_*").Length);
+
+                OpenTab(form, "superTabItem1");
+                Answer(() => Click(form, "buttonX2"), dialog => PickFile(dialog, irbd));
+                Click(form, "buttonX3");
+                // The export thread numbers the file and closes it when done.
+                var csv = Path.Combine(_data, "run11.CSV");
+                PumpUntil(() => Closed(csv));
+                Console.WriteLine("LINES " + File.ReadAllLines(csv).Length);
+
+                // Check and repair drops the archive's analysis, to be made again from its recording.
+                Assert.Equal(new[] { "Check and Repair" }, Answer(() => ClickItem(form, "repairButton"), dialog => PickFile(dialog, archive)));
+                Assert.False(ArchiveHoldsGroup(archive));
+
+                // Help: the instructions bar shows the page of the current step, shipped beside the
+                // program (Mono's browser shows no page, so the page named is read).
+                var page = (string)typeof(MainForm).GetMethod("GetAnalyseDataInstructionsLocation", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { false });
+                Assert.Contains("Open Data", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "documentation", "SOM", Path.GetFileName(page))));
+
+                ClickItem(form, "buttonItem18");
+                Assert.True(form.IsDisposed);
+            }
+        }
+
+        /// <summary>
+        /// The start made as Program.Main makes it; returns once the window's connect timer has
+        /// finished the start (the login exists).
+        /// </summary>
+        private MainForm Start(bool part11 = false)
+        {
+            AppDomain.CurrentDomain.SetData("DataDirectory", _data);
+            _splash = new Splash();
+            _splash.Show();
+            var form = new MainForm(_splash, new AuditTrail(), part11, new string[0], new Logger(LoggerAppEnum.AlvoTo, false));
+            form.Shown += (sender, e) => _splash.Close();
+            form.Show();
+            PumpUntil(() => Field<Login>(form, "_login") != null);
+            return form;
+        }
+
+        /// <summary>
+        /// A raw recording of five dips (.irbd) in the data directory, with its details file, as
+        /// the older instruments wrote them.
+        /// </summary>
+        private string RecordIrbd(string name)
+        {
+            string irbd = Path.Combine(_data, name + ".irbd");
+            var stream = new EnigmaDataStream();
+            var engine = new EMAEngine(stream, null);
+            var recorder = new EnigmaDataStreamRecorder(stream);
+            recorder.Start(irbd);
+            engine.Start();
+            float[] trace = SyntheticTrace.WithDips(100000, 100, 2, 10, DipCentres);
+            for (int i = 0; i < trace.Length; i++)
+            {
+                stream.Add(i == 0, 0.1, 45, i / 50000.0, trace[i], 0, 0, 0, (i + 1) % 1000 == 0 ? PacketState.End : PacketState.Middle);
+            }
+            recorder.Stop();
+            return irbd;
+        }
+
+        /// <summary>
+        /// An archive (.idfs) in the data directory recorded as the NPS unit records it, and
+        /// processed into its group as the main window processes it.
+        /// </summary>
+        private string RecordArchive(string name)
+        {
+            string archive = Path.Combine(_data, name + FileProcessor.ArchiveExtension);
+            var record = new SaveRecord
+            {
+                SrSampleID = name,
+                SrExperiment = "Tests",
+                SrGuid = Guid.NewGuid(),
+                SrType = SaveRecordType.Sample,
+                DeviceType = DeviceType.NPS,
+                RawFile = Path.Combine(_data, name + ".vcax")
+            };
+            var writer = new DataWriter(archive, record, new ExoidSettings { VcaSettings = new VcaSettings(50, 100, 0, 0, 100) }, null);
+            writer.Write(SyntheticTrace.WithDips(100000, 100, 2, 10, DipCentres));
+            writer.Close(false);
+            var model = new SettingsModel
+            {
+                ModelType = ModelType.EmaAuto,
+                AnalysisWindowSize = 10,
+                RmsThreshold = 8,
+                ExtractBlockades = true,
+                DetectResistiveBlockades = true,
+                MaximumResistiveDuration = 0.05,
+                MaximumResistiveMagnitude = 50,
+                MinimumResistiveMagnitude = 0.005
+            };
+            new FileProcessor(false, true).ProcessDataFile(archive, null, model, false, false, true);
+            return archive;
+        }
+
+        private static bool Closed(string file)
+        {
+            try
+            {
+                using (File.Open(file, FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    return true;
+                }
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+        }
+
+        private static bool ArchiveHoldsGroup(string archive)
+        {
+            using (var storage = new SolFSStorage { FileName = archive })
+            {
+                storage.Open(StorageOpenMode.omOpenExisting);
+                return storage.FileExists(FileProcessor.GroupItem);
+            }
+        }
+
+        /// <summary>Types the path into a file dialog's name box and opens it.</summary>
+        private static void PickFile(Form dialog, string path)
+        {
+            var controls = All(dialog).ToList();
+            controls.OfType<ComboBox>().Single(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            controls.OfType<Button>().Single(button => button.Text == "Open").PerformClick();
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
+        }
+
+        private static void PumpUntil(Func<bool> done)
+        {
+            var end = DateTime.Now.AddSeconds(30);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        }
+
+        /// <summary>Clicks a ribbon or back-stage item as its button does.</summary>
+        private static void ClickItem(Form form, string name)
+        {
+            var item = (BaseItem)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            typeof(BaseItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Opens a back-stage page as a click on its tab does.</summary>
+        private static void OpenTab(Form form, string tab)
+        {
+            Get<SuperTabControl>(form, "superTabControl1").SelectedTab = (SuperTabItem)form.GetType().GetField(tab, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            ClickItem(form, tab);
+        }
+
+        /// <summary>Clicks the dialog launcher at the foot of a ribbon bar.</summary>
+        private static void LaunchDialog(Form form, string ribbonBar)
+        {
+            var launcher = Get<RibbonBar>(form, ribbonBar).Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).Single(c => c is Label && c.Dock == DockStyle.Right);
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(launcher, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>
+        /// Runs the action and answers each window it opens (dialogs and message boxes; progress
+        /// windows close themselves) with answer, once; gives the titles of the windows answered.
+        /// </summary>
+        /// <summary>Closes a message box, on the thread that shows it.</summary>
+        private static void CloseWindow(Form window)
+        {
+            window.BeginInvoke((Action)window.Close);
+        }
+
+        private static List<string> Answer(Action action, Action<Form> answer)
+        {
+            var titles = new List<string>();
+            var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (var window in Application.OpenForms.Cast<Form>().Where(w => w.Visible && !(w is ProgressWindow) && seen.Add(w)).ToList())
+                    {
+                        titles.Add(window.Text);
+                        answer(window);
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return titles;
+        }
+    }
+}
