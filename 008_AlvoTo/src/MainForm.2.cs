@@ -580,6 +580,9 @@ namespace AlvoTo
                         Environment.Exit(-1);
                     }
                 }
+                // The users tab, the first-use setup and the logins read the users from here on.
+                if (_part11Compliant)
+                    SetUsersData();
                 if (AlvoTo.Properties.Settings.Default.FirstUse && _part11Compliant)
                 {
                     FirstTimePart11Setup();

@@ -115,6 +115,7 @@ namespace AlvoTo
             this.userNameTextBox = new DevComponents.DotNetBar.Controls.TextBoxX();
             this.userRoleLabel = new DevComponents.DotNetBar.LabelX();
             this.userRoleComboBox = new DevComponents.DotNetBar.Controls.ComboBoxEx();
+            this.addUserButton = new DevComponents.DotNetBar.ButtonX();
             this.editUserButton = new DevComponents.DotNetBar.ButtonX();
             this.updateUserButton = new DevComponents.DotNetBar.ButtonX();
             this.deleteUserButton = new DevComponents.DotNetBar.ButtonX();
@@ -918,6 +919,7 @@ namespace AlvoTo
             this.superTabControlPanel4.Controls.Add(this.userNameTextBox);
             this.superTabControlPanel4.Controls.Add(this.userRoleLabel);
             this.superTabControlPanel4.Controls.Add(this.userRoleComboBox);
+            this.superTabControlPanel4.Controls.Add(this.addUserButton);
             this.superTabControlPanel4.Controls.Add(this.editUserButton);
             this.superTabControlPanel4.Controls.Add(this.updateUserButton);
             this.superTabControlPanel4.Controls.Add(this.deleteUserButton);
@@ -937,6 +939,7 @@ namespace AlvoTo
             // 
             // usersGrid
             // 
+            this.usersGrid.AllowUserToAddRows = false;
             this.usersGrid.AllowUserToDeleteRows = false;
             this.usersGrid.AutoGenerateColumns = false;
             this.usersGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
@@ -1044,6 +1047,15 @@ namespace AlvoTo
             this.userRoleComboBox.TabIndex = 6;
             this.userRoleComboBox.SelectedIndexChanged += new System.EventHandler(this.userRoleComboBox_SelectedIndexChanged);
             // 
+            // addUserButton
+            // 
+            this.addUserButton.Location = new System.Drawing.Point(450, 232);
+            this.addUserButton.Name = "addUserButton";
+            this.addUserButton.Size = new System.Drawing.Size(90, 24);
+            this.addUserButton.TabIndex = 19;
+            this.addUserButton.Text = "Add";
+            this.addUserButton.Click += new System.EventHandler(this.AddUserButtonClick);
+            // 
             // editUserButton
             // 
             this.editUserButton.Location = new System.Drawing.Point(350, 232);
@@ -1070,6 +1082,7 @@ namespace AlvoTo
             this.deleteUserButton.Size = new System.Drawing.Size(90, 24);
             this.deleteUserButton.TabIndex = 9;
             this.deleteUserButton.Text = "Delete";
+            this.deleteUserButton.Click += new System.EventHandler(this.DeleteUserButtonClick);
             // 
             // resetPasswordButton
             // 
@@ -1288,6 +1301,33 @@ namespace AlvoTo
             }
         }
 
+        /// <summary>
+        /// A new user is a new row of the grid, whose UserID is typed there; the name and role are
+        /// given on the tab and Save writes the user.
+        /// </summary>
+        private void AddUserButtonClick(object sender, System.EventArgs e)
+        {
+            usersBindingSource.Position = usersBindingSource.IndexOf(usersBindingSource.AddNew());
+            userNameTextBox.Text = "";
+            SetUSersStateToEdit(true);
+        }
+
+        /// <summary>
+        /// The selected user, once confirmed, is marked deleted (DeleteUser keeps the row as old
+        /// data) and the deletion audited.
+        /// </summary>
+        private void DeleteUserButtonClick(object sender, System.EventArgs e)
+        {
+            var row = usersBindingSource.Current as System.Data.DataRowView;
+            if (row == null || row.IsNew)
+                return;
+            var userID = (string)row["UserID"];
+            if (MessageBoxEx.Show(string.Format("Delete the user {0}?", userID), "Delete User", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                return;
+            DeleteUser(userID);
+            _auditTrail.WriteEvent(_login.UserID, System.DateTime.Now, string.Format("{0} deleted User {1}", _login.UserName, userID), "User", System.Guid.Empty);
+        }
+
         #region gui generated
         private System.ComponentModel.IContainer components;
         private DevComponents.DotNetBar.RibbonPanel ribbonPanel1;
@@ -1381,6 +1421,7 @@ namespace AlvoTo
         private DevComponents.DotNetBar.Controls.TextBoxX userNameTextBox;
         private DevComponents.DotNetBar.LabelX userRoleLabel;
         private DevComponents.DotNetBar.Controls.ComboBoxEx userRoleComboBox;
+        private DevComponents.DotNetBar.ButtonX addUserButton;
         private DevComponents.DotNetBar.ButtonX editUserButton;
         private DevComponents.DotNetBar.ButtonX updateUserButton;
         private DevComponents.DotNetBar.ButtonX deleteUserButton;

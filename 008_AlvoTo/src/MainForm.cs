@@ -255,7 +255,8 @@ namespace AlvoTo
 
         private void usersBindingSource_PositionChanged(object sender, EventArgs e)
         {
-            var row = (DataRowView)usersBindingSource.Current;
+            // Mono raises the first change while the position is still -1, where Current throws.
+            var row = usersBindingSource.Position < 0 ? null : (DataRowView)usersBindingSource.Current;
 
             if (row == null) return;
             if (row["User Name"] is DBNull) return;

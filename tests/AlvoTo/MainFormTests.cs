@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -10,6 +11,7 @@ using AlvoTo.Part11;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
 using ExoidLogger;
+using Microsoft.Win32;
 using SignalProcessor;
 using SignalProcessor.IO;
 using SignalProcessor.Settings;
@@ -129,6 +131,99 @@ namespace Tests.AlvoTo
 
                 ClickItem(form, "buttonItem18");
                 Assert.True(form.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public void Part11FirstUseSetsUpTheAdministratorWhoKeepsTheUsersAndReadsTheAuditTrail()
+        {
+            // The installer's mark of a first use.
+            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\\Belvonia\\ICS"))
+            {
+                key.SetValue("Set", "11956");
+            }
+            try
+            {
+                var secure = Path.Combine(_data, "secure");
+                MainForm form = null;
+                Answer(() => form = Start(true), setup =>
+                {
+                    Type(setup, "userIdTextBox", "labadmin");
+                    Type(setup, "passwordTextBox1", "Secret-1");
+                    Type(setup, "passwordTextBox2", "Secret-1");
+                    Type(setup, "dataDirectoryTextBox", secure);
+                    Click(setup, "okButton");
+                });
+                using (form)
+                {
+                    Assert.Equal(("labadmin", Login.Roles.Administrator), (Field<Login>(form, "_login").UserID, Field<Login>(form, "_login").UserRole));
+                    // The data directory is locked, with its marker, and the window checks it.
+                    Assert.True(File.Exists(Path.Combine(secure + ".locked", "lock991506-22345", "ff99105")));
+                    Assert.True(Field<SuperTabItem>(form, "usersTabITem").Visible);
+
+                    // A user added on the users tab: the UserID in the grid's new row, then name and role.
+                    LaunchDialog(form, "ribbonBar3");
+                    OpenTab(form, "usersTabITem");
+                    var users = Field<BindingSource>(form, "usersBindingSource");
+                    Click(form, "addUserButton");
+                    ((DataRowView)users.Current)["UserID"] = "tech1";
+                    Type(form, "userNameTextBox", "Tech One");
+                    Get<ComboBoxEx>(form, "userRoleComboBox").SelectedIndex = 1;
+                    Click(form, "updateUserButton");
+                    users.Position = users.Find("UserID", "tech1");
+                    Click(form, "editUserButton");
+                    Type(form, "userNameTextBox", "Tech Two");
+                    Click(form, "updateUserButton");
+                    Assert.Equal("Tech Two", ((DataRowView)users[users.Find("UserID", "tech1")])["User Name"]);
+
+                    // The administrator resets the user's password, to be changed at the next login.
+                    users.Position = users.Find("UserID", "tech1");
+                    Click(form, "resetPasswordButton");
+                    Type(form, "adminPasswordTextBox", "Secret-1");
+                    Type(form, "newPasswordTextBox1", "Start-1");
+                    Type(form, "newPasswordTextBox2", "Start-1");
+                    Click(form, "buttonX9");
+                    Click(form, "updatePasswordButton");
+                    Assert.True((DateTime)((DataRowView)users[users.Find("UserID", "tech1")])["DateSet"] < DateTime.Now.AddYears(-9));
+
+                    users.Position = users.Find("UserID", "tech1");
+                    Assert.Equal(new[] { "Delete User" }, Answer(() => Click(form, "deleteUserButton"), confirm => ((Form)confirm).DialogResult = DialogResult.Yes));
+                    Assert.Equal(-1, users.Find("UserID", "tech1"));
+
+                    // Logging out and in again: the administrator's password, set at first use, has
+                    // aged and is changed at once.
+                    Answer(() => ClickItem(form, "logoutButton"), dialog =>
+                    {
+                        if (dialog is Login)
+                        {
+                            Type(dialog, "username", "labadmin");
+                            Type(dialog, "password", "Secret-1");
+                            Click(dialog, "buttonX2");
+                        }
+                        else if (dialog is ResetPasswordForm)
+                        {
+                            Type(dialog, "oldPasswordTextBox", "Secret-1");
+                            Type(dialog, "newPasswordTextBox1", "Secret-2");
+                            Type(dialog, "newPasswordTextBox2", "Secret-2");
+                            Click(dialog, "okButton");
+                        }
+                        else
+                        {
+                            CloseWindow(dialog);
+                        }
+                    });
+                    Assert.True((DateTime)((DataRowView)users[users.Find("UserID", "labadmin")])["DateSet"] > DateTime.Now.AddMinutes(-1));
+
+                    OpenTab(form, "auditTrailTabItem");
+                    var events = ((DataTable)Get<DataGridViewX>(form, "auditTrailGrid").DataSource).Rows.Cast<DataRow>().Select(row => (string)row["Description"]).ToList();
+                    Assert.Contains("System Admin completed initial setup", events);
+                    Assert.Contains(events, e => e.Contains("deleted User tech1"));
+                    Assert.Contains(events, e => e.Contains("changed their expired password"));
+                }
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"Software\Belvonia", false);
             }
         }
 
@@ -278,8 +373,9 @@ namespace Tests.AlvoTo
         }
 
         /// <summary>
-        /// Runs the action and answers each window it opens (dialogs and message boxes; progress
-        /// windows close themselves) with answer, once; gives the titles of the windows answered.
+        /// Runs the action and answers each dialog or message box it opens with answer, once (the
+        /// splash, the main window, the viewer and the progress windows go their own way); gives
+        /// the titles of the windows answered.
         /// </summary>
         /// <summary>Closes a message box, on the thread that shows it.</summary>
         private static void CloseWindow(Form window)
@@ -295,7 +391,7 @@ namespace Tests.AlvoTo
             {
                 timer.Tick += (sender, e) =>
                 {
-                    foreach (var window in Application.OpenForms.Cast<Form>().Where(w => w.Visible && !(w is ProgressWindow) && seen.Add(w)).ToList())
+                    foreach (var window in Application.OpenForms.Cast<Form>().Where(w => w.Visible && !(w is ProgressWindow || w is Splash || w.IsMdiContainer || w.IsMdiChild) && seen.Add(w)).ToList())
                     {
                         titles.Add(window.Text);
                         answer(window);
