@@ -936,8 +936,8 @@ namespace AlvoTo
         }
         private void SetSecurityTimer()
         {
-            // Security checks run from this timer once a second.
-            _securityTimer = new Timer { Interval = 1000 };
+            // Security checks run from this timer once a second, while the window is there.
+            _securityTimer = new Timer(components) { Interval = 1000 };
             _securityTimer.Tick += new EventHandler(_securityTimer_Tick);
             _securityTimer.Enabled = true;
         }

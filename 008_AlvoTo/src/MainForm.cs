@@ -506,7 +506,7 @@ namespace AlvoTo
 
             try
             {
-                _checkIdleTimer = new Timer { Interval = 15000 };
+                _checkIdleTimer = new Timer(components) { Interval = 15000 };
                 _checkIdleTimer.Tick += _checkIdleTimer_Tick;
                 _checkIdleTimer.Enabled = false;
             }
