@@ -635,7 +635,8 @@ namespace AlvoTo
                 var archive = result.FileName;
                 if(string.IsNullOrEmpty(archive))
                 {
-                    archive = Path.ChangeExtension(fileName, ".idf2");
+                    // The archive read from (.idfs, or the older name .idf2).
+                    archive = fileName;
                     result.FileName = result.OldGroup = archive;
                 }
                 if (result != null && result.Data != null)

@@ -8,10 +8,13 @@ using System.Threading;
 using System.Windows.Forms;
 using AlvoTo;
 using AlvoTo.Part11;
+using DevComponents.AdvTree;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
 using ExoidLogger;
 using Microsoft.Win32;
+using Nevron.Chart;
+using Nevron.Chart.WinForm;
 using SignalProcessor;
 using SignalProcessor.IO;
 using SignalProcessor.Settings;
@@ -93,6 +96,30 @@ namespace Tests.AlvoTo
                 });
                 Assert.Equal(moved, Field<DataOutputSettings>(form, "_dataSettings").DataDirectory);
                 Assert.True(Directory.Exists(moved));
+            }
+        }
+
+        [Fact]
+        public void AnArchiveOpenedShowsItsGroupInTheViewerWithASizeHistogram()
+        {
+            string archive = RecordArchive("run2");
+            using (var form = Start())
+            {
+                Assert.Equal(new[] { "Open" }, Answer(() => ClickItem(form, "openDataFilesButton"), dialog => Open(dialog, "run2.idfs")));
+
+                var viewer = Field<BlockadeViewer>(form, "_blockadeViewer");
+                // A group of one record joins the viewer's first group.
+                var record = Field<List<AnalysisGroup>>(viewer, "_analysisGroups").SelectMany(g => g.Data).Single();
+                Assert.Equal((archive, DipCentres.Length), (record.ArchiveFile, record.EventRecord.DeData.Count));
+                Assert.True(Get<RibbonBar>(form, "ribbonBar7").Enabled);
+
+                ClickItem(form, "sizeHistogramCheckbox");
+                Assert.True(Field<DockContainerItem>(viewer, "_sizeHistogramDocument").Visible);
+                var chart = Field<NChartControl>(viewer, "_sizeHistogram").Charts[0];
+                // In percent of the five blockades: each bin holds a fifth or more.
+                var percentages = chart.Series.Cast<NSeries>().SelectMany(series => series.Values).ToList();
+                Assert.Contains(percentages, p => p > 0);
+                Assert.All(percentages, p => Assert.Equal(0, p % 20, 6));
             }
         }
 
@@ -320,6 +347,14 @@ namespace Tests.AlvoTo
                 storage.Open(StorageOpenMode.omOpenExisting);
                 return storage.FileExists(FileProcessor.GroupItem);
             }
+        }
+
+        /// <summary>Opens a file (or folder) of the data directory in the program's open dialog.</summary>
+        private static void Open(Form dialog, string name)
+        {
+            var tree = Get<AdvTree>(dialog, "fileTree");
+            tree.SelectedNode = tree.Nodes.Cast<Node>().Single(node => node.Text == name);
+            Click(dialog, "openButton");
         }
 
         /// <summary>Types the path into a file dialog's name box and opens it.</summary>
