@@ -764,8 +764,9 @@ namespace AlvoTo
         {
             try
             {
+                // Mono raises the first change while the position is still -1, where Current throws.
                 if ((unprocessedRecordBindingSource != null) && (unprocessedRecordBindingSource.Count > 0) &&
-                    (unprocessedRecordBindingSource.Current != null))
+                    (unprocessedRecordBindingSource.Position >= 0) && (unprocessedRecordBindingSource.Current != null))
                 {
                     // The current item must be a SaveRecord, or the cast throws and the exception
                     // goes to HandleError.

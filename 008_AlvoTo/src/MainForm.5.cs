@@ -364,12 +364,13 @@ namespace AlvoTo
                             string rawfile = SignalProcessor.FileProcessor.RawDataDirectory +
                                              Path.DirectorySeparatorChar + irbdfile;
                             // For irbdfile "abc.irbd": SrExperiment and SrSampleID are "abc", the
-                            // notes read "processed from raw data :- abc", and SrFileName and
-                            // RawFile are "R\abc.irbd".
+                            // notes read "processed from raw data :- abc", RawFile is
+                            // "R\abc.irbd" and SrFileName the archive, as in the branches above
+                            // (the processing opens the archive).
                             var header = new SyvoVik.SaveRecord
                                              {
                                                  SrNotes = "processed from raw data :- " + Path.GetFileNameWithoutExtension(rawfile),
-                                                 SrFileName = rawfile,
+                                                 SrFileName = fileName,
                                                  RawFile = rawfile
                                              };
                             header.SrExperiment = header.SrSampleID = Path.GetFileNameWithoutExtension(irbdfile);

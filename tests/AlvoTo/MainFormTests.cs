@@ -11,6 +11,7 @@ using AlvoTo.Part11;
 using DevComponents.AdvTree;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
+using DevComponents.Editors;
 using ExoidLogger;
 using Microsoft.Win32;
 using Nevron.Chart;
@@ -105,9 +106,7 @@ namespace Tests.AlvoTo
             string archive = RecordArchive("run2");
             using (var form = Start())
             {
-                Assert.Equal(new[] { "Open" }, Answer(() => ClickItem(form, "openDataFilesButton"), dialog => Open(dialog, "run2.idfs")));
-
-                var viewer = Field<BlockadeViewer>(form, "_blockadeViewer");
+                var viewer = OpenArchive(form, "run2");
                 // A group of one record joins the viewer's first group.
                 var record = Field<List<AnalysisGroup>>(viewer, "_analysisGroups").SelectMany(g => g.Data).Single();
                 Assert.Equal((archive, DipCentres.Length), (record.ArchiveFile, record.EventRecord.DeData.Count));
@@ -120,6 +119,98 @@ namespace Tests.AlvoTo
                 var percentages = chart.Series.Cast<NSeries>().SelectMany(series => series.Values).ToList();
                 Assert.Contains(percentages, p => p > 0);
                 Assert.All(percentages, p => Assert.Equal(0, p % 20, 6));
+            }
+        }
+
+        [Fact]
+        public void AFolderOfRawRecordingsIsProcessedIntoItsBlockadesWithTheAnalysisSettings()
+        {
+            Directory.CreateDirectory(Path.Combine(_data, "raw"));
+            RecordIrbd(Path.Combine("raw", "run1"));
+            using (var form = Start())
+            {
+                Answer(() => LaunchDialog(form, "ribbonBar11"), settings =>
+                {
+                    Get<ComboBoxEx>(settings, "modelComboBox").SelectedItem = Get<ComboBoxEx>(settings, "modelComboBox").Items.Cast<ComboItem>().Single(i => (ModelType)i.Tag == ModelType.EmaAuto);
+                    Type(settings, "windowInput", "10");
+                    Type(settings, "rmsInput", "8");
+                    Get<CheckBoxX>(settings, "resistiveCheckBox").Checked = true;
+                    Type(settings, "resistiveMinDurationInput", "0");
+                    Type(settings, "resistiveMaxDurationInput", "50");
+                    Type(settings, "resistiveMinMagnitudeInput", "0.005");
+                    Type(settings, "resistiveMaxMagnitudeInput", "50");
+                    Get<CheckBoxX>(settings, "conductiveCheckBox").Checked = false;
+                    Get<CheckBoxX>(settings, "extractCheckBox").Checked = true;
+                    Click(settings, "okButton");
+                });
+
+                // The folder's recordings wait in the viewer until processed.
+                Assert.Equal(new[] { "Open" }, Answer(() => ClickItem(form, "openRawFilesButton"), dialog => Open(dialog, "raw")));
+                var viewer = Field<BlockadeViewer>(form, "_blockadeViewer");
+                Assert.Equal("run1", Field<List<SaveRecord>>(viewer, "_unprocessedFiles").Single().SrSampleID);
+
+                Answer(() => ClickItem(viewer, "buttonItem95"), CloseWindow);
+                var record = Field<List<AnalysisGroup>>(viewer, "_analysisGroups").SelectMany(g => g.Data).Single();
+                Assert.Equal(("run1", DipCentres.Length), (record.EventRecord.DeSampleRecord.SrSampleID, record.EventRecord.DeData.Count));
+            }
+        }
+
+        [Fact]
+        public void EachChartShowsAndHidesFromTheRibbonWithTheChartSettingsAndTheFilter()
+        {
+            RecordArchive("run2");
+            using (var form = Start())
+            {
+                var viewer = OpenArchive(form, "run2");
+                foreach (var item in new[]
+                {
+                    "sizeHistogramCheckbox", "baselineHistogramCheckbox", "fwhmHistogramCheckbox", "chargeHistogramCheckBox",
+                    "baselinevSizeCheckbox", "fwhmvSizeCheckbox", "fwhmvBaselineCheckbox", "chargevsSizeCheckBox",
+                    "ratePlotCheckbox", "durationRatePlotCheckbox", "sizeRatePlotCheckbox", "cumulativeChargePlotCheckBox",
+                    "fullTraceCheckBox", "zoomTraceCheckBox", "rmsTraceCheckBox"
+                })
+                {
+                    Answer(() => ClickItem(form, item), CloseWindow);
+                    Assert.True(Charts(viewer).Count == 1, item + " shows its chart");
+                    Answer(() => ClickItem(form, item), CloseWindow);
+                    Assert.True(Charts(viewer).Count == 0, item + " hides its chart");
+                }
+                // A group's button shows all its charts, and again hides them.
+                ClickItem(form, "scatterChartButton");
+                Assert.Equal(4, Charts(viewer).Count);
+                ClickItem(form, "scatterChartButton");
+                Assert.Empty(Charts(viewer));
+
+                ClickItem(form, "sizeHistogramCheckbox");
+                ClickItem(form, "graphSettingsButton");
+                Assert.True(viewer.GraphSettingsVisible);
+                ClickItem(form, "graphSettingsButton");
+                Assert.False(viewer.GraphSettingsVisible);
+
+                Assert.Equal(new[] { "Filter Settings" }, Answer(() => LaunchDialog(form, "ribbonBar6"), CloseWindow));
+                ClickItem(form, "buttonItem25");
+                Assert.True(Field<ButtonItem>(form, "buttonItem26").Enabled);
+
+                // The blockade plot, once shown, stays: the viewer gives it no close.
+                ClickItem(form, "blockadeTraceCheckBox");
+                Assert.Contains("Blockade Plot", Charts(viewer));
+            }
+        }
+
+        [Fact]
+        public void EachReportOfTheRibbonShowsInThePreview()
+        {
+            RecordArchive("run2");
+            using (var form = Start())
+            {
+                var viewer = OpenArchive(form, "run2");
+                // The group report takes the records ticked for plotting.
+                Field<List<AnalysisGroup>>(viewer, "_analysisGroups")[0].Data.Single().EventRecord.DePlot = true;
+                // Basic, standard, size and concentration, extended, dynamics, charge, group.
+                foreach (var item in new[] { "buttonItem30", "buttonItem17", "buttonItem6", "buttonItem19", "buttonItem20", "buttonItem14", "groupReportButton" })
+                {
+                    Assert.True(new[] { "Report Preview" }.SequenceEqual(Answer(() => ClickItem(form, item), CloseWindow)), item);
+                }
             }
         }
 
@@ -347,6 +438,20 @@ namespace Tests.AlvoTo
                 storage.Open(StorageOpenMode.omOpenExisting);
                 return storage.FileExists(FileProcessor.GroupItem);
             }
+        }
+
+        /// <summary>Opens an archive of the data directory with the ribbon's Open Data.</summary>
+        private static BlockadeViewer OpenArchive(Form form, string name)
+        {
+            Assert.Equal(new[] { "Open" }, Answer(() => ClickItem(form, "openDataFilesButton"), dialog => Open(dialog, name + ".idfs")));
+            return Field<BlockadeViewer>(form, "_blockadeViewer");
+        }
+
+        /// <summary>The charts the viewer shows (its documents).</summary>
+        private static List<string> Charts(BlockadeViewer viewer)
+        {
+            return Field<DotNetBarManager>(viewer, "dotNetBarManager1").Bars.Where(bar => bar.DockSide == eDockSide.Document)
+                .SelectMany(bar => bar.Items.OfType<DockContainerItem>()).Select(document => document.Text).ToList();
         }
 
         /// <summary>Opens a file (or folder) of the data directory in the program's open dialog.</summary>
