@@ -77,18 +77,15 @@ namespace Tests.AlvoTo
             }
         }
 
+        /// <summary>
+        /// (The analysis settings are set from the ribbon in the raw data test, whose processing
+        /// takes them.)
+        /// </summary>
         [Fact]
-        public void AnalysisSettingsAndDataLocationAreSetFromTheRibbon()
+        public void TheDataLocationIsSetFromTheRibbon()
         {
             using (var form = Start())
             {
-                Answer(() => LaunchDialog(form, "ribbonBar11"), dialog =>
-                {
-                    Type(dialog, "windowInput", "25");
-                    Click(dialog, "okButton");
-                });
-                Assert.Equal(25, Field<AnalysisSettings>(form, "_analysisSettingsForm").AnalysisModel.AnalysisWindowSize);
-
                 var moved = Path.Combine(_data, "moved");
                 Answer(() => ClickItem(form, "dataLocationButton"), dialog =>
                 {
@@ -233,10 +230,11 @@ namespace Tests.AlvoTo
                 OpenTab(form, "superTabItem1");
                 Answer(() => Click(form, "buttonX2"), dialog => PickFile(dialog, irbd));
                 Click(form, "buttonX3");
-                // The export thread numbers the file and closes it when done.
+                // The export thread numbers the file and closes it when done: a header and a row
+                // per sample.
                 var csv = Path.Combine(_data, "run11.CSV");
                 PumpUntil(() => Closed(csv));
-                Console.WriteLine("LINES " + File.ReadAllLines(csv).Length);
+                Assert.Equal(1 + 100000, File.ReadLines(csv).Count());
 
                 // Check and repair drops the archive's analysis, to be made again from its recording.
                 Assert.Equal(new[] { "Check and Repair" }, Answer(() => ClickItem(form, "repairButton"), dialog => PickFile(dialog, archive)));
@@ -279,7 +277,8 @@ namespace Tests.AlvoTo
                     Assert.True(File.Exists(Path.Combine(secure + ".locked", "lock991506-22345", "ff99105")));
                     Assert.True(Field<SuperTabItem>(form, "usersTabITem").Visible);
 
-                    // A user added on the users tab: the UserID in the grid's new row, then name and role.
+                    // A user added on the users tab: the UserID in the new row of the grid, then name
+                    // and role.
                     LaunchDialog(form, "ribbonBar3");
                     OpenTab(form, "usersTabITem");
                     var users = Field<BindingSource>(form, "usersBindingSource");
@@ -305,7 +304,7 @@ namespace Tests.AlvoTo
                     Assert.True((DateTime)((DataRowView)users[users.Find("UserID", "tech1")])["DateSet"] < DateTime.Now.AddYears(-9));
 
                     users.Position = users.Find("UserID", "tech1");
-                    Assert.Equal(new[] { "Delete User" }, Answer(() => Click(form, "deleteUserButton"), confirm => ((Form)confirm).DialogResult = DialogResult.Yes));
+                    Assert.Equal(new[] { "Delete User" }, Answer(() => Click(form, "deleteUserButton"), confirm => confirm.DialogResult = DialogResult.Yes));
                     Assert.Equal(-1, users.Find("UserID", "tech1"));
 
                     // Logging out and in again: the administrator's password, set at first use, has
@@ -362,8 +361,8 @@ namespace Tests.AlvoTo
         }
 
         /// <summary>
-        /// A raw recording of five dips (.irbd) in the data directory, with its details file, as
-        /// the older instruments wrote them.
+        /// A raw recording of five dips (.irbd) in the data directory, as the older instruments
+        /// wrote them.
         /// </summary>
         private string RecordIrbd(string name)
         {
