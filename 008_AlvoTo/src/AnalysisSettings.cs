@@ -79,12 +79,14 @@ namespace AlvoTo
         }
 
         /// <summary>
-        /// The defaults of the detection engines.
+        /// The defaults of the detection engines, with blockades extracted, as processing a file
+        /// needs.
         /// </summary>
         private static SettingsModel DefaultModel()
         {
             return new SettingsModel
             {
+                ExtractBlockades = true,
                 ModelType = ModelType.EmaAuto,
                 AnalysisWindowSize = 10,
                 RmsThreshold = 8,
