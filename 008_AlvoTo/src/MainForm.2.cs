@@ -580,6 +580,9 @@ namespace AlvoTo
                         Environment.Exit(-1);
                     }
                 }
+                // The users tab, the first-use setup and the logins read the users from here on.
+                if (_part11Compliant)
+                    SetUsersData();
                 if (AlvoTo.Properties.Settings.Default.FirstUse && _part11Compliant)
                 {
                     FirstTimePart11Setup();
@@ -657,7 +660,7 @@ namespace AlvoTo
                 }
                 else
                 {
-                    _blockadeViewer.CloseChargeHistogram();
+                    _blockadeViewer.CloseCumulativeChargePlot();
                 }
             }
             catch (Exception ex)
@@ -802,7 +805,7 @@ namespace AlvoTo
                 // means a file was passed. It is opened only when no startup check failed.
                 if (!(_mssg.Failed) && args != null && args.Count() > 1)
                 {
-                    LoadExternalFile(args);
+                    LoadExternalFile(args.Skip(1).ToArray());
                     GoToAnalysisTab();
                     if (AlvoTo.Properties.Settings.Default.CollectImprovementData)
                     { UsageCounter.ReportUsage(Features.FileLoad.ToString()); }
@@ -933,8 +936,8 @@ namespace AlvoTo
         }
         private void SetSecurityTimer()
         {
-            // Security checks run from this timer once a second.
-            _securityTimer = new Timer { Interval = 1000 };
+            // Security checks run from this timer once a second, while the window is there.
+            _securityTimer = new Timer(components) { Interval = 1000 };
             _securityTimer.Tick += new EventHandler(_securityTimer_Tick);
             _securityTimer.Enabled = true;
         }

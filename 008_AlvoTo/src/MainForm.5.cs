@@ -168,7 +168,7 @@ namespace AlvoTo
                                             // does not block loading, because the catch below only
                                             // shows the stack trace. Only a readable record with
                                             // another device type stops the load.
-                                            if(record.DeviceType != SyvoVik.DeviceType.Pulsoid)
+                                            if(record.DeviceType != SyvoVik.DeviceType.NPS)
                                                 {
                                                     var message = string.Format("File {0} is not a file from an NPS unit " +
                                                                             "\nand will not be loaded.", fileName);
@@ -315,7 +315,7 @@ namespace AlvoTo
                                     storage.FindClose(ref search);
                                     // The device check comes after FindClose, so a rejected record
                                     // still releases the search.
-                                    if(record.DeviceType != SyvoVik.DeviceType.Pulsoid)
+                                    if(record.DeviceType != SyvoVik.DeviceType.NPS)
                                         {
                                         var message = string.Format("File {0} is not a file from an NPS unit " +
                                                                         "\nand will not be loaded.", fileName);
@@ -364,12 +364,13 @@ namespace AlvoTo
                             string rawfile = SignalProcessor.FileProcessor.RawDataDirectory +
                                              Path.DirectorySeparatorChar + irbdfile;
                             // For irbdfile "abc.irbd": SrExperiment and SrSampleID are "abc", the
-                            // notes read "processed from raw data :- abc", and SrFileName and
-                            // RawFile are "R\abc.irbd".
+                            // notes read "processed from raw data :- abc", RawFile is
+                            // "R\abc.irbd" and SrFileName the archive, as in the branches above
+                            // (the processing opens the archive).
                             var header = new SyvoVik.SaveRecord
                                              {
                                                  SrNotes = "processed from raw data :- " + Path.GetFileNameWithoutExtension(rawfile),
-                                                 SrFileName = rawfile,
+                                                 SrFileName = fileName,
                                                  RawFile = rawfile
                                              };
                             header.SrExperiment = header.SrSampleID = Path.GetFileNameWithoutExtension(irbdfile);

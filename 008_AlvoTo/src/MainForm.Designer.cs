@@ -300,7 +300,7 @@ namespace AlvoTo
             }
 
             traceButton.Enabled = histogramButton.Enabled = dynamicsButton.Enabled = scatterChartButton.Enabled = reportPreviewButton.Enabled = flag;
-            if (_status == ReleaseStatus.FullRelease)
+            if (_status == ReleaseStatus.Release)
             {
                 chargeButton.Enabled = flag;
             }
@@ -675,6 +675,8 @@ namespace AlvoTo
         private void BackStageOpen()
         {
             var flag = office2007StartButton1.Expanded;
+            superTabControl1.Visible = flag;
+            if (flag) superTabControl1.BringToFront();
         }
         private void DataLocationButton_Click(object sender, EventArgs e)
         {
