@@ -90,7 +90,6 @@ namespace AlvoTo
                 ModelType = ModelType.EmaAuto,
                 AnalysisWindowSize = 10,
                 RmsThreshold = 8,
-                ExtractBlockades = true,
                 DetectResistiveBlockades = true,
                 MinimumResistiveMagnitude = 0.005,
                 MaximumResistiveMagnitude = 50,
