@@ -34,7 +34,7 @@ namespace Tests.AlvoTo
         public void FirstUseStoresTheAdministratorWhomTheLoginLetsInOnlyWithHisPassword()
         {
             var audit = new AuditTrail();
-            SetUpAdministrator("labadmin", "Secret-1");
+            SetUpAdministrator("labadmin", "Secret-1", _directory);
 
             using (var login = new Login(audit, true))
             {
@@ -61,7 +61,7 @@ namespace Tests.AlvoTo
         [Fact]
         public void ResetPasswordFormTakesOnlyTheCurrentPasswordAndTheLoginThenTheNewOne()
         {
-            SetUpAdministrator("labadmin", "Secret-1");
+            SetUpAdministrator("labadmin", "Secret-1", _directory);
             string newPassword;
             using (var login = new Login(new AuditTrail(), true))
             {
@@ -125,7 +125,7 @@ namespace Tests.AlvoTo
         /// A new user database, with the administrator's user ID and password from the first-use
         /// form written as the main window's first-time setup writes them.
         /// </summary>
-        private void SetUpAdministrator(string userID, string password)
+        internal static void SetUpAdministrator(string userID, string password, string directory)
         {
             UserDatabase.Create();
             using (var form = new AdminSetupForm())
@@ -134,7 +134,7 @@ namespace Tests.AlvoTo
                 Type(form, "userIdTextBox", userID);
                 Type(form, "passwordTextBox1", password);
                 Type(form, "passwordTextBox2", password);
-                Type(form, "dataDirectoryTextBox", Path.Combine(_directory, "data"));
+                Type(form, "dataDirectoryTextBox", Path.Combine(directory, "data"));
                 Click(form, "okButton");
                 Assert.Equal(DialogResult.OK, form.DialogResult);
 
@@ -145,7 +145,7 @@ namespace Tests.AlvoTo
         }
 
         /// <summary>Types the user ID and password and logs in; gives the captions of the messages shown.</summary>
-        private static List<string> LogIn(Login login, string userID, string password)
+        internal static List<string> LogIn(Login login, string userID, string password)
         {
             Type(login, "username", userID);
             Type(login, "password", password);

@@ -340,9 +340,8 @@ namespace Tests.AlvoTo
             AnalysisGroup group = ReadGroup(archive);
             if (IDFS.GetGuid(archive).Equals(Guid.Empty))
                 group.External = true;
-            // The group's file name is not stored: the main window gives it the archive's name with
-            // the extension .idf2.
-            group.FileName = group.OldGroup = Path.ChangeExtension(archive, ".idf2");
+            // The group's file name is not stored: the main window gives it the archive's name.
+            group.FileName = group.OldGroup = archive;
             foreach (var record in group.Data)
                 record.ArchiveFile = record.OldArchiveFile = group.FileName;
             return Viewer.SafeAdd(group);
