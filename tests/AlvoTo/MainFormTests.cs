@@ -387,7 +387,7 @@ namespace Tests.AlvoTo
         /// </summary>
         private string RecordArchive(string name)
         {
-            string archive = Path.Combine(_data, name + FileProcessor.ArchiveExtension);
+            string archive = Path.Combine(_data, name + ".idfs");
             var record = new SaveRecord
             {
                 SrSampleID = name,
