@@ -40,6 +40,7 @@ namespace Tests.AlvoTo
 
         private readonly string _data = Path.Combine(Path.GetTempPath(), "alvoto-main-" + Guid.NewGuid().ToString("N"));
         private readonly object _dataDirectory = AppDomain.CurrentDomain.GetData("DataDirectory");
+        private readonly ReportTemplates _reports = new ReportTemplates();
         private Splash _splash;
 
         public MainFormTests()
@@ -57,6 +58,7 @@ namespace Tests.AlvoTo
         {
             AppDomain.CurrentDomain.SetData("DataDirectory", _dataDirectory);
             Directory.Delete(_data, true);
+            _reports.Dispose();
         }
 
         [Fact]

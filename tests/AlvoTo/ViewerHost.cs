@@ -25,6 +25,32 @@ using Tests.SignalProcessor;
 namespace Tests.AlvoTo
 {
     /// <summary>
+    /// The viewer finds its report templates in Reports beside the program; under the test host
+    /// that is beside the host, so the built copy (in the tests' output) is put there for the
+    /// helper's lifetime, and taken away again if it was not there before.
+    /// </summary>
+    internal sealed class ReportTemplates : IDisposable
+    {
+        private static readonly string Reports = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Reports");
+        private readonly bool _copied = !Directory.Exists(Reports);
+
+        public ReportTemplates()
+        {
+            if (!_copied)
+                return;
+            Directory.CreateDirectory(Reports);
+            foreach (var template in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
+                File.Copy(template, Path.Combine(Reports, Path.GetFileName(template)));
+        }
+
+        public void Dispose()
+        {
+            if (_copied)
+                Directory.Delete(Reports, true);
+        }
+    }
+
+    /// <summary>
     /// The viewer as the main window makes it (MainForm.InitializeBlockadeViewer): an MDI child of
     /// a main window, with the audit trail and login set and its events wired. Modal windows the
     /// viewer opens are noted and answered: by Answer when it takes them, else closed.
@@ -54,22 +80,13 @@ namespace Tests.AlvoTo
         /// <summary>The events the viewer raised, by name.</summary>
         public readonly List<string> Raised = new List<string>();
 
-        // The viewer finds its report templates in Reports beside the program; under the test
-        // host that is beside the host, so the built copy (in the tests' output) is put there.
-        private static readonly string Reports = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Reports");
-        private readonly bool _reportsCopied = !Directory.Exists(Reports);
+        private readonly ReportTemplates _reports = new ReportTemplates();
 
         public ViewerHost(bool part11 = false)
         {
             Directory.CreateDirectory(Folder);
             // Mono's file dialogs open on the desktop and refuse a name typed while it is missing.
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
-            if (_reportsCopied)
-            {
-                Directory.CreateDirectory(Reports);
-                foreach (var template in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports")))
-                    File.Copy(template, Path.Combine(Reports, Path.GetFileName(template)));
-            }
             AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
             Main.Show();
             Viewer = new BlockadeViewer(part11, false, false, true, new Logger(LoggerAppEnum.AlvoTo, false));
@@ -112,8 +129,7 @@ namespace Tests.AlvoTo
             Main.Dispose();
             AppDomain.CurrentDomain.SetData("DataDirectory", _dataDirectory);
             Directory.Delete(Folder, true);
-            if (_reportsCopied)
-                Directory.Delete(Reports, true);
+            _reports.Dispose();
         }
 
         /// <summary>The handled errors (the error dialogs) shown while the test ran.</summary>
