@@ -40,7 +40,7 @@ namespace Tests.AlvoTo
 
         private readonly string _data = Path.Combine(Path.GetTempPath(), "alvoto-main-" + Guid.NewGuid().ToString("N"));
         private readonly object _dataDirectory = AppDomain.CurrentDomain.GetData("DataDirectory");
-        private readonly ReportTemplates _reports = new ReportTemplates();
+        private readonly FreshMachine _machine = new FreshMachine();
         private Splash _splash;
 
         public MainFormTests()
@@ -58,7 +58,7 @@ namespace Tests.AlvoTo
         {
             AppDomain.CurrentDomain.SetData("DataDirectory", _dataDirectory);
             Directory.Delete(_data, true);
-            _reports.Dispose();
+            _machine.Dispose();
         }
 
         [Fact]

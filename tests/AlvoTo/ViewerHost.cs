@@ -25,17 +25,21 @@ using Tests.SignalProcessor;
 namespace Tests.AlvoTo
 {
     /// <summary>
-    /// The viewer finds its report templates in Reports beside the program; under the test host
-    /// that is beside the host, so the built copy (in the tests' output) is put there for the
-    /// helper's lifetime, and taken away again if it was not there before.
+    /// The program's surroundings as on a machine where it never ran: its user settings at their
+    /// defaults, and its report templates in Reports beside the program. Under the test host that
+    /// is beside the host, so the built copy (in the tests' output) is put there for the helper's
+    /// lifetime, and taken away again if it was not there before.
     /// </summary>
-    internal sealed class ReportTemplates : IDisposable
+    internal sealed class FreshMachine : IDisposable
     {
         private static readonly string Reports = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Reports");
         private readonly bool _copied = !Directory.Exists(Reports);
 
-        public ReportTemplates()
+        public FreshMachine()
         {
+            var settings = (System.Configuration.ApplicationSettingsBase)typeof(MainForm).Assembly.GetType("AlvoTo.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings.Reset();
+            settings.Save();
             if (!_copied)
                 return;
             Directory.CreateDirectory(Reports);
@@ -80,7 +84,7 @@ namespace Tests.AlvoTo
         /// <summary>The events the viewer raised, by name.</summary>
         public readonly List<string> Raised = new List<string>();
 
-        private readonly ReportTemplates _reports = new ReportTemplates();
+        private readonly FreshMachine _machine = new FreshMachine();
 
         public ViewerHost(bool part11 = false)
         {
@@ -129,7 +133,7 @@ namespace Tests.AlvoTo
             Main.Dispose();
             AppDomain.CurrentDomain.SetData("DataDirectory", _dataDirectory);
             Directory.Delete(Folder, true);
-            _reports.Dispose();
+            _machine.Dispose();
         }
 
         /// <summary>The handled errors (the error dialogs) shown while the test ran.</summary>
