@@ -19,6 +19,7 @@ using System.Threading;
 using System.Timers;
 using VCA;
 using ExoidLogger;
+using Blockade = SignalProcessor.Processing.Blockade;
 
 namespace ExoidDevice
 {
@@ -437,7 +438,7 @@ namespace ExoidDevice
 
                             // LeakDetected fires before NewApsMode, and only when the mode changes
                             // into Leak, not on each Leak report.
-                            if (CurrentApsMode == ApsMode.Leak)
+                            if (CurrentApsMode == ApsMode.LeakDetected)
                             {
                                 OnLeakDetected();
                             }

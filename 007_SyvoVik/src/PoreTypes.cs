@@ -17,7 +17,11 @@ namespace SyvoVik
         NP1000,
         NP2000,
         NP4000,
-        None
+        None,
+        NP1200,
+        NP1600,
+        NP2400,
+        NP3200
     }
 
 }

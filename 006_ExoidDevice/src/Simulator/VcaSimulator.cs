@@ -197,14 +197,14 @@ namespace ExoidDevice.Simulator
         {
             get
             {
-                return _deviceConnected ? VcaConnectState.CONNECTED : VcaConnectState.DISCONNECTED;
+                return _deviceConnected ? VcaConnectState.Connected : VcaConnectState.Disconnected;
             }
         }
         public override VcaSamplingState SamplingState
         {
             get
             {
-                return IsSampling ? VcaSamplingState.RUNNING : VcaSamplingState.READY;
+                return IsSampling ? VcaSamplingState.Sampling : VcaSamplingState.Idle;
             }
         }
 
