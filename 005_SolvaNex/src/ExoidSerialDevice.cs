@@ -692,10 +692,17 @@ namespace SolvaNex
             
             // WMI EventType 3 is device removal. The event does not name the device, so the
             // handler checks whether its own port has closed.
-            WqlEventQuery q = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 3");
-            DisconnectWatcher = new ManagementEventWatcher();
-            DisconnectWatcher.Query = q;
-            DisconnectWatcher.EventArrived += _disconnectWatcher_EventArrived;
+            try
+            {
+                WqlEventQuery q = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 3");
+                DisconnectWatcher = new ManagementEventWatcher();
+                DisconnectWatcher.Query = q;
+                DisconnectWatcher.EventArrived += _disconnectWatcher_EventArrived;
+            }
+            catch (Exception crap)
+            {
+                LogError(crap);
+            }
         }
 
         private void SetPortToBootloader(string port)

@@ -1091,10 +1091,10 @@ namespace ExoidDevice
         {
             try
             {
-                _connectWatcher = new ManagementEventWatcher();
                 // WMI Win32_DeviceChangeEvent with EventType 2 selects device-arrival
                 // notifications.
                 var query = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 2");
+                _connectWatcher = new ManagementEventWatcher();
                 _connectWatcher.EventArrived += Watcher_EventArrived;
                 _connectWatcher.Query = query;
                 _connectWatcher.Start();

@@ -1044,8 +1044,8 @@ namespace VCA
       //
       private void SetConnectionWatcher()
       {
-         connectWatcher = new ManagementEventWatcher();
          WqlEventQuery query = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 2");
+         connectWatcher = new ManagementEventWatcher();
 
          connectWatcher.EventArrived += Watcher_EventArrived;
          connectWatcher.Query = query;
@@ -1054,8 +1054,8 @@ namespace VCA
 
       private void SetDisconnectionWatcher()
       {
-         disconnectWatcher = new ManagementEventWatcher();
          WqlEventQuery query = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 3");
+         disconnectWatcher = new ManagementEventWatcher();
 
          disconnectWatcher.EventArrived += DisconnectWatcher_EventArrived;
          disconnectWatcher.Query = query;

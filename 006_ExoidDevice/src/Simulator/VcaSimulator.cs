@@ -40,7 +40,7 @@ namespace ExoidDevice.Simulator
 
         private long _offset;
 
-        public VcaSettings DeviceSettings { get; set; }
+        public VcaSettings DeviceSettings { get => _deviceSettings; set => _deviceSettings = value; }
 
         private VcaSettings _deviceSettings = new VcaSettings();
 
