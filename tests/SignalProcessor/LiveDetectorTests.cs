@@ -31,5 +31,29 @@ namespace Tests.SignalProcessor
                 Assert.Equal(0.00047, blockades[i].FWHM, 0.0001);
             }
         }
+
+        [Fact]
+        public void AnalysisStartedWhileTheBaselineWarmsUpFindsTheDips()
+        {
+            int[] centres = { 30000, 45000, 60000 };
+            var filter = new EMA_VDF(50000, 4, -6);
+            var blockades = new List<Blockade>();
+            filter.OnNewBlockade += blockades.Add;
+            float[] trace = SyntheticTrace.WithDips(75000, 100, 2, 10, centres);
+
+            // The host starts the analysis once sampling runs, here with the first 2500-sample
+            // warm-up buffer not yet full: the re-seeded baseline must stay the trace's own.
+            for (int i = 0; i < 1000; i++)
+            {
+                filter.Add(trace[i]);
+            }
+            filter.AnalyseBlockades(true, true);
+            for (int i = 1000; i < trace.Length; i++)
+            {
+                filter.Add(trace[i]);
+            }
+
+            Assert.Equal(centres.Length, blockades.Count);
+        }
     }
 }

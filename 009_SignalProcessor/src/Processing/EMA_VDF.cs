@@ -224,7 +224,6 @@ namespace SignalProcessor.Processing
                 }
 
                 _rms /= DataBuffer.Count;
-                _sum = 0;
             }
             else {
                 _filterValue = Baseline = 0;
