@@ -4,17 +4,23 @@ using System.Threading;
 using ExoidDevice.Simulator;
 using ExoidLogger;
 using SyvoVik;
+using VCA.ZMQ;
 
 namespace Exoid
 {
     /// <summary>
     /// Does the part of the instrument's host program (not in the tree): runs ExoidDevice.Exoid on
-    /// its simulators.
+    /// its simulators, or, with the argument "zmq", VCA.ZMQ.VcaZmq against a VCA server.
     /// </summary>
     internal static class Program
     {
         private static int Main(string[] args)
         {
+            if (args.Length > 0 && args[0] == "zmq")
+            {
+                return RunVcaZmq();
+            }
+
             return RunInstrument(Path.GetFullPath(args.Length > 0 ? args[0] : "Exoid.idfs"));
         }
 
@@ -46,7 +52,15 @@ namespace Exoid
             ((VcaSimulator)exoid.Vca).StartBlockades();
             exoid.StartVcaSampling();
             exoid.ResetBlockades(true);
-            var record = new SaveRecord { RawFile = $"exoid-{DateTime.Now:yyyyMMdd-HHmmss}.vcax", SrSampleID = "Simulated", SrRecordTime = DateTime.Now };
+            // Recorded as the NPS unit records, so that AlvoTo opens the archive.
+            var record = new SaveRecord
+            {
+                RawFile = $"exoid-{DateTime.Now:yyyyMMdd-HHmmss}.vcax",
+                SrSampleID = "Simulated",
+                SrGuid = Guid.NewGuid(),
+                SrRecordTime = DateTime.Now,
+                DeviceType = DeviceType.NPS
+            };
             exoid.StartRecording(archive, record);
             Thread.Sleep(5000);
             exoid.StopRecording();
@@ -56,6 +70,43 @@ namespace Exoid
             Console.WriteLine($"blockades {exoid.BlockadeCount} in {exoid.BlockadeAnalysisDuration:F1} s, rate {exoid.BlockadeRate:F4} s between blockades");
             Console.WriteLine($"recorded {record.RawFile} in {archive}");
             exoid.Close();
+            return 0;
+        }
+
+        /// <summary>
+        /// Connects to the VCA server, writes a setting and reads it back, and samples one second.
+        /// </summary>
+        private static int RunVcaZmq()
+        {
+            var vca = new VcaZmq();
+            vca.Message += message => Console.WriteLine($"server: {message}");
+            Console.WriteLine($"connected to the VCA server at {VcaZmq.CommandUrl}: {vca.Connect()}");
+            vca.ClampVoltage = 250;
+            Console.WriteLine($"clamp voltage written 250 mV, read back {vca.ClampVoltage} mV");
+
+            long samples = 0;
+            double sum = 0;
+            vca.NewData += data =>
+            {
+                lock (vca)
+                {
+                    samples += data[0].Length;
+                    foreach (var sample in data[0])
+                    {
+                        sum += sample;
+                    }
+                }
+            };
+            vca.StartSampling(1, false);
+            Thread.Sleep(1000);
+            vca.StopSampling();
+            var sampleRate = vca.SampleRate;
+            lock (vca)
+            {
+                Console.WriteLine($"sampled {samples} samples in 1 s at {sampleRate} kHz, mean current {sum / samples:F2} nA");
+            }
+            vca.Disconnect();
+            vca.Close();
             return 0;
         }
     }
