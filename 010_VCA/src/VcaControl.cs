@@ -1054,8 +1054,8 @@ namespace VCA
 
       private void SetDisconnectionWatcher()
       {
-         WqlEventQuery query = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 3");
          disconnectWatcher = new ManagementEventWatcher();
+         WqlEventQuery query = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 3");
 
          disconnectWatcher.EventArrived += DisconnectWatcher_EventArrived;
          disconnectWatcher.Query = query;
