@@ -19,6 +19,7 @@ using System.Threading;
 using System.Timers;
 using VCA;
 using ExoidLogger;
+using Blockade = SignalProcessor.Processing.Blockade;
 
 namespace ExoidDevice
 {
@@ -437,7 +438,7 @@ namespace ExoidDevice
 
                             // LeakDetected fires before NewApsMode, and only when the mode changes
                             // into Leak, not on each Leak report.
-                            if (CurrentApsMode == ApsMode.Leak)
+                            if (CurrentApsMode == ApsMode.LeakDetected)
                             {
                                 OnLeakDetected();
                             }
@@ -1090,10 +1091,10 @@ namespace ExoidDevice
         {
             try
             {
-                _connectWatcher = new ManagementEventWatcher();
                 // WMI Win32_DeviceChangeEvent with EventType 2 selects device-arrival
                 // notifications.
                 var query = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 2");
+                _connectWatcher = new ManagementEventWatcher();
                 _connectWatcher.EventArrived += Watcher_EventArrived;
                 _connectWatcher.Query = query;
                 _connectWatcher.Start();

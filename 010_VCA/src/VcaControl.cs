@@ -1044,8 +1044,8 @@ namespace VCA
       //
       private void SetConnectionWatcher()
       {
-         connectWatcher = new ManagementEventWatcher();
          WqlEventQuery query = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 2");
+         connectWatcher = new ManagementEventWatcher();
 
          connectWatcher.EventArrived += Watcher_EventArrived;
          connectWatcher.Query = query;

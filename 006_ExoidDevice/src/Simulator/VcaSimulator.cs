@@ -40,7 +40,7 @@ namespace ExoidDevice.Simulator
 
         private long _offset;
 
-        public VcaSettings DeviceSettings { get; set; }
+        public VcaSettings DeviceSettings { get => _deviceSettings; set => _deviceSettings = value; }
 
         private VcaSettings _deviceSettings = new VcaSettings();
 
@@ -197,14 +197,14 @@ namespace ExoidDevice.Simulator
         {
             get
             {
-                return _deviceConnected ? VcaConnectState.CONNECTED : VcaConnectState.DISCONNECTED;
+                return _deviceConnected ? VcaConnectState.Connected : VcaConnectState.Disconnected;
             }
         }
         public override VcaSamplingState SamplingState
         {
             get
             {
-                return IsSampling ? VcaSamplingState.RUNNING : VcaSamplingState.READY;
+                return IsSampling ? VcaSamplingState.Sampling : VcaSamplingState.Idle;
             }
         }
 
