@@ -85,11 +85,12 @@ namespace FastReport.Preview
             {
                 var index = 0;
                 document.BeginPrint += (sender, e) => index = 0;
-                // Page coordinates are pixels at 96 dpi; they are scaled to the printer's dots.
+                // Page coordinates are pixels at 96 dpi; they are scaled to points (72 per inch), the
+                // unit in which Mono's printing places text and shapes alike.
                 document.PrintPage += (sender, e) =>
                 {
-                    e.Graphics.PageUnit = GraphicsUnit.Pixel;
-                    e.Graphics.ScaleTransform(e.Graphics.DpiX / 96f, e.Graphics.DpiY / 96f);
+                    e.Graphics.PageUnit = GraphicsUnit.Point;
+                    e.Graphics.ScaleTransform(72f / 96f, 72f / 96f);
                     _pages[index++].Paint(e.Graphics);
                     e.HasMorePages = index < _pages.Count;
                 };

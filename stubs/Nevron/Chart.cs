@@ -620,10 +620,16 @@ namespace Nevron.Chart
         {
             var settings = PrinterSettings();
             var printDocument = new PrintDocument { DefaultPageSettings = settings, PrinterSettings = settings.PrinterSettings };
-            // Page coordinates are hundredths of an inch, so the document is painted at 100 dots per inch.
+            // Page coordinates are hundredths of an inch, kept for a preview's page. A printer's page
+            // is painted in points (72 per inch), the unit in which Mono's printing places text and
+            // shapes alike.
             printDocument.PrintPage += (sender, e) =>
             {
-                _document.Paint(e.Graphics, e.MarginBounds, 100f, false);
+                float scale = printDocument.PrintController.IsPreview ? 1f : 0.72f;
+                if (scale < 1)
+                    e.Graphics.PageUnit = GraphicsUnit.Point;
+                var m = e.MarginBounds;
+                _document.Paint(e.Graphics, new RectangleF(m.X * scale, m.Y * scale, m.Width * scale, m.Height * scale), 100f * scale, false);
                 e.HasMorePages = false;
             };
             printDocument.EndPrint += (sender, e) => _document.Control?.RecalcScreenLayout();

@@ -166,7 +166,7 @@ namespace Tests.AlvoTo
                     ("ShowFullTracePlot", "SetCurrentChartToFullTracePlot"), ("ShowZoomTracePlot", "SetCurrentChartToZoomTracePlot"),
                     ("ShowRMSTracePlot", "SetCurrentChartToRMSTracePlot")
                 };
-                // No printer here: the preview's pages are printed to a bitmap.
+                // The preview's pages are printed to a bitmap, as a printer would get them.
                 var pages = new List<Bitmap>();
                 host.Answer = form =>
                 {
@@ -190,10 +190,11 @@ namespace Tests.AlvoTo
                 Assert.All(pages, page => Assert.InRange(DarkPixels(page), 300, page.Width * page.Height / 8));
                 Assert.Empty(host.Errors);
 
-                // Quick Print and Print go to the printer, which is missing.
-                host.Handle("buttonItem34_Click");
-                host.Handle("buttonItem111_Click");
-                Assert.Equal(2, host.Errors.Count(e => e.EndsWith("No printers are installed.")));
+                // Quick Print (the Size Histogram's) and Print (the chart menu's, for the RMS trace)
+                // each print the chart to the printer.
+                Assert.Single(ViewerHost.Printed("Population %", 1, () => host.Handle("buttonItem34_Click")));
+                Assert.Single(ViewerHost.Printed("Current (nA)", 1, () => host.Handle("buttonItem111_Click")));
+                Assert.Empty(host.Errors);
             }
         }
 

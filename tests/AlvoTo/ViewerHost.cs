@@ -295,6 +295,54 @@ namespace Tests.AlvoTo
 
         #endregion
 
+        #region Prints
+
+        /// <summary>
+        /// Where the PDF printer (cups-pdf) puts this user's prints: its Out setting, where ${HOME}
+        /// is the user's home in /etc/passwd (not this process's HOME).
+        /// </summary>
+        private static readonly string PrintFolder = (File.ReadLines("/etc/cups/cups-pdf.conf").Select(l => l.Trim()).LastOrDefault(l => l.StartsWith("Out "))?.Substring(4).Trim() ?? "${HOME}/PDF")
+            .Replace("${HOME}", File.ReadLines("/etc/passwd").Select(l => l.Split(':')).First(f => f[0] == Environment.UserName)[5]);
+
+        /// <summary>
+        /// Runs the print and waits for the PDF printer's files of it: the new PDFs whose text holds
+        /// the mark, as many as expected. Returns their text and removes them.
+        /// </summary>
+        public static List<string> Printed(string mark, int expected, Action print)
+        {
+            Directory.CreateDirectory(PrintFolder);
+            var before = new HashSet<string>(Directory.GetFiles(PrintFolder, "*.pdf"));
+            print();
+            var texts = new Dictionary<string, string>();
+            for (var waited = 0; texts.Count < expected && waited < 60000; waited += 250)
+            {
+                System.Threading.Thread.Sleep(250);
+                foreach (var pdf in Directory.GetFiles(PrintFolder, "*.pdf").Where(f => !before.Contains(f) && !texts.ContainsKey(f)))
+                {
+                    string text = PdfText(pdf);
+                    if (text != null && text.Contains(mark))
+                        texts[pdf] = text;
+                }
+            }
+            foreach (var pdf in texts.Keys)
+                File.Delete(pdf);
+            return texts.Values.ToList();
+        }
+
+        /// <summary>The text of a PDF (pdftotext), or null while it can't be read yet.</summary>
+        private static string PdfText(string pdf)
+        {
+            var start = new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (var process = System.Diagnostics.Process.Start(start))
+            {
+                string text = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return process.ExitCode == 0 ? text : null;
+            }
+        }
+
+        #endregion
+
         #region Data made the way the program makes it
 
         /// <summary>
