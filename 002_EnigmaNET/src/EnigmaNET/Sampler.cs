@@ -30,6 +30,7 @@ namespace EnigmaNET
 		{
             // Create an instance of the unmanaged implementation object.
             mrImpl = new SamplerImpl();
+            mrImpl.mrSampler = this;
         }
 
         protected virtual void Dispose(bool bDisposing)
@@ -333,6 +334,14 @@ namespace EnigmaNET
                 // return a stale value.
                 mrImpl.mGainCache.ForceRefresh();
             }
+			get
+			{
+				if (mrImpl.mDev != null && mrImpl.mGainCache.RefreshNeeded())
+				{
+					mrImpl.mGainCache.Value = (AmplifierGainType)Module1.GetDeviceParameter(mrImpl.mDev, 96);
+				}
+				return mrImpl.mGainCache.Value;
+			}
 		}
 
 		/// <summary>
@@ -354,6 +363,7 @@ namespace EnigmaNET
                 }
                 mrImpl.mBiasCacheCache.ForceRefresh();
             }
+			get { return mrImpl.GetDeviceParameter(mrImpl.mBiasCacheCache, 97); }
 		}
 
 		/// <summary>
@@ -438,6 +448,7 @@ namespace EnigmaNET
                 }
                 mrImpl.mHighGainSlopeCache.ForceRefresh();
             }
+			get { return mrImpl.GetCalibrationValue(mrImpl.mHighGainSlopeCache, 0); }
 		}
 
 		/// <summary>
@@ -455,6 +466,7 @@ namespace EnigmaNET
                 }
                 mrImpl.mHighGainOffsetCache.ForceRefresh();
             }
+			get { return mrImpl.GetCalibrationValue(mrImpl.mHighGainOffsetCache, 1); }
 		}
 
 		[System.ComponentModel.Category("Calibration Settings")]
@@ -470,6 +482,7 @@ namespace EnigmaNET
                 }
                 mrImpl.mLowGainSlopeCache.ForceRefresh();
             }
+			get { return mrImpl.GetCalibrationValue(mrImpl.mLowGainSlopeCache, 2); }
 		}
 
 		[System.ComponentModel.Category("Calibration Settings")]
@@ -485,6 +498,7 @@ namespace EnigmaNET
                 }
                 mrImpl.mLowGainOffsetCache.ForceRefresh();
             }
+			get { return mrImpl.GetCalibrationValue(mrImpl.mLowGainOffsetCache, 3); }
 		}
 
 		[System.ComponentModel.Category("Calibration Settings")]
@@ -500,6 +514,7 @@ namespace EnigmaNET
                 }
                 mrImpl.mBiasSlopeCache.ForceRefresh();
             }
+			get { return mrImpl.GetCalibrationValue(mrImpl.mBiasSlopeCache, 4); }
 		}
 
 		[System.ComponentModel.Category("Calibration Settings")]
@@ -514,6 +529,7 @@ namespace EnigmaNET
                 }
                 mrImpl.mBiasOffsetCache.ForceRefresh();
             }
+			get { return mrImpl.GetCalibrationValue(mrImpl.mBiasOffsetCache, 5); }
 		}
 		
 		#region Discovery
@@ -904,6 +920,14 @@ namespace EnigmaNET
 				}
                 mrImpl.mFilterEnabledCache.ForceRefresh();
             }
+			get
+			{
+				if (mrImpl.mDev != null && mrImpl.mFilterEnabledCache.RefreshNeeded())
+				{
+					mrImpl.mFilterEnabledCache.Value = Module1.GetFilterEnabled(mrImpl.mDev);
+				}
+				return mrImpl.mFilterEnabledCache.Value ? OnOffType.kOn : OnOffType.kOff;
+			}
 		}
 
 		/// <summary>
@@ -1112,6 +1136,14 @@ namespace EnigmaNET
 					mrImpl.mCalibPositionCache.ForceRefresh();
                 }
             }
+			get
+			{
+				if (mrImpl.mDev != null && mrImpl.mCalibPositionCache.RefreshNeeded())
+				{
+					mrImpl.mCalibPositionCache.Value = Module1.GetCalibrationPosition(mrImpl.mDev);
+				}
+				return mrImpl.mCalibPositionCache.Value;
+			}
 		}
 
 		/// <summary>
@@ -1151,6 +1183,14 @@ namespace EnigmaNET
 					mrImpl.mDebounceCache.ForceRefresh();
                 }
             }
+			get
+			{
+				if (mrImpl.mDev != null && mrImpl.mDebounceCache.RefreshNeeded())
+				{
+					mrImpl.mDebounceCache.Value = Module1.GetCountDebounceTime(mrImpl.mDev);
+				}
+				return mrImpl.mDebounceCache.Value;
+			}
 		}
 
 		#endregion Position and Motor Control

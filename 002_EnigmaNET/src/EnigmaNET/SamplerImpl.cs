@@ -130,7 +130,7 @@ namespace EnigmaNET {
 			}
 		}
 
-		public class AmplifierGainCache {
+		public partial class AmplifierGainCache {
 			private Sampler.AmplifierGainType mVal;
 			private UInt32 muLastRefresh;
 			private UInt32 muInvalidateCnt;
@@ -150,7 +150,7 @@ namespace EnigmaNET {
 				set { mVal = value;  RefreshDone(); }
 			}
 		}
-		public class TestModeCache {
+		public partial class TestModeCache {
 			private Sampler.TestModeType mVal;
 			private UInt32 muLastRefresh;
 			private UInt32 muInvalidateCnt;
@@ -170,7 +170,7 @@ namespace EnigmaNET {
 				set { mVal = value;  RefreshDone(); }
 			}
 		}
-		public class FloatCache  {
+		public partial class FloatCache  {
 			private float  mVal;
 			private UInt32 muLastRefresh;
 			private UInt32 muInvalidateCnt;
@@ -190,7 +190,7 @@ namespace EnigmaNET {
 				set { mVal = value;  RefreshDone(); }
 			}
 		}
-		public class UShortCache {
+		public partial class UShortCache {
 			private UInt16 mVal;
 			private UInt32 muLastRefresh;
 			private UInt32 muInvalidateCnt;
@@ -210,7 +210,7 @@ namespace EnigmaNET {
 				set { mVal = value;  RefreshDone(); }
 			}
 		}
-		public class BoolCache {
+		public partial class BoolCache {
 			private bool mVal;
 			private UInt32 muLastRefresh;
 			private UInt32 muInvalidateCnt;
@@ -278,7 +278,7 @@ namespace EnigmaNET {
 		public int miReplayPosition = 0;
 		public int miReplaySize = 0;
 		public bool mbReplayLoop = false;
-		public Sampler.ReplayContentType mReplayContent = Sampler.ReplayContentType.kReplayContentRaw;
+		public Sampler.ReplayContentType mReplayContent = Sampler.ReplayContentType.kRawInt32;
 		public int miReplayColumn = 1;
 		public byte[] mrReplayData = null;
         
