@@ -6,6 +6,8 @@ namespace LanleLix
     /// <summary>
     /// The relationship between the current measured and the position of the sample membrane can vary greatly from stage to stage and between each Panther unit. Not only this, but the orientation of the stage within the instance also has an effect on this relationship.
     /// </summary>
+    // Public properties, numbered alphabetically, are what the server and its clients exchange.
+    [ProtoBuf.ProtoContract(ImplicitFields = ProtoBuf.ImplicitFields.AllPublic)]
     public class CalibrationProperties : Component
 
     {

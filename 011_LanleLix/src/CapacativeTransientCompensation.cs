@@ -6,6 +6,8 @@ namespace LanleLix
     /// <summary>
     /// Entension to the instance class containing seetings specific to the Enhanced command set.
     /// </summary>
+    // Public properties, numbered alphabetically, are what the server and its clients exchange.
+    [ProtoBuf.ProtoContract(ImplicitFields = ProtoBuf.ImplicitFields.AllPublic)]
     public class CapacativeTransientCompensation : Component
     {
         #region Constructors

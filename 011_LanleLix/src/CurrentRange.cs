@@ -7,6 +7,8 @@ namespace LanleLix
     /// Current ranges of the Enigma/Panther/SIOS device.
     /// </summary>
     /// <remarks>This object contains elements to define allowable resolutions in the measurements at both high and low gain structures of the device.</remarks>
+    // Public properties, numbered alphabetically, are what the server and its clients exchange.
+    [ProtoBuf.ProtoContract(ImplicitFields = ProtoBuf.ImplicitFields.AllPublic)]
     public class CurrentRange : Component
     {
         /// <summary>

@@ -432,11 +432,11 @@ namespace LanleLix
                     // Any driver failure or unknown gain is reported as Invalid and is not thrown.
                     switch (_device.AmplifierGain)
                     {
-                        case Sampler.AmplifierGainType.High:
+                        case Sampler.AmplifierGainType.kHighGain:
                             {
                                 return GainSettings.High;
                             }
-                        case Sampler.AmplifierGainType.Low:
+                        case Sampler.AmplifierGainType.kLowGain:
                             {
                                 return GainSettings.Low;
                             }
@@ -459,13 +459,13 @@ namespace LanleLix
                 {
                     case GainSettings.High:
                         {
-                            _device.AmplifierGain = Sampler.AmplifierGainType.High;
+                            _device.AmplifierGain = Sampler.AmplifierGainType.kHighGain;
                             _dataConversion = _channel1DataConversion;
                             break;
                         }
                     case GainSettings.Low:
                         {
-                            _device.AmplifierGain = Sampler.AmplifierGainType.Low;
+                            _device.AmplifierGain = Sampler.AmplifierGainType.kLowGain;
                             _dataConversion = _channel2DataConversion;
                             break;
                         }
@@ -591,7 +591,7 @@ namespace LanleLix
         /// <summary>
         /// Set to true if sampling is on
         /// </summary>
-        public override bool Sampling => _device.Sampling == EnigmaNET.Sampler.OnOffType.On ;
+        public override bool Sampling => _device.Sampling == EnigmaNET.Sampler.OnOffType.kOn ;
         /// <summary>
         /// Time of Enigma/Panther/SIOS command update.
         /// </summary>
@@ -862,7 +862,7 @@ namespace LanleLix
                 // Finish, not Start.
                 if (_vPtr == end - 1)
                 {
-                    dataStatus = PacketState.Finish;
+                    dataStatus = PacketState.End;
                 }
                 EnigmaDataRecord dataPoint = new EnigmaDataRecord()
                 { EdrBias = Bias,
@@ -880,7 +880,7 @@ namespace LanleLix
                 // per block has EdrStartOfDataBlock set.
                 if (_vPtr == begin)
                 {
-                    dataStatus = PacketState.Data;
+                    dataStatus = PacketState.Middle;
                 }
                 _vPtr++;
             }

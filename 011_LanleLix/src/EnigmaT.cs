@@ -472,11 +472,11 @@ namespace LanleLix
                 switch (value)
                 {
                     case GainSettings.Low:
-                        _device.AmplifierGain = Sampler.AmplifierGainType.Low;
+                        _device.AmplifierGain = Sampler.AmplifierGainType.kLowGain;
                         _dataConversion = _channel2DataConversion;
                         break;
                     case GainSettings.High:
-                        _device.AmplifierGain = Sampler.AmplifierGainType.High;
+                        _device.AmplifierGain = Sampler.AmplifierGainType.kHighGain;
                         _dataConversion = _channel1DataConversion;
                         break;
                 }
@@ -489,9 +489,9 @@ namespace LanleLix
         {
             switch (_device.AmplifierGain)
             {
-                case Sampler.AmplifierGainType.Low:
+                case Sampler.AmplifierGainType.kLowGain:
                     return GainSettings.Low;
-                case Sampler.AmplifierGainType.High:
+                case Sampler.AmplifierGainType.kHighGain:
                     return GainSettings.High;
             }
 
@@ -622,7 +622,7 @@ namespace LanleLix
         }
 
         ///<summary>Returns whether the device is currently sampling</summary>
-        public override bool Sampling => _device.Sampling == Sampler.OnOffType.On;
+        public override bool Sampling => _device.Sampling == Sampler.OnOffType.kOn;
 
         ///<summary>Returns the system time</summary>
         public override float SystemTime
@@ -1006,7 +1006,7 @@ namespace LanleLix
 
                 // After the first record has been built, later records are marked Continuation
                 // until the last one, which is marked End.
-                if (_vPtr == ptrStart) currentState = PacketState.Continuation;
+                if (_vPtr == ptrStart) currentState = PacketState.Middle;
 
                 _vPtr++;
             }

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using ZeroMQ;
 using System.Threading;
-using EnigmaNET.Sampler;
+using static EnigmaNET.Sampler;
 using SyvoVik;
 
 namespace LanleLix
@@ -57,8 +57,8 @@ namespace LanleLix
                     _requester = _requestContext.CreateSocket(SocketType.REQ);
                     _requester.Connect("tcp://localhost:" + Server.ReqRepPort);
                 }
-                // This one-second timeout is not passed to SendMessage or ReceiveMessage.
-                // ReceiveMessage with no argument blocks until the server replies.
+                // A server that has not replied within this second counts as lost: the reply is
+                // null and so is the result.
                 TimeSpan timeout = new TimeSpan(0, 0, 0, 1);
                 ZmqMessage message = new ZmqMessage();
                 try
@@ -66,10 +66,8 @@ namespace LanleLix
                     using (var ms = new MemoryStream())
                     {
                         Serializer.Serialize(ms, requestMessage);
-                        // GetBuffer returns the stream's whole internal buffer, which can be
-                        // longer than the serialised length. Any bytes past ms.Length go out as
-                        // trailing padding in the frame.
-                        message.Append(ms.GetBuffer());
+                        // ToArray, not GetBuffer: bytes past ms.Length would be read as fields.
+                        message.Append(ms.ToArray());
                     }
                 }
                 catch (Exception ex)
@@ -78,7 +76,7 @@ namespace LanleLix
                     return null;
                 }
                 _requester.SendMessage(message);
-                ZmqMessage receivedMessage = _requester.ReceiveMessage();
+                ZmqMessage receivedMessage = _requester.ReceiveMessage(timeout);
                 ResponseMessage responseMessage;
                 // Only the first frame of the reply is decoded. Any further frames are ignored.
                 using (MemoryStream ms = new MemoryStream((byte[])receivedMessage.First))
@@ -101,8 +99,8 @@ namespace LanleLix
         /// Maps the reply's Command to the CLR type the matching property getter casts to. A
         /// getter's cast must agree with the group its command sits in here. For example, moving
         /// Position to the double group would make its (float) unbox throw InvalidCastException.
-        /// Commands not listed, such as Connect, Reset, StartRecording and SetZeroPosition, fall
-        /// through and return null.
+        /// Commands not listed, such as Connect, Reset and StartRecording, fall through and return
+        /// null.
         /// </summary>
         object GetResponse(ResponseMessage responseMessage)
         {
@@ -120,6 +118,10 @@ namespace LanleLix
                 case EnigmaCommand.ReplayEnabled:
                 case EnigmaCommand.ReplayLoop:
                 case EnigmaCommand.Sampling:
+                case EnigmaCommand.SetCurrentPositionTo:
+                case EnigmaCommand.SetZeroPosition:
+                case EnigmaCommand.StartSampling:
+                case EnigmaCommand.StopSampling:
                 case EnigmaCommand.UploadImage:
                 case EnigmaCommand.UpperPositionLimitReached:
                     // An empty or null Data array makes BitConverter throw, and the catch then
@@ -162,7 +164,7 @@ namespace LanleLix
                         // checks for null and returns null.
                         using (MemoryStream ms = new MemoryStream(responseMessage.Data))
                         {
-                            response = Serializer.Deserialize<ArrayList>(ms);
+                            response = new ArrayList(Serializer.Deserialize<System.Collections.Generic.List<string>>(ms));
                         }
                     }
                     catch
@@ -324,16 +326,14 @@ namespace LanleLix
                 // (OnOffType) unbox throw.
                 case EnigmaCommand.FilterEnabled:
                     bool filterEnabled = BitConverter.ToBoolean(responseMessage.Data, 0);
-                    response = filterEnabled ? OnOffType.On : OnOffType.Off;
+                    response = filterEnabled ? OnOffType.kOn : OnOffType.kOff;
                     break;
 
                 case EnigmaCommand.Gain:
                     try
                     {
-                        using (MemoryStream ms = new MemoryStream(responseMessage.Data))
-                        {
-                            response = Serializer.Deserialize<GainSettings>(ms);
-                        }
+                        // An Int32, as the server writes it.
+                        response = (GainSettings)BitConverter.ToInt32(responseMessage.Data, 0);
                     }
                     catch
                     {
@@ -364,15 +364,15 @@ namespace LanleLix
                     switch (requestedMode)
                     {
                         case 0:
-                            response = TestModeType.Down;
+                            response = TestModeType.kNormalMode;
                             break;
 
                         case 1:
-                            response = TestModeType.Off;
+                            response = TestModeType.kSoftwareTestMode;
                             break;
 
                         default:
-                            response = TestModeType.Up;
+                            response = TestModeType.kHardwareTestMode;
                             break;
                     }
                     break;
@@ -385,15 +385,15 @@ namespace LanleLix
                     switch (requestedContent)
                     {
                         case 0:
-                            response = ReplayContentType.Position;
+                            response = ReplayContentType.kRawInt32;
                             break;
 
                         case 1:
-                            response = ReplayContentType.Pressure;
+                            response = ReplayContentType.kLowGainCurrent;
                             break;
 
                         default:
-                            response = ReplayContentType.Unknown;
+                            response = ReplayContentType.kHighGainCurrent;
                             break;
                     }
                     break;
@@ -1037,7 +1037,7 @@ namespace LanleLix
                 byte[][] settings = new byte[1][];
                 // The filter state goes out as a one-byte bool, which GetResponse reads back with
                 // ToBoolean.
-                settings[0] = (value == OnOffType.On) ? BitConverter.GetBytes(true) : BitConverter.GetBytes(false);
+                settings[0] = (value == OnOffType.kOn) ? BitConverter.GetBytes(true) : BitConverter.GetBytes(false);
                 RequestMessage request = new RequestMessage(EnigmaCommand.FilterEnabled, Guid.NewGuid().ToString(), settings);
                 SendRequest(request);
             }
@@ -1102,11 +1102,8 @@ namespace LanleLix
             set
             {
                 byte[][] settings = new byte[1][];
-                using (MemoryStream ms = new MemoryStream())
-                {
-                    Serializer.Serialize(ms, value);
-                    settings[0] = ms.ToArray();
-                }
+                // An Int32, as the server reads it.
+                settings[0] = BitConverter.GetBytes((int)value);
                 RequestMessage request = new RequestMessage(EnigmaCommand.Gain, Guid.NewGuid().ToString(), settings);
                 SendRequest(request);
             }
@@ -1261,11 +1258,11 @@ namespace LanleLix
                 // 0 for Position, 1 for Pressure, 2 otherwise.
                 switch (value)
                 {
-                    case ReplayContentType.Position:
+                    case ReplayContentType.kRawInt32:
                         requestedContent = 0;
                         break;
 
-                    case ReplayContentType.Pressure:
+                    case ReplayContentType.kLowGainCurrent:
                         requestedContent = 1;
                         break;
 
@@ -1469,11 +1466,11 @@ namespace LanleLix
                 // for Off, 2 for anything else, which reads back as Up.
                 switch (value)
                 {
-                    case TestModeType.Down:
+                    case TestModeType.kNormalMode:
                         requestedMode = 0;
                         break;
 
-                    case TestModeType.Off:
+                    case TestModeType.kSoftwareTestMode:
                         requestedMode = 1;
                         break;
 
@@ -1594,8 +1591,6 @@ namespace LanleLix
             settings[0] = BitConverter.GetBytes(position);
             RequestMessage request = new RequestMessage(EnigmaCommand.SetCurrentPositionTo, Guid.NewGuid().ToString(), settings);
             object response = SendRequest(request);
-            // SetCurrentPositionTo is not a case in GetResponse, so the response is always null
-            // and this unbox throws NullReferenceException.
             return (bool)response;
         }
 
@@ -1603,8 +1598,6 @@ namespace LanleLix
         {
             RequestMessage request = new RequestMessage(EnigmaCommand.SetZeroPosition, Guid.NewGuid().ToString(), null);
             object response = SendRequest(request);
-            // SetZeroPosition has no case in GetResponse either, so this cast also sees null and
-            // throws.
             return (bool)response;
         }
 
@@ -1618,8 +1611,6 @@ namespace LanleLix
         {
             RequestMessage request = new RequestMessage(EnigmaCommand.StartSampling, Guid.NewGuid().ToString(), null);
             object response = SendRequest(request);
-            // StartSampling has no case in GetResponse, so the null result makes the (bool) unbox
-            // throw.
             return (bool)response;
         }
 
@@ -1633,8 +1624,6 @@ namespace LanleLix
         {
             RequestMessage request = new RequestMessage(EnigmaCommand.StopSampling, Guid.NewGuid().ToString(), null);
             object response = SendRequest(request);
-            // StopSampling has no case in GetResponse, so the null result makes the (bool) unbox
-            // throw.
             return (bool)response;
         }
 

@@ -9,6 +9,8 @@ namespace LanleLix
     /// <remarks>
     /// Inherits the Component, to make usage and initialization simpler using the Designer and the Enigma component. 
     /// </remarks>
+    // Public properties, numbered alphabetically, are what the server and its clients exchange.
+    [ProtoBuf.ProtoContract(ImplicitFields = ProtoBuf.ImplicitFields.AllPublic)]
     public class SampleRate : Component
     {
         #region Declaration

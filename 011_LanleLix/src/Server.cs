@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using ZeroMQ;
 using ProtoBuf;
-using EnigmaNET.Sampler;
+using static EnigmaNET.Sampler;
 using SyvoVik;
 
 namespace LanleLix
@@ -109,9 +109,10 @@ namespace LanleLix
                     socket.Bind(listenerAddress);
 
                     var receiveTo = new TimeSpan(0, 0, 0, 10);
-                    while (_listenForCommands)
+                    // Halt ends the loop within receiveTo, and the socket closes.
+                    while (_listenForCommands && _keepRunning)
                     {
-                        var msg = socket.ReceiveMessage();
+                        var msg = socket.ReceiveMessage(receiveTo);
                         if (msg == null || !msg.IsComplete) continue;
                         var rawMessage = msg.First.Buffer;
 
@@ -136,7 +137,7 @@ namespace LanleLix
                             using (var ms = new MemoryStream())
                             {
                                 Serializer.Serialize(ms, response);
-                                outMessage.Append(ms.GetBuffer());
+                                outMessage.Append(ms.ToArray());
                             }
                         }
                         
@@ -410,7 +411,8 @@ namespace LanleLix
 
                         using (var ms = new MemoryStream())
                         {
-                            Serializer.Serialize<ArrayList>(ms, results);
+                            // protobuf-net has no contract for ArrayList: the names go as strings.
+                            Serializer.Serialize(ms, results.Cast<string>().ToList());
                             responseBytes = ms.ToArray();
                         }
                         break;
@@ -610,10 +612,10 @@ namespace LanleLix
                         if (message.Args != null && message.Args.Any())
                         {
                             var val = BitConverter.ToBoolean(message.Args[0], 0);
-                            _device.FilterEnabled = val ? EnigmaNET.Sampler.OnOffType.On : OnOffType.Off;
+                            _device.FilterEnabled = val ? EnigmaNET.Sampler.OnOffType.kOn : OnOffType.kOff;
                         }
 
-                        responseBytes = _device.FilterEnabled == OnOffType.On ? BitConverter.GetBytes(true) : BitConverter.GetBytes(false);
+                        responseBytes = _device.FilterEnabled == OnOffType.kOn ? BitConverter.GetBytes(true) : BitConverter.GetBytes(false);
                         break;
                     case EnigmaCommand.FirmwareToneFrequency:
                         if (message.Args != null && message.Args.Any())
@@ -734,19 +736,19 @@ namespace LanleLix
                         break;
                     case EnigmaCommand.ReplayCsvContent:
                         {
-                            var contentType = ReplayContentType.NoHeader;
+                            var contentType = ReplayContentType.kRawInt32;
                             if (message.Args != null && message.Args.Any())
                             {
                                 switch (BitConverter.ToInt32(message.Args[0], 0))
                                 {
                                     case 0:
-                                        contentType = ReplayContentType.NoHeader;
+                                        contentType = ReplayContentType.kRawInt32;
                                         break;
                                     case 1:
-                                        contentType = ReplayContentType.Header;
+                                        contentType = ReplayContentType.kLowGainCurrent;
                                         break;
                                     case 2:
-                                        contentType = ReplayContentType.ICWMaxOutputFormat;
+                                        contentType = ReplayContentType.kHighGainCurrent;
                                         break;
 
                                 }
@@ -755,9 +757,9 @@ namespace LanleLix
 
                             contentType = _device.ReplayCsvContent;
                             responseBytes = BitConverter.GetBytes((
-                                    contentType == ReplayContentType.Header ? 1 :
-                                    contentType == ReplayContentType.NoHeader ? 0 :
-                                    contentType == ReplayContentType.ICWMaxOutputFormat ? 2 : 2));
+                                    contentType == ReplayContentType.kLowGainCurrent ? 1 :
+                                    contentType == ReplayContentType.kRawInt32 ? 0 :
+                                    contentType == ReplayContentType.kHighGainCurrent ? 2 : 2));
                         }
                         break;
                     case EnigmaCommand.ReplayEnabled:
@@ -882,19 +884,19 @@ namespace LanleLix
                         break;
                     case EnigmaCommand.TestMode:
                         {
-                            var testMode = TestModeType.Norm;
+                            var testMode = TestModeType.kNormalMode;
                             if(message.Args != null && message.Args.Any())
                             {
                                 switch(BitConverter.ToInt32(message.Args[0], 0))
                                 {
                                     case 0:
-                                        testMode = TestModeType.Norm;
+                                        testMode = TestModeType.kNormalMode;
                                         break;
                                     case 1:
-                                        testMode = TestModeType.AD_Test;
+                                        testMode = TestModeType.kSoftwareTestMode;
                                         break;
                                     default:
-                                        testMode = TestModeType.Reset_Test;
+                                        testMode = TestModeType.kHardwareTestMode;
                                         break;
                                 }
                                 _device.TestMode = testMode;
@@ -902,8 +904,8 @@ namespace LanleLix
 
                             testMode = _device.TestMode;
                             responseBytes = BitConverter.GetBytes(
-                                    testMode == TestModeType.AD_Test ? 1 :
-                                    testMode == TestModeType.Norm ? 0 : 2);   //defaults to reset
+                                    testMode == TestModeType.kSoftwareTestMode ? 1 :
+                                    testMode == TestModeType.kNormalMode ? 0 : 2);   //defaults to reset
                         }
                         break;
                     case EnigmaCommand.TransmittedBytes:
@@ -936,7 +938,9 @@ namespace LanleLix
             {
                 using (var ms = new MemoryStream())
                 {
-                    Serializer.Serialize(ms, exc);
+                    // protobuf-net has no contract for exceptions: their message goes as text.
+                    var text = Encoding.Unicode.GetBytes(exc.Message);
+                    ms.Write(text, 0, text.Length);
                     responseBytes = ms.ToArray();
                 }
                 response = new ResponseMessage(message.Command, message.CommandID, responseBytes, EnigmaRequestResponse.InvalidArguments);
@@ -945,7 +949,9 @@ namespace LanleLix
             {                
                 using(var ms = new MemoryStream())
                 {
-                    Serializer.Serialize(ms, exc);
+                    // protobuf-net has no contract for exceptions: their message goes as text.
+                    var text = Encoding.Unicode.GetBytes(exc.Message);
+                    ms.Write(text, 0, text.Length);
                     responseBytes = ms.ToArray();
                 }
                 response = new ResponseMessage(message.Command, message.CommandID, responseBytes, EnigmaRequestResponse.SystemError);
@@ -981,7 +987,7 @@ namespace LanleLix
                 using (var ms = new MemoryStream())
                 {
                     Serializer.Serialize(ms, _currentDataQueue.ToArray());
-                    resMsg.Append(ms.GetBuffer());
+                    resMsg.Append(ms.ToArray());
                 }
             }
             catch
@@ -1057,7 +1063,7 @@ namespace LanleLix
                 using (var ms = new MemoryStream())
                 {
                     Serializer.Serialize(ms, message);
-                    resMsg.Append(ms.GetBuffer());
+                    resMsg.Append(ms.ToArray());
                 }
             }
             catch
