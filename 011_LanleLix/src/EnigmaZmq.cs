@@ -356,8 +356,8 @@ namespace LanleLix
                     }
                     break;
 
-                // The wire values are 0 for Down and 1 for Off. Any other value reads as Up,
-                // matching the TestMode setter, which sends 2 for Up. Empty Data throws with no
+                // The wire values are 0 for kNormalMode and 1 for kSoftwareTestMode. Any other value
+                // reads as kHardwareTestMode, matching the TestMode setter, which sends 2 for it. Empty Data throws with no
                 // local catch here, so it ends up as null from SendRequest.
                 case EnigmaCommand.TestMode:
                     Int32 requestedMode = BitConverter.ToInt32(responseMessage.Data, 0);
@@ -377,8 +377,8 @@ namespace LanleLix
                     }
                     break;
 
-                // The wire values are 0 for Position and 1 for Pressure. Anything else reads as
-                // Unknown, mirroring the ReplayCsvContent setter, which sends 2 for any other
+                // The wire values are 0 for kRawInt32 and 1 for kLowGainCurrent. Anything else reads
+                // as kHighGainCurrent, mirroring the ReplayCsvContent setter, which sends 2 for any other
                 // value.
                 case EnigmaCommand.ReplayCsvContent:
                     Int32 requestedContent = BitConverter.ToInt32(responseMessage.Data, 0);
@@ -1255,7 +1255,7 @@ namespace LanleLix
                 byte[][] settings = new byte[1][];
                 Int32 requestedContent;
                 // This encoding must stay the reverse of the ReplayCsvContent case in GetResponse:
-                // 0 for Position, 1 for Pressure, 2 otherwise.
+                // 0 for kRawInt32, 1 for kLowGainCurrent, 2 otherwise.
                 switch (value)
                 {
                     case ReplayContentType.kRawInt32:
@@ -1462,8 +1462,8 @@ namespace LanleLix
             {
                 byte[][] settings = new byte[1][];
                 Int32 requestedMode;
-                // This must stay the reverse of the TestMode case in GetResponse: 0 for Down, 1
-                // for Off, 2 for anything else, which reads back as Up.
+                // This must stay the reverse of the TestMode case in GetResponse: 0 for kNormalMode,
+                // 1 for kSoftwareTestMode, 2 for anything else, which reads back as kHardwareTestMode.
                 switch (value)
                 {
                     case TestModeType.kNormalMode:

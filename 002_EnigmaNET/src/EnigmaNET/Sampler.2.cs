@@ -116,14 +116,14 @@ namespace EnigmaNET
 		}
 
 		[Category("Replay and testability"), Description("Frequency of the hardware test tone [Hz]")]
-		public unsafe float HardwareToneFrequency
+		public float HardwareToneFrequency
 		{
 			set { mrImpl.SetToneFrequency(mrImpl.mHwNcoFreq, true, value); }
 			get { return mrImpl.GetToneFrequency(mrImpl.mHwNcoFreq, true); }
 		}
 
 		[Category("Replay and testability"), Description("Frequency of the firmware test tone [Hz]")]
-		public unsafe float FirmwareToneFrequency
+		public float FirmwareToneFrequency
 		{
 			set { mrImpl.SetToneFrequency(mrImpl.mSwNcoFreq, false, value); }
 			get { return mrImpl.GetToneFrequency(mrImpl.mSwNcoFreq, false); }
