@@ -740,6 +740,7 @@ namespace AlvoTo
 
                 _blockadeViewer = new BlockadeViewer(_part11Compliant, _lsRate, experimental, showWarnings, _logger);
                 _blockadeViewer.Audit = _auditTrail;
+                _blockadeViewer.DataDirectory = _dataSettings.DataDirectory;
                 _blockadeViewer.OnFiltersEnabled += _blockadeViewer_OnFiltersEnabled;
                 _blockadeViewer.OnUIOpen += _blockadeViewer_OnUIOpen;
                 _blockadeViewer.OnProcessList += _blockadeViewer_OnProcessList;

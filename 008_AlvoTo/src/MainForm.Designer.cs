@@ -398,6 +398,7 @@ namespace AlvoTo
         private void _openDialog_OnSyvoVikChange(string dataDirectory)
         {
             _openDialog.RefreshDialog();
+            if (_blockadeViewer != null) _blockadeViewer.DataDirectory = dataDirectory;
             Properties.Settings.Default.DataDirectory = dataDirectory;
             Properties.Settings.Default.Save();
         }

@@ -10,6 +10,7 @@ using AlvoTo;
 using AlvoTo.Part11;
 using Archive;
 using ExoidLogger;
+using Microsoft.Win32;
 using DevComponents.AdvTree;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
@@ -55,9 +56,9 @@ namespace Tests.AlvoTo
     }
 
     /// <summary>
-    /// The viewer as the main window makes it (MainForm.InitializeBlockadeViewer): an MDI child of
-    /// a main window, with the audit trail and login set and its events wired. Modal windows the
-    /// viewer opens are noted and answered: by Answer when it takes them, else closed.
+    /// The viewer as the main window makes it: a main window started as Program.Main starts it,
+    /// on a data directory set as a person sets it, and the viewer it made, shown. Modal windows
+    /// the viewer opens are noted and answered: by Answer when it takes them, else closed.
     /// </summary>
     internal sealed class ViewerHost : IDisposable
     {
@@ -68,7 +69,7 @@ namespace Tests.AlvoTo
         private readonly HashSet<Form> _answered = new HashSet<Form>();
 
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "bv-" + Guid.NewGuid().ToString("N"));
-        public readonly Form Main = new Form { IsMdiContainer = true, Width = 1280, Height = 900 };
+        public readonly MainForm Main;
         public readonly BlockadeViewer Viewer;
         public readonly AuditTrail Audit = new AuditTrail();
 
@@ -88,21 +89,36 @@ namespace Tests.AlvoTo
 
         public ViewerHost(bool part11 = false)
         {
-            Directory.CreateDirectory(Folder);
             // Mono's file dialogs open on the desktop and refuse a name typed while it is missing.
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
+            using (var output = new DataOutputSettings(null))
+            {
+                output.Show();
+                FormControls.Type(output, "directoryTextBox", Folder);
+                FormControls.Click(output, "okButton");
+            }
             AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
+            _timer.Tick += (sender, e) => AnswerModalWindows();
+            _timer.Start();
+            // Part 11's first use (the installer's mark set) is answered as the administrator
+            // answers it: a user, a password and the data directory.
+            Answer = form => form is AdminSetupForm && Setup(form);
+            if (part11)
+                Registry.LocalMachine.CreateSubKey(@"Software\Belvonia\ICS").SetValue("Set", "11956");
+            var splash = new Splash();
+            splash.Show();
+            Main = new MainForm(splash, Audit, part11, new string[0], new Logger(LoggerAppEnum.AlvoTo, false));
+            Main.Shown += (sender, e) => splash.Close();
             Main.Show();
-            Viewer = new BlockadeViewer(part11, false, false, true, new Logger(LoggerAppEnum.AlvoTo, false));
-            Viewer.Audit = Audit;
+            for (var end = DateTime.Now.AddSeconds(30); Main.GetType().GetField("_login", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Main) == null && DateTime.Now < end;)
+                Application.DoEvents();
+            Registry.LocalMachine.DeleteSubKeyTree(@"Software\Belvonia", false);
+            Answer = form => false;
+            Viewer = (BlockadeViewer)Main.GetType().GetField("_blockadeViewer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Main);
             Viewer.OnFilterOn += on => Raised.Add("FilterOn " + on);
             Viewer.OnFilterInverted += on => Raised.Add("FilterInverted " + on);
             Viewer.OnResultsLoadedChange += loaded => Raised.Add("ResultsLoaded " + loaded);
             Viewer.OnSignChanged += signed => Raised.Add("Signed " + signed);
-            Viewer.MdiParent = Main;
-            Viewer.Visible = false;
-            Viewer.Login = new Login(Audit, part11);
-            Viewer.DataDirectory = Folder;
             // The detection settings the analysis settings dialog keeps (saved settings aside).
             Viewer.AnalysisSettingsForm.AnalysisModel = new SettingsModel
             {
@@ -120,19 +136,26 @@ namespace Tests.AlvoTo
             // As the main window shows it when data is loaded.
             Viewer.Visible = true;
             Viewer.Displayed();
-            _timer.Tick += (sender, e) => AnswerModalWindows();
-            _timer.Start();
+        }
+
+        private bool Setup(Form form)
+        {
+            FormControls.Type(form, "userIdTextBox", "hostadmin");
+            FormControls.Type(form, "passwordTextBox1", "Secret-1");
+            FormControls.Type(form, "passwordTextBox2", "Secret-1");
+            FormControls.Type(form, "dataDirectoryTextBox", Folder);
+            FormControls.Click(form, "okButton");
+            return true;
         }
 
         public void Dispose()
         {
             _timer.Dispose();
             Viewer.LockedOut = true;
-            Viewer.Close();
-            Main.Close();
             Main.Dispose();
             AppDomain.CurrentDomain.SetData("DataDirectory", _dataDirectory);
-            Directory.Delete(Folder, true);
+            foreach (var folder in Directory.GetDirectories(Path.GetDirectoryName(Folder), Path.GetFileName(Folder) + "*"))
+                Directory.Delete(folder, true);
             _machine.Dispose();
         }
 
@@ -313,9 +336,11 @@ namespace Tests.AlvoTo
         public string Process(string archive)
         {
             var processor = new FileProcessor(false, false);
+            string said = "";
+            processor.OnProcessMessage += (progress, message) => said = message;
             processor.ProcessDataFile(archive, null, Viewer.AnalysisSettingsForm.AnalysisModel, false, false, true);
             if (!processor.LastRunSucessful)
-                throw new InvalidOperationException("not processed: " + archive);
+                throw new InvalidOperationException("not processed: " + archive + " " + said);
             return archive;
         }
 

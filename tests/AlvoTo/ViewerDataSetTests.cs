@@ -1,0 +1,77 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AlvoTo;
+using DevComponents.AdvTree;
+using DevComponents.DotNetBar;
+using SyvoVik;
+using Tests.SignalProcessor;
+using Xunit;
+using static Tests.AlvoTo.FormControls;
+
+namespace Tests.AlvoTo
+{
+    /// <summary>
+    /// The viewer's data sets as the main window opens and processes them: groups of several
+    /// recordings, records just processed, ticked records overlaid, CSV traces, switching records.
+    /// </summary>
+    [Collection("Windows")]
+    public class ViewerDataSetTests
+    {
+        [Fact]
+        public void AGroupOfTwoRecordingsOpensAndIsSavedIntoTheDataDirectoryTheViewerFollows()
+        {
+            using (var host = new ViewerHost())
+            {
+                Assert.True(Load(host, Archive(host, "run1", 5, 4)));
+                Assert.Equal(new[] { "sample1", "sample2" }, host.Group.Data.Select(r => r.EventRecord.DeLabel).OrderBy(label => label));
+
+                // Renamed, then saved as an analysis group (.idf2) into the data directory.
+                string saved = Path.Combine(host.Folder, "saved.idf2");
+                host.Answer = form => form is AnalysisGroupRename ? Rename(form, "Batch 7") : ViewerHost.Confirm(form);
+                host.Handle("RenameGroupButtonClick");
+                host.Files.Enqueue(saved);
+                host.Handle("SaveGroupButtonClick");
+                Assert.Equal(2, ViewerHost.ReadGroup(saved).Data.Count);
+                Assert.Empty(host.Errors);
+
+                // The data location moved from the ribbon: the viewer follows it.
+                string moved = Path.Combine(host.Folder, "moved");
+                host.Answer = form => form is DataOutputSettings && Set(form, moved);
+                ViewerHost.CallOn(host.Main, "ShowDataSettingsDialog");
+                Assert.Equal(moved, host.Viewer.DataDirectory);
+            }
+        }
+
+        /// <summary>An archive of two recordings with the given numbers of dips, processed.</summary>
+        private static string Archive(ViewerHost host, string name, params int[] dips)
+        {
+            string archive = Path.Combine(host.Folder, name + ".idfs");
+            for (int i = 0; i < dips.Length; i++)
+                host.Recording(archive, "sample" + (i + 1), SyntheticTrace.WithDips(100000, 100, 1.5, 10, Enumerable.Range(0, dips[i]).Select(n => 8000 + 9000 * n).ToArray()));
+            return host.Process(archive);
+        }
+
+        /// <summary>Opens a file as Open Data, Open Raw and the command line open it.</summary>
+        private static bool Load(ViewerHost host, string file)
+        {
+            return (bool)typeof(MainForm).GetMethod("LoadFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(host.Main, new object[] { file, null });
+        }
+
+        private static bool Rename(Form form, string label)
+        {
+            Type(form, "labelTextBox", label);
+            return ViewerHost.Click(form, "OK");
+        }
+
+        private static bool Set(Form settings, string directory)
+        {
+            Type(settings, "directoryTextBox", directory);
+            Click(settings, "okButton");
+            return true;
+        }
+    }
+}
