@@ -475,11 +475,9 @@ namespace SignalProcessor
                 EventRecord = eventRecord,
                 ArchiveFile = archive,
                 OldArchiveFile = archive,
-                AnalysisModel = Serializer.DeepClone(settings),
-                BvrChargeHistogram = new ChargeHistogram { UsesResistiveBlockades = true },
-                BvrDurationHistogram = new DurationHistogram { UsesResistiveBlockades = true },
-                BvrFwhmHistogram = new FWHMHistogram { UsesResistiveBlockades = true },
-                BvrSizeHistogram = new MagnitudeHistogram { UsesResistiveBlockades = true }
+                // No histograms: the viewer builds them for a record that has none, as for a
+                // record read from an archive.
+                AnalysisModel = Serializer.DeepClone(settings)
             };
             viewerRecord.UpdateStats(calibrated, useVolumeForSize, _lsRate);
 

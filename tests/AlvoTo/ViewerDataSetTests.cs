@@ -46,6 +46,28 @@ namespace Tests.AlvoTo
             }
         }
 
+        [Fact]
+        public void ARecordJustProcessedShowsItsHistogramsAndStatistics()
+        {
+            using (var host = new ViewerHost())
+            {
+                string archive = Path.Combine(host.Folder, "raw.idfs");
+                host.Recording(archive, "sample1", SyntheticTrace.WithDips(100000, 100, 1.5, 10, 20000, 35000, 50000, 65000, 80000));
+                Assert.True(Load(host, archive));
+                Process(host);
+
+                Assert.Equal(5, host.Record.EventRecord.DeData.Count);
+                // Size, duration and FWHM histograms, and the mean size rate plot.
+                foreach (var (item, chart) in new[] { ("sizeHistogramCheckbox", "_sizeHistogram"), ("baselineHistogramCheckbox", "_durationHistogram"), ("fwhmHistogramCheckbox", "_fwhmHistogram"), ("sizeRatePlotCheckbox", "_meanSizeRatePlot") })
+                {
+                    Ribbon(host, item);
+                    Assert.True(host.Points(chart).Any(count => count > 0), chart);
+                }
+                Assert.Matches(@"Particle Count\s+5", host.Get<RichTextBox>("richTextBox1").Text);
+                Assert.Empty(host.Errors);
+            }
+        }
+
         /// <summary>An archive of two recordings with the given numbers of dips, processed.</summary>
         private static string Archive(ViewerHost host, string name, params int[] dips)
         {
@@ -59,6 +81,22 @@ namespace Tests.AlvoTo
         private static bool Load(ViewerHost host, string file)
         {
             return (bool)typeof(MainForm).GetMethod("LoadFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(host.Main, new object[] { file, null });
+        }
+
+        /// <summary>Clicks an item of the main window's ribbon.</summary>
+        private static void Ribbon(ViewerHost host, string item)
+        {
+            var button = (BaseItem)typeof(MainForm).GetField(item, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(host.Main);
+            typeof(BaseItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>The viewer's Process button: the main window processes the waiting recordings.</summary>
+        private static void Process(ViewerHost host)
+        {
+            var item = host.Get<BaseItem>("buttonItem95");
+            typeof(BaseItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
+            for (var end = DateTime.Now.AddSeconds(60); host.Groups.SelectMany(g => g.Data).All(r => r.EventRecord.DeData == null) && DateTime.Now < end;)
+                Application.DoEvents();
         }
 
         private static bool Rename(Form form, string label)
