@@ -805,8 +805,9 @@ namespace AlvoTo
                 // means a file was passed. It is opened only when no startup check failed.
                 if (!(_mssg.Failed) && args != null && args.Count() > 1)
                 {
-                    LoadExternalFile(args.Skip(1).ToArray());
-                    GoToAnalysisTab();
+                    // Once the viewer has loaded too (its Load empties the views, and under Mono
+                    // it loads after this window), as a file opened later.
+                    BeginInvoke((Action)(() => { LoadExternalFile(args.Skip(1).ToArray()); GoToAnalysisTab(); }));
                     if (AlvoTo.Properties.Settings.Default.CollectImprovementData)
                     { UsageCounter.ReportUsage(Features.FileLoad.ToString()); }
                     }
