@@ -103,7 +103,8 @@ namespace AlvoTo
         private List<SaveRecord> _unprocessedFiles;
         private string _currentCopyArchive;
         private bool _rawTarget;
-        private bool _multiplot;
+        // On: the reports turn it off for their charts and restore the screen's multiplot mode.
+        private bool _multiplot = true;
         private bool _dataMovedBetweenGroups;
         private YAxisMode _yAxisMode;
         private char _token;

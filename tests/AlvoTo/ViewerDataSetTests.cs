@@ -68,6 +68,22 @@ namespace Tests.AlvoTo
             }
         }
 
+        [Fact]
+        public void TwoTickedRecordsArePlottedAsTwoSeries()
+        {
+            using (var host = new ViewerHost())
+            {
+                Load(host, Archive(host, "run1", 5, 4));
+                Ribbon(host, "sizeHistogramCheckbox");
+                Assert.Single(host.Points("_sizeHistogram").Where(count => count > 0));
+
+                foreach (var record in host.Group.Data)
+                    host.ClickCell(host.Nodes().SelectMany(node => node.Cells.Cast<Cell>()).First(cell => cell.Tag == record));
+                Assert.True(host.Group.Data.All(record => record.EventRecord.DePlot));
+                Assert.Equal(2, host.Points("_sizeHistogram").Count(count => count > 0));
+            }
+        }
+
         /// <summary>An archive of two recordings with the given numbers of dips, processed.</summary>
         private static string Archive(ViewerHost host, string name, params int[] dips)
         {
