@@ -95,6 +95,12 @@ namespace SignalProcessor
             try
             {
                 Report(0, "Reading " + Path.GetFileName(archive));
+                // A CSV trace goes into an archive beside it, named after it, as the main window
+                // puts an .irbd into one, and is processed from there.
+                if (string.Equals(Path.GetExtension(archive), ".csv", StringComparison.OrdinalIgnoreCase))
+                {
+                    archive = Archive.IdfsFormatConverter.CreateIdfsFromIrbd(archive);
+                }
                 ExtractRawFiles(archive, rawFile, rawFiles);
                 if (rawFiles.Count == 0)
                 {
@@ -263,7 +269,7 @@ namespace SignalProcessor
                 else
                 {
                     var search = new StorageSearch();
-                    foreach (var pattern in new[] { "*.irbd", "*.vcax" })
+                    foreach (var pattern in new[] { "*.irbd", "*.vcax", "*.csv" })
                     {
                         if (storage.FindFirstEx(Path.Combine(RawDataDirectory, pattern), 1, ref search, 1))
                         {
@@ -344,10 +350,11 @@ namespace SignalProcessor
             engine.QuickAndDirty = false;
             engine.OutputVelocityData = true;
             var vcax = raw.Entry.EndsWith(".vcax", StringComparison.OrdinalIgnoreCase);
-            if (settings.IncludeTrace && vcax)
+            var csv = raw.Entry.EndsWith(".csv", StringComparison.OrdinalIgnoreCase);
+            if (settings.IncludeTrace && (vcax || csv))
             {
-                // TraceProcessor reads only the .irbd formats, so a .vcax summary is kept by the
-                // engine while it runs.
+                // TraceProcessor reads only the .irbd formats, so a .vcax or CSV summary is kept
+                // by the engine while it runs.
                 raw.Summary = engine.TraceSummary = new TraceSummaryStream { SummaryStep = SummaryStep };
             }
 
@@ -373,17 +380,18 @@ namespace SignalProcessor
             int count = 0;
             double signalSum = 0;
 
-            var recorder = vcax ? null : new EnigmaDataStreamRecorder();
+            var recorder = vcax || csv ? null : new EnigmaDataStreamRecorder();
             var reader = vcax ? new DataReader(raw.TempFile) : null;
+            var rows = csv ? ReadCsv(raw.TempFile).GetEnumerator() : null;
             try
             {
                 // An .irbd length is an upper bound for the newest format, which is enough for
                 // progress.
-                int total = vcax ? reader.Data.Length : recorder.Length(raw.TempFile);
+                int total = vcax ? reader.Data.Length : recorder?.Length(raw.TempFile) ?? 0;
                 recorder?.PlayBack(raw.TempFile);
 
                 EnigmaDataRecord edr;
-                while ((edr = vcax ? reader.NextReading() : recorder.NextReading()) != null)
+                while ((edr = vcax ? reader.NextReading() : csv ? (rows.MoveNext() ? rows.Current : null) : recorder.NextReading()) != null)
                 {
                     if (count == 0)
                     {
@@ -483,6 +491,24 @@ namespace SignalProcessor
 
             Report(progressTo, string.Format("{0}: {1} blockades", name, blockades.Count));
             return viewerRecord;
+        }
+
+        /// <summary>
+        /// The readings of a CSV trace: time, signal, bias and stretch from the columns its header
+        /// names Time, Signal, Bias and DeltaX (as the main window's Open Raw checks it), numbers in
+        /// the current culture.
+        /// </summary>
+        private static IEnumerable<EnigmaDataRecord> ReadCsv(string file)
+        {
+            var rows = File.ReadAllLines(file).Select(line => line.Split(Token(file)[0])).ToList();
+            var columns = new[] { "Time", "Signal", "Bias", "DeltaX" }.Select(name => Array.IndexOf(rows[0], name)).ToArray();
+            return rows.Skip(1).Select(fields => new EnigmaDataRecord
+            {
+                EdrTime = Convert.ToDouble(fields[columns[0]]),
+                EdrSignal = Convert.ToDouble(fields[columns[1]]),
+                EdrBias = Convert.ToDouble(fields[columns[2]]),
+                EdrDeltaX = Convert.ToDouble(fields[columns[3]])
+            });
         }
 
         /// <summary>

@@ -84,6 +84,26 @@ namespace Tests.AlvoTo
             }
         }
 
+        [Fact]
+        public void ACsvTraceOpenedRawIsProcessedIntoItsBlockades()
+        {
+            using (var host = new ViewerHost())
+            {
+                // The columns as Open Raw takes them, numbers in the current culture.
+                string csv = Path.Combine(host.Folder, "trace.csv");
+                var separator = Convert.ToString(7.1106).Contains(",") ? ";" : ",";
+                var trace = SyntheticTrace.WithDips(100000, 100, 1.5, 10, 20000, 40000, 60000, 80000);
+                File.WriteAllLines(csv, new[] { string.Join(separator, "Time", "Signal", "Bias", "DeltaX") }
+                    .Concat(trace.Select((signal, i) => string.Join(separator, i * 2e-5, signal, 0.1, 45))));
+                Assert.True(Load(host, csv));
+                Process(host);
+
+                Assert.Equal(("trace", 4), (host.Record.EventRecord.DeSampleRecord.SrSampleID, host.Record.EventRecord.DeData.Count));
+                Assert.Equal(0.1, host.Record.EventRecord.DeStatistics.BsMaxBias, 6);
+                Assert.Empty(host.Errors);
+            }
+        }
+
         /// <summary>An archive of two recordings with the given numbers of dips, processed.</summary>
         private static string Archive(ViewerHost host, string name, params int[] dips)
         {
