@@ -27,6 +27,9 @@ namespace AlvoTo
             bool regressOnMode, bool usedioveri, bool qMicro, bool lsRate, AnalysisGroup group)
         {
             InitializeComponent();
+            // The click handlers tick and untick these boxes themselves, after their checks; the
+            // grid's own check-box edit would turn them a second time.
+            Column1.ReadOnly = Use.ReadOnly = true;
             calSamples = samples;
             _clickedSample = clickedSample;
             calFiles = cal;

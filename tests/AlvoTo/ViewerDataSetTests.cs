@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -104,6 +105,37 @@ namespace Tests.AlvoTo
             }
         }
 
+        [Fact]
+        public void TheCalibrationFilesUseFileTickTogglesOncePerClick()
+        {
+            using (var host = new ViewerHost())
+            {
+                string archive = Path.Combine(host.Folder, "run1.idfs");
+                foreach (var sample in new[] { "sample1", "cal1" })
+                    host.Recording(archive, sample, SyntheticTrace.WithDips(100000, 100, sample == "cal1" ? 2 : 1.5, 10, 20000, 35000, 50000, 65000, 80000));
+                Load(host, host.Process(archive));
+                var sampleRecord = host.Group.Data.Single(r => r.IsSample);
+                var ticks = new List<(object, object, bool)>();
+                host.Answer = form =>
+                {
+                    if (!(form is CalibrateDialogue))
+                        return false;
+                    // Loading ticks the sample and the calibration file; each click on the file's
+                    // box turns it, and OK is enabled only with the file ticked.
+                    var grid = Get<DataGridView>(form, "singlePressureCalGrid");
+                    for (int i = 0; i < 2; i++)
+                    {
+                        ClickGridCell(grid, 0, 0);
+                        ticks.Add((grid[0, 0].Value, grid[0, 0].EditedFormattedValue, Get<Button>(form, "buttonX1").Enabled));
+                    }
+                    return Get<Button>(form, "buttonX1").Enabled && ViewerHost.Click(form, "OK");
+                };
+                host.ClickCell(host.Nodes().First(n => n.Tag == sampleRecord).Cells.Cast<Cell>().First(c => c.TagString == "calibrated"));
+                Assert.Equal(new[] { ((object)false, (object)false, false), (true, true, true) }, ticks);
+                Assert.True(sampleRecord.EventRecord.DeCalibrated);
+            }
+        }
+
         /// <summary>An archive of two recordings with the given numbers of dips, processed.</summary>
         private static string Archive(ViewerHost host, string name, params int[] dips)
         {
@@ -133,6 +165,15 @@ namespace Tests.AlvoTo
             typeof(BaseItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
             for (var end = DateTime.Now.AddSeconds(60); host.Groups.SelectMany(g => g.Data).All(r => r.EventRecord.DeData == null) && DateTime.Now < end;)
                 Application.DoEvents();
+        }
+
+        /// <summary>A left click on a grid's cell, as the mouse gives it.</summary>
+        private static void ClickGridCell(DataGridView grid, int column, int row)
+        {
+            var cell = grid.GetCellDisplayRectangle(column, row, false);
+            var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+            foreach (var name in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+                typeof(DataGridView).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { click });
         }
 
         private static bool Rename(Form form, string label)
