@@ -112,6 +112,8 @@ namespace AlvoTo
                 _currentRecord = record;
 
                 _ignoreblockadeDataUpdates = ignorePositionChange;
+                // The old position may lie past the new list's end.
+                blockadeDataStreamBindingSource.Position = 0;
                 blockadeDataStreamBindingSource.DataSource = new BlockadeBindingList<Blockade>(record.EventRecord.DeData);
                 saveRecordBindingSource.DataSource = record.EventRecord.DeSampleRecord;
                 deBindingSource.DataSource = record;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -133,6 +132,28 @@ namespace Tests.AlvoTo
                 host.ClickCell(host.Nodes().First(n => n.Tag == sampleRecord).Cells.Cast<Cell>().First(c => c.TagString == "calibrated"));
                 Assert.Equal(new[] { ((object)false, (object)false, false), (true, true, true) }, ticks);
                 Assert.True(sampleRecord.EventRecord.DeCalibrated);
+            }
+        }
+
+        [Fact]
+        public void SwitchingFromALongRecordToAShorterOneShowsTheShorterOnesBlockades()
+        {
+            using (var host = new ViewerHost())
+            {
+                Load(host, Archive(host, "run1", 10, 6));
+                var records = host.Group.Data.OrderByDescending(r => r.EventRecord.DeData.Count).ToList();
+                // The last of the ten blockades, with the navigator's >|.
+                host.Select(records[0]);
+                host.Handle("buttonItem11_Click");
+                Assert.Equal("10 of 10", host.Get<LabelItem>("labelItem5").Text);
+
+                host.Select(records[1]);
+                Assert.Equal(6, host.Get<DataGridView>("superGridControl1").Rows.Count);
+                Assert.Matches(@"Particle Count\s+6", host.Get<RichTextBox>("richTextBox1").Text);
+                Assert.Same(records[1].EventRecord.DeSampleRecord, host.Get<BindingSource>("saveRecordBindingSource").DataSource);
+                host.Handle("buttonItem11_Click");
+                Assert.Equal("6 of 6", host.Get<LabelItem>("labelItem5").Text);
+                Assert.Empty(host.Errors);
             }
         }
 
