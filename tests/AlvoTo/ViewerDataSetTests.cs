@@ -75,7 +75,7 @@ namespace Tests.AlvoTo
             {
                 Load(host, Archive(host, "run1", 5, 4));
                 Ribbon(host, "sizeHistogramCheckbox");
-                Assert.Single(host.Points("_sizeHistogram").Where(count => count > 0));
+                Assert.Single(host.Points("_sizeHistogram"), count => count > 0);
 
                 foreach (var record in host.Group.Data)
                     host.ClickCell(host.Nodes().SelectMany(node => node.Cells.Cast<Cell>()).First(cell => cell.Tag == record));
