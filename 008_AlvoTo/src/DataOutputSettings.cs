@@ -20,15 +20,18 @@ namespace AlvoTo
         {
             InitializeComponent();
             _logger = logger;
-            DataDirectory = Settings.Default.DataDirectory;
             CreateSubDirectories = Settings.Default.CreateSubDirectories;
         }
 
         /// <summary>
-        /// Set by MainForm when it fixes the directory itself (first start, Part 11 lock); the
-        /// settings are then saved by MainForm.
+        /// The data directory of the settings, which MainForm also changes itself (first start,
+        /// the open dialog's Change, the Part 11 lock) and then saves.
         /// </summary>
-        public string DataDirectory { get; set; }
+        public string DataDirectory
+        {
+            get { return Settings.Default.DataDirectory; }
+            set { Settings.Default.DataDirectory = value; }
+        }
 
         public bool CreateSubDirectories { get; private set; }
 
@@ -79,7 +82,7 @@ namespace AlvoTo
             {
                 _logger?.Log("Data directory changed to " + directory, "DataOutputSettings");
             }
-            DataDirectory = Settings.Default.DataDirectory = directory;
+            DataDirectory = directory;
             CreateSubDirectories = Settings.Default.CreateSubDirectories = subDirectoriesCheckBox.Checked;
             Settings.Default.Save();
             DialogResult = DialogResult.OK;

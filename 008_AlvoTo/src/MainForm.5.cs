@@ -728,6 +728,10 @@ namespace AlvoTo
             try
                 {
                 checkBoxX2.Checked = Settings.Default.CheckForUpdatesOnStartup;
+                _spikeParameters = new SpikeParameters { Voltage = Settings.Default.SpikeVoltage, Count = Settings.Default.SpikeCount, Duration = Settings.Default.SpikeDuration, DC = Settings.Default.DCSpike };
+                _spikeVoltageInput.Value = _spikeParameters.Voltage;
+                _spikeCountInput.Value = _spikeParameters.Count;
+                _spikeDurationInput.Value = _spikeParameters.Duration;
                 superTabControl1.SelectedTab = superTabItem3;
                 HomePaneAlive = false;
                 }

@@ -110,18 +110,21 @@ namespace AlvoTo
         private void _spikeCountInput_ValueChanged(object sender, EventArgs e)
         {
             var setProps = _spikeParameters;
+            setProps.Count = _spikeCountInput.Value;
 
         }
 
         private void _spikeDurationInput_ValueChanged(object sender, EventArgs e)
         {
             var setProps = _spikeParameters;
+            setProps.Duration = _spikeDurationInput.Value;
 
         }
 
         private void _spikeVoltageInput_ValueChanged(object sender, EventArgs e)
         {
             var setProps = _spikeParameters;
+            setProps.Voltage = _spikeVoltageInput.Value;
         }
 
         internal void SetPasswordStateToEdit(bool enableEdit)

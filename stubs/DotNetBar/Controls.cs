@@ -29,30 +29,34 @@ namespace DevComponents.DotNetBar
         public eDotNetBarStyle Style { get; set; }
     }
 
-    public class ButtonX : PopupItemControl
+    public class ButtonX : PopupItemControl, IMessageFilter
     {
-        private Form _form;
-
         public eButtonColor ColorTable { get; set; }
 
-        // Keys that click the button wherever the focus is on its form.
+        // Keys that click the button wherever the focus is on its form. They are taken from the
+        // message loop, so the form's own key handling stays as it is.
         public List<eShortcut> Shortcuts { get; } = new List<eShortcut>();
 
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            if (_form != null) _form.KeyDown -= FormKeyDown;
-            _form = FindForm();
-            if (_form == null) return;
-            _form.KeyPreview = true;
-            _form.KeyDown += FormKeyDown;
+            if (Shortcuts.Count > 0) Application.AddMessageFilter(this);
         }
 
-        private void FormKeyDown(object sender, KeyEventArgs e)
+        protected override void OnHandleDestroyed(EventArgs e)
         {
-            if (!Enabled || !Visible || !Shortcuts.Any(s => KeysOf(s) == e.KeyData)) return;
-            e.Handled = true;
+            Application.RemoveMessageFilter(this);
+            base.OnHandleDestroyed(e);
+        }
+
+        public bool PreFilterMessage(ref Message m)
+        {
+            const int WM_KEYDOWN = 0x100;
+            if (m.Msg != WM_KEYDOWN || !Enabled || !Visible || FromChildHandle(m.HWnd)?.FindForm() != FindForm()) return false;
+            var keys = (Keys)(int)m.WParam | ModifierKeys;
+            if (!Shortcuts.Any(s => KeysOf(s) == keys)) return false;
             PerformClick();
+            return true;
         }
 
         private static Keys KeysOf(eShortcut shortcut) =>

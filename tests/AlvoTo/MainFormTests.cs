@@ -45,20 +45,29 @@ namespace Tests.AlvoTo
 
         public MainFormTests()
         {
-            // The data directory as a person sets it, with the output settings.
-            using (var output = new DataOutputSettings(null))
-            {
-                output.Show();
-                Type(output, "directoryTextBox", _data);
-                Click(output, "okButton");
-            }
+            SetDataDirectory(_data);
         }
 
         public void Dispose()
         {
             AppDomain.CurrentDomain.SetData("DataDirectory", _dataDirectory);
             Directory.Delete(_data, true);
+            // The program's databases, where a start from Program.Main keeps them.
+            foreach (var database in new[] { UserDatabase.FileName, AuditTrail.StoreName })
+                File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, database));
+            FreshMachine.Settings.Reload();
             _machine.Dispose();
+        }
+
+        /// <summary>The data directory as a person sets it, with the output settings.</summary>
+        private static void SetDataDirectory(string directory)
+        {
+            using (var output = new DataOutputSettings(null))
+            {
+                output.Show();
+                Type(output, "directoryTextBox", directory);
+                Click(output, "okButton");
+            }
         }
 
         [Fact]
@@ -84,7 +93,7 @@ namespace Tests.AlvoTo
         /// takes them.)
         /// </summary>
         [Fact]
-        public void TheDataLocationIsSetFromTheRibbon()
+        public void TheDataLocationIsSetFromTheRibbonAndFollowsTheOpenDialogsChange()
         {
             using (var form = Start())
             {
@@ -96,6 +105,77 @@ namespace Tests.AlvoTo
                 });
                 Assert.Equal(moved, Field<DataOutputSettings>(form, "_dataSettings").DataDirectory);
                 Assert.True(Directory.Exists(moved));
+
+                // The open dialog's Change picks another folder (one the folder dialog reaches: in
+                // the home folder): the location dialog shows it, and Cancel there keeps it.
+                var changed = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "alvoto-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(changed);
+                try
+                {
+                    Answer(() => ClickItem(form, "openDataFilesButton"), dialog => dialog.BeginInvoke((Action)(() =>
+                    {
+                        if (dialog is BelvoniaOpenDialog)
+                        {
+                            Click(dialog, "changeDirectoryButton");
+                            dialog.Close();
+                            return;
+                        }
+                        var home = All(dialog).OfType<TreeView>().Single().Nodes[0].Nodes.Cast<TreeNode>().Single(node => node.Text == "Personal");
+                        home.Expand();
+                        home.TreeView.SelectedNode = home.Nodes.Cast<TreeNode>().Single(node => node.Text == Path.GetFileName(changed));
+                        All(dialog).OfType<Button>().Single(button => button.Text == "OK").PerformClick();
+                    })));
+                    string shown = null;
+                    Answer(() => ClickItem(form, "dataLocationButton"), dialog =>
+                    {
+                        shown = Get<TextBox>(dialog, "directoryTextBox").Text;
+                        Click(dialog, "cancelButton");
+                    });
+                    Assert.Equal((changed, changed), (shown, Field<DataOutputSettings>(form, "_dataSettings").DataDirectory));
+                }
+                finally
+                {
+                    Directory.Delete(changed);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheSpikeSettingsAndTheBlockadeDurationOutputAreKeptForTheNextStart()
+        {
+            using (var form = Start())
+            {
+                LaunchDialog(form, "ribbonBar3");
+                Get<DoubleInput>(form, "_spikeVoltageInput").Value = 0.5;
+                Get<IntegerInput>(form, "_spikeCountInput").Value = 3;
+                Get<DoubleInput>(form, "_spikeDurationInput").Value = 0.25;
+                // The live options of the analysis settings.
+                Answer(() => LaunchDialog(form, "ribbonBar1"), settings =>
+                {
+                    Get<CheckBoxX>(settings, "durationDataCheckBox").Checked = true;
+                    Click(settings, "okButton");
+                });
+                form.Close();
+            }
+            // As a new start reads them.
+            FreshMachine.Settings.Reload();
+            using (var form = Start())
+            {
+                Assert.Equal((0.5, 3, 0.25), (Get<DoubleInput>(form, "_spikeVoltageInput").Value, Get<IntegerInput>(form, "_spikeCountInput").Value, Get<DoubleInput>(form, "_spikeDurationInput").Value));
+                Assert.True(Field<BlockadeViewer>(form, "_blockadeViewer").AnalysisSettingsForm.OutputBlockadeDurationData);
+            }
+        }
+
+        [Fact]
+        public void KeysTypedIntoTheMainWindowReachTheBoxWithNoMessage()
+        {
+            using (var form = Start())
+            {
+                LaunchDialog(form, "ribbonBar3");
+                var count = Get<IntegerInput>(form, "_spikeCountInput");
+                count.Select(0, count.Text.Length);
+                Assert.Empty(Answer(() => TypeKeys(count.Controls.OfType<TextBox>().Single(), "7"), CloseWindow));
+                Assert.Equal("7", count.Text);
             }
         }
 
@@ -474,6 +554,16 @@ namespace Tests.AlvoTo
         private static IEnumerable<Control> All(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
+        }
+
+        /// <summary>Types the text into a box as the message loop hands each key's messages to it.</summary>
+        private static void TypeKeys(Control box, string text)
+        {
+            const int keyDown = 0x100, keyUp = 0x101, character = 0x102;
+            var wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (var key in text)
+                foreach (var (message, code) in new[] { (keyDown, char.ToUpper(key)), (character, key), (keyUp, char.ToUpper(key)) })
+                    wndProc.Invoke(box, new object[] { Message.Create(box.Handle, message, (IntPtr)code, IntPtr.Zero) });
         }
 
         private static void PumpUntil(Func<bool> done)

@@ -35,11 +35,14 @@ namespace Tests.AlvoTo
         private static readonly string Reports = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Reports");
         private readonly bool _copied = !Directory.Exists(Reports);
 
+        /// <summary>The program's settings (AlvoTo.Properties.Settings.Default).</summary>
+        public static System.Configuration.ApplicationSettingsBase Settings =>
+            (System.Configuration.ApplicationSettingsBase)typeof(MainForm).Assembly.GetType("AlvoTo.Properties.Settings").GetProperty("Default").GetValue(null);
+
         public FreshMachine()
         {
-            var settings = (System.Configuration.ApplicationSettingsBase)typeof(MainForm).Assembly.GetType("AlvoTo.Properties.Settings").GetProperty("Default").GetValue(null);
-            settings.Reset();
-            settings.Save();
+            Settings.Reset();
+            Settings.Save();
             if (!_copied)
                 return;
             Directory.CreateDirectory(Reports);
