@@ -515,6 +515,9 @@ namespace AlvoTo
             string backupName;
             try
             {
+                // Mono keeps the settings in another file than the one opened below: reading them
+                // throws for a corrupt one too.
+                _ = Properties.Settings.Default.FirstUse;
                 Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
                 backupName = config.FilePath + ".bak";
                 File.Copy(config.FilePath, backupName, true);
@@ -579,6 +582,7 @@ namespace AlvoTo
                     {
                         Environment.Exit(-1);
                     }
+                    return;
                 }
                 // The users tab, the first-use setup and the logins read the users from here on.
                 if (_part11Compliant)

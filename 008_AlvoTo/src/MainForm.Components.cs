@@ -1253,6 +1253,9 @@ namespace AlvoTo
             this.Controls.Add(this.ribbonControl1);
             this.IsMdiContainer = true;
             this.Name = "MainForm";
+            // The version the About page and the update check compare (Application.ProductVersion
+            // carries the source revision, which Version does not read).
+            this.ApplicationVersion = typeof(MainForm).Assembly.GetName().Version.ToString();
             this.Text = "Brirorex Data Suite Beta";
             this.Deactivate += new System.EventHandler(this.MainForm_Deactivate);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Form1FormClosing);

@@ -14,12 +14,13 @@ namespace AlvoTo
         }
 
         /// <summary>
-        /// Shows the current step at once: the start runs before the message loop, so the label
-        /// is painted here.
+        /// Shows the current step at once: the start runs before the message loop, so the labels
+        /// are painted here.
         /// </summary>
         public void SetNotice(string notice)
         {
             noticeLabel.Text = notice;
+            titleLabel.Refresh();
             noticeLabel.Refresh();
         }
     }

@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using AlvoTo;
@@ -137,6 +140,47 @@ namespace Tests.AlvoTo
                 {
                     Directory.Delete(changed);
                 }
+            }
+        }
+
+        [Fact]
+        public void AStartWhoseDataDirectoryCannotBeMadeTellsTheUserAndEnds()
+        {
+            // A file stands where the data directory was.
+            var file = Path.Combine(_data, "file");
+            SetDataDirectory(file);
+            Directory.Delete(file);
+            File.WriteAllText(file, "");
+            Assert.Equal(new[] { "Error", "Startup Error" }, RunProgram(CloseWindow));
+        }
+
+        [Fact]
+        public void TheAboutPageNamesTheVersionAndTheStartOffersTheNewerOneTheUpdateNoticeNames()
+        {
+            // The update server's notice, served on this machine.
+            var port = new TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            var address = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+            port.Stop();
+            using (var server = new HttpListener { Prefixes = { address } })
+            {
+                server.Start();
+                server.BeginGetContext(result =>
+                {
+                    var response = server.EndGetContext(result).Response;
+                    var notice = Encoding.ASCII.GetBytes("version=99.0\ninstaller=" + address + "setup.exe\n");
+                    response.OutputStream.Write(notice, 0, notice.Length);
+                    response.Close();
+                }, null);
+                FreshMachine.Settings["UpdateAddress"] = address + "updates.txt";
+                using (var form = Start())
+                {
+                    Assert.Contains("V" + typeof(MainForm).Assembly.GetName().Version, Field<string>(form, "_aboutSoftware"));
+                    // The user asks for the check at each start, on the back stage.
+                    LaunchDialog(form, "ribbonBar3");
+                    Get<CheckBoxX>(form, "checkBoxX2").Checked = true;
+                }
+                Assert.Equal(new[] { "Update" }, Answer(() => Start().Dispose(), CloseWindow));
             }
         }
 
@@ -375,6 +419,7 @@ namespace Tests.AlvoTo
                     Click(form, "updateUserButton");
                     Assert.Equal("Tech Two", ((DataRowView)users[users.Find("UserID", "tech1")])["User Name"]);
 
+
                     // The administrator resets the user's password, to be changed at the next login.
                     users.Position = users.Find("UserID", "tech1");
                     Click(form, "resetPasswordButton");
@@ -423,6 +468,30 @@ namespace Tests.AlvoTo
             finally
             {
                 Registry.LocalMachine.DeleteSubKeyTree(@"Software\Belvonia", false);
+            }
+        }
+
+        /// <summary>
+        /// The program run from its start (Program.Main) until it ends. Each window it opens is
+        /// answered, and its title given back; once the main window has finished its start (the
+        /// login exists) started has it, and closes it (by default at once).
+        /// </summary>
+        private static List<string> RunProgram(Action<Form> answer, Action<MainForm> started = null)
+        {
+            // A program that does not end would hold the test run: it ends the test host instead.
+            using (new System.Threading.Timer(state => Environment.FailFast("The program did not end"), null, 120000, Timeout.Infinite))
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    var form = Application.OpenForms.OfType<MainForm>().SingleOrDefault();
+                    if (form == null || Field<Login>(form, "_login") == null)
+                        return;
+                    timer.Stop();
+                    (started ?? (f => f.Close()))(form);
+                };
+                timer.Start();
+                return Answer(() => typeof(MainForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] }), answer);
             }
         }
 

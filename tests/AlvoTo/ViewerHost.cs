@@ -41,6 +41,9 @@ namespace Tests.AlvoTo
 
         public FreshMachine()
         {
+            // Mono resets only the values read already: they are read first.
+            Settings.Reload();
+            _ = Settings["DataDirectory"];
             Settings.Reset();
             Settings.Save();
             if (!_copied)
