@@ -52,6 +52,8 @@ namespace AlvoTo
                 table.Columns["Role"].DefaultValue = (int)Part11.Login.Roles.User;
                 table.Columns["Password"].DefaultValue = "";
                 table.Columns["OldData"].DefaultValue = false;
+                // The database keeps the UserIDs unique: AddUser tells the user of one used already.
+                table.Constraints.Clear();
 
                 var current = usersBindingSource.Current as DataRowView;
                 var currentID = current == null ? null : current["UserID"] as string;
@@ -139,6 +141,7 @@ namespace AlvoTo
             if (resetPasswordForm.ShowDialog(this) == DialogResult.OK)
             {
                 UpdatePassword(resetPasswordForm.NewPassWord, DateTime.Now, _login.UserID);
+                _login.Password = resetPasswordForm.NewPassWord;
                 _login.SetDate = DateTime.Now;
                 _auditTrail.WriteEvent(_login.UserID, DateTime.Now, string.Format("{0} changed their expired password", _login.UserName), "User", Guid.Empty);
             }

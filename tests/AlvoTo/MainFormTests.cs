@@ -419,6 +419,12 @@ namespace Tests.AlvoTo
                     Click(form, "updateUserButton");
                     Assert.Equal("Tech Two", ((DataRowView)users[users.Find("UserID", "tech1")])["User Name"]);
 
+                    // A second user under a UserID used already is refused, and taken off the grid.
+                    Click(form, "addUserButton");
+                    ((DataRowView)users.Current)["UserID"] = "tech1";
+                    Type(form, "userNameTextBox", "Tech Three");
+                    Assert.Equal(new[] { "Invalid user details" }, Answer(() => Click(form, "updateUserButton"), CloseWindow));
+                    Assert.Single(users.Cast<DataRowView>(), row => (string)row["UserID"] == "tech1");
 
                     // The administrator resets the user's password, to be changed at the next login.
                     users.Position = users.Find("UserID", "tech1");
@@ -457,12 +463,28 @@ namespace Tests.AlvoTo
                         }
                     });
                     Assert.True((DateTime)((DataRowView)users[users.Find("UserID", "labadmin")])["DateSet"] > DateTime.Now.AddMinutes(-1));
+                    // Change Password then takes the changed password as the current one.
+                    Assert.Equal(new[] { "Change Password" }, Answer(() => ClickItem(form, "userResetPasswordButton"), dialog => dialog.BeginInvoke((Action)(() =>
+                    {
+                        if (dialog is ResetPasswordForm)
+                        {
+                            Type(dialog, "oldPasswordTextBox", "Secret-2");
+                            Type(dialog, "newPasswordTextBox1", "Secret-3");
+                            Type(dialog, "newPasswordTextBox2", "Secret-3");
+                            Click(dialog, "okButton");
+                        }
+                        // A refusal, and the form it leaves open, are closed.
+                        if (dialog.DialogResult == DialogResult.None)
+                            dialog.Close();
+                    }))));
 
                     OpenTab(form, "auditTrailTabItem");
                     var events = ((DataTable)Get<DataGridViewX>(form, "auditTrailGrid").DataSource).Rows.Cast<DataRow>().Select(row => (string)row["Description"]).ToList();
                     Assert.Contains("System Admin completed initial setup", events);
                     Assert.Contains(events, e => e.Contains("deleted User tech1"));
                     Assert.Contains(events, e => e.Contains("changed their expired password"));
+                    Assert.Contains(events, e => e.StartsWith("Attempt to add User [tech1,Tech Three,"));
+                    Assert.Contains(events, e => e.EndsWith("Reset their password"));
                 }
             }
             finally

@@ -204,6 +204,7 @@ namespace AlvoTo.Part11
         public string Password
         {
             get { return _password; }
+            set { _password = value; }
         }
 
         public bool WindowsLogin
