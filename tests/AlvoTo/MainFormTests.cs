@@ -493,6 +493,62 @@ namespace Tests.AlvoTo
             }
         }
 
+        [Fact]
+        public void Part11StartsAfterTheFirstUseFindTheUsersAndTheAuditTrailAndMissTheDataDirectoryIfGone()
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\\Belvonia\\ICS"))
+            {
+                key.SetValue("Set", "11956");
+            }
+            FreshMachine.Settings["Part11Compliant"] = true;
+            try
+            {
+                // The first use sets up the administrator and locks the data directory, and the
+                // window goes on past its security check.
+                Assert.Equal(new[] { "Part 11 Setup" }, RunProgram(setup =>
+                {
+                    if (!(setup is AdminSetupForm))
+                    {
+                        CloseWindow(setup);
+                        return;
+                    }
+                    Type(setup, "userIdTextBox", "labadmin");
+                    Type(setup, "passwordTextBox1", "Secret-1");
+                    Type(setup, "passwordTextBox2", "Secret-1");
+                    Type(setup, "dataDirectoryTextBox", Path.Combine(_data, "secure"));
+                    Click(setup, "okButton");
+                }, form =>
+                {
+                    var end = DateTime.Now.AddSeconds(2);
+                    PumpUntil(() => DateTime.Now > end || form.IsDisposed);
+                    form.Close();
+                }));
+
+                // The next start finds the users, and writes to the same audit trail.
+                List<string> users = null;
+                Assert.Empty(RunProgram(CloseWindow, form =>
+                {
+                    users = Field<BindingSource>(form, "usersBindingSource").Cast<DataRowView>().Select(row => (string)row["UserID"]).ToList();
+                    form.Close();
+                }));
+                Assert.Equal(new[] { "labadmin" }, users);
+                var events = new AuditTrail().ReadEvents().Rows.Cast<DataRow>().Select(row => (string)row["Description"]).ToList();
+                Assert.Contains("System Admin completed initial setup", events);
+                Assert.Contains(events, e => e.EndsWith(" Started System"));
+
+                // A start after the locked data directory has gone says so, once, and ends.
+                var locked = Path.Combine(_data, "secure.locked");
+                Directory.Delete(locked, true);
+                Assert.Equal(new[] { "Startup Error" }, RunProgram(CloseWindow));
+                Assert.Contains("Data Directory has been deleted or moved", new AuditTrail().ReadEvents().Rows.Cast<DataRow>().Select(row => (string)row["Description"]));
+                Assert.False(Directory.Exists(locked));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"Software\Belvonia", false);
+            }
+        }
+
         /// <summary>
         /// The program run from its start (Program.Main) until it ends. Each window it opens is
         /// answered, and its title given back; once the main window has finished its start (the
