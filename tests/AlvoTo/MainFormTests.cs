@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using AlvoTo;
@@ -45,20 +48,29 @@ namespace Tests.AlvoTo
 
         public MainFormTests()
         {
-            // The data directory as a person sets it, with the output settings.
-            using (var output = new DataOutputSettings(null))
-            {
-                output.Show();
-                Type(output, "directoryTextBox", _data);
-                Click(output, "okButton");
-            }
+            SetDataDirectory(_data);
         }
 
         public void Dispose()
         {
             AppDomain.CurrentDomain.SetData("DataDirectory", _dataDirectory);
             Directory.Delete(_data, true);
+            // The program's databases, where a start from Program.Main keeps them.
+            foreach (var database in new[] { UserDatabase.FileName, AuditTrail.StoreName })
+                File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, database));
+            FreshMachine.Settings.Reload();
             _machine.Dispose();
+        }
+
+        /// <summary>The data directory as a person sets it, with the output settings.</summary>
+        private static void SetDataDirectory(string directory)
+        {
+            using (var output = new DataOutputSettings(null))
+            {
+                output.Show();
+                Type(output, "directoryTextBox", directory);
+                Click(output, "okButton");
+            }
         }
 
         [Fact]
@@ -84,7 +96,7 @@ namespace Tests.AlvoTo
         /// takes them.)
         /// </summary>
         [Fact]
-        public void TheDataLocationIsSetFromTheRibbon()
+        public void TheDataLocationIsSetFromTheRibbonAndFollowsTheOpenDialogsChange()
         {
             using (var form = Start())
             {
@@ -96,6 +108,118 @@ namespace Tests.AlvoTo
                 });
                 Assert.Equal(moved, Field<DataOutputSettings>(form, "_dataSettings").DataDirectory);
                 Assert.True(Directory.Exists(moved));
+
+                // The open dialog's Change picks another folder (one the folder dialog reaches: in
+                // the home folder): the location dialog shows it, and Cancel there keeps it.
+                var changed = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "alvoto-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(changed);
+                try
+                {
+                    Answer(() => ClickItem(form, "openDataFilesButton"), dialog => dialog.BeginInvoke((Action)(() =>
+                    {
+                        if (dialog is BelvoniaOpenDialog)
+                        {
+                            Click(dialog, "changeDirectoryButton");
+                            dialog.Close();
+                            return;
+                        }
+                        var home = All(dialog).OfType<TreeView>().Single().Nodes[0].Nodes.Cast<TreeNode>().Single(node => node.Text == "Personal");
+                        home.Expand();
+                        home.TreeView.SelectedNode = home.Nodes.Cast<TreeNode>().Single(node => node.Text == Path.GetFileName(changed));
+                        All(dialog).OfType<Button>().Single(button => button.Text == "OK").PerformClick();
+                    })));
+                    string shown = null;
+                    Answer(() => ClickItem(form, "dataLocationButton"), dialog =>
+                    {
+                        shown = Get<TextBox>(dialog, "directoryTextBox").Text;
+                        Click(dialog, "cancelButton");
+                    });
+                    Assert.Equal((changed, changed), (shown, Field<DataOutputSettings>(form, "_dataSettings").DataDirectory));
+                }
+                finally
+                {
+                    Directory.Delete(changed);
+                }
+            }
+        }
+
+        [Fact]
+        public void AStartWhoseDataDirectoryCannotBeMadeTellsTheUserAndEnds()
+        {
+            // A file stands where the data directory was.
+            var file = Path.Combine(_data, "file");
+            SetDataDirectory(file);
+            Directory.Delete(file);
+            File.WriteAllText(file, "");
+            Assert.Equal(new[] { "Error", "Startup Error" }, RunProgram(CloseWindow));
+        }
+
+        [Fact]
+        public void TheAboutPageNamesTheVersionAndTheStartOffersTheNewerOneTheUpdateNoticeNames()
+        {
+            // The update server's notice, served on this machine.
+            var port = new TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            var address = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+            port.Stop();
+            using (var server = new HttpListener { Prefixes = { address } })
+            {
+                server.Start();
+                server.BeginGetContext(result =>
+                {
+                    var response = server.EndGetContext(result).Response;
+                    var notice = Encoding.ASCII.GetBytes("version=99.0\ninstaller=" + address + "setup.exe\n");
+                    response.OutputStream.Write(notice, 0, notice.Length);
+                    response.Close();
+                }, null);
+                FreshMachine.Settings["UpdateAddress"] = address + "updates.txt";
+                using (var form = Start())
+                {
+                    Assert.Contains("V" + typeof(MainForm).Assembly.GetName().Version, Field<string>(form, "_aboutSoftware"));
+                    // The user asks for the check at each start, on the back stage.
+                    LaunchDialog(form, "ribbonBar3");
+                    Get<CheckBoxX>(form, "checkBoxX2").Checked = true;
+                }
+                Assert.Equal(new[] { "Update" }, Answer(() => Start().Dispose(), CloseWindow));
+            }
+        }
+
+        [Fact]
+        public void TheSpikeSettingsAndTheBlockadeDurationOutputAreKeptForTheNextStart()
+        {
+            using (var form = Start())
+            {
+                LaunchDialog(form, "ribbonBar3");
+                Get<DoubleInput>(form, "_spikeVoltageInput").Value = 0.5;
+                Get<IntegerInput>(form, "_spikeCountInput").Value = 3;
+                Get<DoubleInput>(form, "_spikeDurationInput").Value = 0.25;
+                // The live options of the analysis settings.
+                Answer(() => LaunchDialog(form, "ribbonBar1"), settings =>
+                {
+                    Get<CheckBoxX>(settings, "durationDataCheckBox").Checked = true;
+                    Click(settings, "okButton");
+                });
+                form.Close();
+            }
+            // As a new start reads them.
+            FreshMachine.Settings.Reload();
+            using (var form = Start())
+            {
+                Assert.Equal((0.5, 3, 0.25), (Get<DoubleInput>(form, "_spikeVoltageInput").Value, Get<IntegerInput>(form, "_spikeCountInput").Value, Get<DoubleInput>(form, "_spikeDurationInput").Value));
+                Assert.True(Field<BlockadeViewer>(form, "_blockadeViewer").AnalysisSettingsForm.OutputBlockadeDurationData);
+            }
+        }
+
+        [Fact]
+        public void KeysTypedIntoTheMainWindowReachTheBoxWithNoMessage()
+        {
+            using (var form = Start())
+            {
+                LaunchDialog(form, "ribbonBar3");
+                var count = Get<IntegerInput>(form, "_spikeCountInput");
+                count.Select(0, count.Text.Length);
+                Assert.Empty(Answer(() => TypeKeys(count.Controls.OfType<TextBox>().Single(), "7"), CloseWindow));
+                Assert.Equal("7", count.Text);
             }
         }
 
@@ -295,6 +419,13 @@ namespace Tests.AlvoTo
                     Click(form, "updateUserButton");
                     Assert.Equal("Tech Two", ((DataRowView)users[users.Find("UserID", "tech1")])["User Name"]);
 
+                    // A second user under a UserID used already is refused, and taken off the grid.
+                    Click(form, "addUserButton");
+                    ((DataRowView)users.Current)["UserID"] = "tech1";
+                    Type(form, "userNameTextBox", "Tech Three");
+                    Assert.Equal(new[] { "Invalid user details" }, Answer(() => Click(form, "updateUserButton"), CloseWindow));
+                    Assert.Single(users.Cast<DataRowView>(), row => (string)row["UserID"] == "tech1");
+
                     // The administrator resets the user's password, to be changed at the next login.
                     users.Position = users.Find("UserID", "tech1");
                     Click(form, "resetPasswordButton");
@@ -332,17 +463,113 @@ namespace Tests.AlvoTo
                         }
                     });
                     Assert.True((DateTime)((DataRowView)users[users.Find("UserID", "labadmin")])["DateSet"] > DateTime.Now.AddMinutes(-1));
+                    // Change Password then takes the changed password as the current one.
+                    Assert.Equal(new[] { "Change Password" }, Answer(() => ClickItem(form, "userResetPasswordButton"), dialog => dialog.BeginInvoke((Action)(() =>
+                    {
+                        if (dialog is ResetPasswordForm)
+                        {
+                            Type(dialog, "oldPasswordTextBox", "Secret-2");
+                            Type(dialog, "newPasswordTextBox1", "Secret-3");
+                            Type(dialog, "newPasswordTextBox2", "Secret-3");
+                            Click(dialog, "okButton");
+                        }
+                        // A refusal, and the form it leaves open, are closed.
+                        if (dialog.DialogResult == DialogResult.None)
+                            dialog.Close();
+                    }))));
 
                     OpenTab(form, "auditTrailTabItem");
                     var events = ((DataTable)Get<DataGridViewX>(form, "auditTrailGrid").DataSource).Rows.Cast<DataRow>().Select(row => (string)row["Description"]).ToList();
                     Assert.Contains("System Admin completed initial setup", events);
                     Assert.Contains(events, e => e.Contains("deleted User tech1"));
                     Assert.Contains(events, e => e.Contains("changed their expired password"));
+                    Assert.Contains(events, e => e.StartsWith("Attempt to add User [tech1,Tech Three,"));
+                    Assert.Contains(events, e => e.EndsWith("Reset their password"));
                 }
             }
             finally
             {
                 Registry.LocalMachine.DeleteSubKeyTree(@"Software\Belvonia", false);
+            }
+        }
+
+        [Fact]
+        public void Part11StartsAfterTheFirstUseFindTheUsersAndTheAuditTrailAndMissTheDataDirectoryIfGone()
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\\Belvonia\\ICS"))
+            {
+                key.SetValue("Set", "11956");
+            }
+            FreshMachine.Settings["Part11Compliant"] = true;
+            try
+            {
+                // The first use sets up the administrator and locks the data directory, and the
+                // window goes on past its security check.
+                Assert.Equal(new[] { "Part 11 Setup" }, RunProgram(setup =>
+                {
+                    if (!(setup is AdminSetupForm))
+                    {
+                        CloseWindow(setup);
+                        return;
+                    }
+                    Type(setup, "userIdTextBox", "labadmin");
+                    Type(setup, "passwordTextBox1", "Secret-1");
+                    Type(setup, "passwordTextBox2", "Secret-1");
+                    Type(setup, "dataDirectoryTextBox", Path.Combine(_data, "secure"));
+                    Click(setup, "okButton");
+                }, form =>
+                {
+                    var end = DateTime.Now.AddSeconds(2);
+                    PumpUntil(() => DateTime.Now > end || form.IsDisposed);
+                    form.Close();
+                }));
+
+                // The next start finds the users, and writes to the same audit trail.
+                List<string> users = null;
+                Assert.Empty(RunProgram(CloseWindow, form =>
+                {
+                    users = Field<BindingSource>(form, "usersBindingSource").Cast<DataRowView>().Select(row => (string)row["UserID"]).ToList();
+                    form.Close();
+                }));
+                Assert.Equal(new[] { "labadmin" }, users);
+                var events = new AuditTrail().ReadEvents().Rows.Cast<DataRow>().Select(row => (string)row["Description"]).ToList();
+                Assert.Contains("System Admin completed initial setup", events);
+                Assert.Contains(events, e => e.EndsWith(" Started System"));
+
+                // A start after the locked data directory has gone says so, once, and ends.
+                var locked = Path.Combine(_data, "secure.locked");
+                Directory.Delete(locked, true);
+                Assert.Equal(new[] { "Startup Error" }, RunProgram(CloseWindow));
+                Assert.Contains("Data Directory has been deleted or moved", new AuditTrail().ReadEvents().Rows.Cast<DataRow>().Select(row => (string)row["Description"]));
+                Assert.False(Directory.Exists(locked));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"Software\Belvonia", false);
+            }
+        }
+
+        /// <summary>
+        /// The program run from its start (Program.Main) until it ends. Each window it opens is
+        /// answered, and its title given back; once the main window has finished its start (the
+        /// login exists) started has it, and closes it (by default at once).
+        /// </summary>
+        private static List<string> RunProgram(Action<Form> answer, Action<MainForm> started = null)
+        {
+            // A program that does not end would hold the test run: it ends the test host instead.
+            using (new System.Threading.Timer(state => Environment.FailFast("The program did not end"), null, 120000, Timeout.Infinite))
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    var form = Application.OpenForms.OfType<MainForm>().SingleOrDefault();
+                    if (form == null || Field<Login>(form, "_login") == null)
+                        return;
+                    timer.Stop();
+                    (started ?? (f => f.Close()))(form);
+                };
+                timer.Start();
+                return Answer(() => typeof(MainForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] }), answer);
             }
         }
 
@@ -474,6 +701,16 @@ namespace Tests.AlvoTo
         private static IEnumerable<Control> All(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
+        }
+
+        /// <summary>Types the text into a box as the message loop hands each key's messages to it.</summary>
+        private static void TypeKeys(Control box, string text)
+        {
+            const int keyDown = 0x100, keyUp = 0x101, character = 0x102;
+            var wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (var key in text)
+                foreach (var (message, code) in new[] { (keyDown, char.ToUpper(key)), (character, key), (keyUp, char.ToUpper(key)) })
+                    wndProc.Invoke(box, new object[] { Message.Create(box.Handle, message, (IntPtr)code, IntPtr.Zero) });
         }
 
         private static void PumpUntil(Func<bool> done)
