@@ -125,9 +125,9 @@ namespace Tests.AlvoTo
 
         private static void SignVerifyAndDelete()
         {
-            using (var host = new ViewerHost(part11: true))
+            // The signer is the administrator the first use sets up.
+            using (var host = new ViewerHost("bvsigner", "Secret-1"))
             {
-                Part11Tests.SetUpAdministrator("bvsigner", "Secret-1", host.Folder);
                 host.Viewer.Login.Show();
                 Assert.Empty(Part11Tests.LogIn(host.Viewer.Login, "bvsigner", "Secret-1"));
                 // An archive as the instrument writes it (DataWriter names it .idfs).

@@ -16,7 +16,6 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
 using DevComponents.Editors;
 using ExoidLogger;
-using Microsoft.Win32;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
 using SignalProcessor;
@@ -380,10 +379,7 @@ namespace Tests.AlvoTo
         public void Part11FirstUseSetsUpTheAdministratorWhoKeepsTheUsersAndReadsTheAuditTrail()
         {
             // The installer's mark of a first use.
-            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\\Belvonia\\ICS"))
-            {
-                key.SetValue("Set", "11956");
-            }
+            InstallerMark.Set();
             try
             {
                 var secure = Path.Combine(_data, "secure");
@@ -489,17 +485,14 @@ namespace Tests.AlvoTo
             }
             finally
             {
-                Registry.LocalMachine.DeleteSubKeyTree(@"Software\Belvonia", false);
+                InstallerMark.Remove();
             }
         }
 
         [Fact]
         public void Part11StartsAfterTheFirstUseFindTheUsersAndTheAuditTrailAndMissTheDataDirectoryIfGone()
         {
-            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\\Belvonia\\ICS"))
-            {
-                key.SetValue("Set", "11956");
-            }
+            InstallerMark.Set();
             FreshMachine.Settings["Part11Compliant"] = true;
             try
             {
@@ -545,7 +538,7 @@ namespace Tests.AlvoTo
             }
             finally
             {
-                Registry.LocalMachine.DeleteSubKeyTree(@"Software\Belvonia", false);
+                InstallerMark.Remove();
             }
         }
 

@@ -62,6 +62,29 @@ namespace Tests.AlvoTo
     }
 
     /// <summary>
+    /// The installer's mark of a Part 11 first use: the value "Set" of its registry key, under the
+    /// program's own spelling of the key. Mono keeps one cached handler a spelling, and a handler
+    /// the program still holds can't write again once its key is deleted: so the mark is set and
+    /// taken off as a value, and the (then empty) key stays.
+    /// </summary>
+    internal static class InstallerMark
+    {
+        private const string Key = @"Software\\Belvonia\\ICS";
+
+        public static void Set()
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(Key))
+                key.SetValue("Set", "11956");
+        }
+
+        public static void Remove()
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(Key))
+                key.DeleteValue("Set", false);
+        }
+    }
+
+    /// <summary>
     /// The viewer as the main window makes it: a main window started as Program.Main starts it,
     /// on a data directory set as a person sets it, and the viewer it made, shown. Modal windows
     /// the viewer opens are noted and answered: by Answer when it takes them, else closed.
@@ -93,8 +116,10 @@ namespace Tests.AlvoTo
 
         private readonly FreshMachine _machine = new FreshMachine();
 
-        public ViewerHost(bool part11 = false)
+        /// <summary>In Part 11 mode when an administrator is named, who the first use sets up with the password.</summary>
+        public ViewerHost(string administrator = null, string password = null)
         {
+            bool part11 = administrator != null;
             // Mono's file dialogs open on the desktop and refuse a name typed while it is missing.
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             using (var output = new DataOutputSettings(null))
@@ -108,9 +133,9 @@ namespace Tests.AlvoTo
             _timer.Start();
             // Part 11's first use (the installer's mark set) is answered as the administrator
             // answers it: a user, a password and the data directory.
-            Answer = form => form is AdminSetupForm && Setup(form);
+            Answer = form => form is AdminSetupForm && Setup(form, administrator, password);
             if (part11)
-                Registry.LocalMachine.CreateSubKey(@"Software\Belvonia\ICS").SetValue("Set", "11956");
+                InstallerMark.Set();
             var splash = new Splash();
             splash.Show();
             Main = new MainForm(splash, Audit, part11, new string[0], new Logger(LoggerAppEnum.AlvoTo, false));
@@ -118,7 +143,7 @@ namespace Tests.AlvoTo
             Main.Show();
             for (var end = DateTime.Now.AddSeconds(30); Main.GetType().GetField("_login", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Main) == null && DateTime.Now < end;)
                 Application.DoEvents();
-            Registry.LocalMachine.DeleteSubKeyTree(@"Software\Belvonia", false);
+            InstallerMark.Remove();
             Answer = form => false;
             Viewer = (BlockadeViewer)Main.GetType().GetField("_blockadeViewer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Main);
             Viewer.OnFilterOn += on => Raised.Add("FilterOn " + on);
@@ -144,11 +169,11 @@ namespace Tests.AlvoTo
             Viewer.Displayed();
         }
 
-        private bool Setup(Form form)
+        private bool Setup(Form form, string administrator, string password)
         {
-            FormControls.Type(form, "userIdTextBox", "hostadmin");
-            FormControls.Type(form, "passwordTextBox1", "Secret-1");
-            FormControls.Type(form, "passwordTextBox2", "Secret-1");
+            FormControls.Type(form, "userIdTextBox", administrator);
+            FormControls.Type(form, "passwordTextBox1", password);
+            FormControls.Type(form, "passwordTextBox2", password);
             FormControls.Type(form, "dataDirectoryTextBox", Folder);
             FormControls.Click(form, "okButton");
             return true;
