@@ -24,14 +24,16 @@ namespace Tests.VCA
 
                 long samples = 0;
                 vca.NewData += data => Interlocked.Add(ref samples, data[0].Length);
+                var clock = System.Diagnostics.Stopwatch.StartNew();
                 vca.StartSampling(1, false);
                 Assert.True(vca.IsSampling);
                 Thread.Sleep(1000);
                 vca.StopSampling();
+                clock.Stop();
 
                 Assert.False(vca.IsSampling);
-                // About one second at 16 kHz.
-                Assert.InRange(Interlocked.Read(ref samples), 8000, 20000);
+                // 16 kHz for the time sampled (about a second).
+                Assert.InRange(Interlocked.Read(ref samples), 8 * clock.ElapsedMilliseconds, 24 * clock.ElapsedMilliseconds);
             }
             finally
             {
