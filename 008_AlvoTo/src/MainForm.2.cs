@@ -820,7 +820,9 @@ namespace AlvoTo
                 // set particle analysis properties
                 buttonItem32.Visible = false;
                 MinimumSize = new Size(600, 400);
-                securityTabItem.Visible = usersTabITem.Visible = userStatusButton.Visible =false;
+                securityTabItem.Visible = usersTabITem.Visible = false;
+                // The user menu ShowAnalyzeTab showed (from the constructor) in Part 11 mode.
+                userStatusButton.Visible = _part11Compliant;
                 auditTrailTabItem.Visible = true;
                 // Started last; each tick waits for _initialisationComplete before acting on
                 // _mssg.

@@ -1455,6 +1455,7 @@ namespace AlvoTo
         private bool _setupPhase;
         private bool _windowInitialized;
         private Timer _checkIdleTimer;
+        private InputWatch _inputWatch;
         private Timer _connectTimer;
         private Timer _securityTimer;
         private RibbonTabItem _currentTab;

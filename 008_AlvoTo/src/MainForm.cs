@@ -216,11 +216,12 @@ namespace AlvoTo
             var resetPasswordForm = new Part11.ResetPasswordForm(_login.Password, _login.UserID, _login.UserName);
             if (resetPasswordForm.ShowDialog() == DialogResult.OK)
             {
-                var row = (DataRowView)usersBindingSource.Current;
+                var row = (DataRowView)usersBindingSource[usersBindingSource.Find("UserID", _login.UserID)];
                 row["Password"] = resetPasswordForm.NewPassWord;
                 row["DateSet"] = DateTime.Now;
                 usersBindingSource.EndEdit();
                 UpdatePassword(resetPasswordForm.NewPassWord, DateTime.Now, (string)row["UserID"]);
+                _login.Password = resetPasswordForm.NewPassWord;
                 _auditTrail.WriteEvent(_login.UserID, DateTime.Now, (string.Format("{0} Reset their password", _login.UserName)), "User", Guid.Empty);
 
             }
@@ -512,6 +513,7 @@ namespace AlvoTo
                 _checkIdleTimer = new Timer(components) { Interval = 15000 };
                 _checkIdleTimer.Tick += _checkIdleTimer_Tick;
                 _checkIdleTimer.Enabled = false;
+                _inputWatch = new InputWatch(components);
             }
             catch
             {
@@ -523,6 +525,9 @@ namespace AlvoTo
 
         private void _checkIdleTimer_Tick(object sender, EventArgs e)
         {
+            // The idle time is in minutes (the security tab's slider).
+            if (DateTime.Now - _inputWatch.LastInput >= TimeSpan.FromMinutes(Properties.Settings.Default.idletime))
+                LockApplication(false);
         }
 
         private void FirstTimePart11Setup()

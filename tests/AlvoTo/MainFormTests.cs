@@ -78,6 +78,8 @@ namespace Tests.AlvoTo
             using (var form = Start())
             {
                 Assert.True(_splash.IsDisposed);
+                // The user menu is Part 11's alone.
+                Assert.False(Field<ButtonItem>(form, "userStatusButton").Visible);
                 var ribbon = Get<RibbonControl>(form, "ribbonControl1");
                 Assert.Equal("Analyse", ribbon.SelectedRibbonTabItem.Text);
                 Assert.StartsWith("Brirorex Data Suite Beta - " + Application.ProductVersion, form.Text);
@@ -384,20 +386,14 @@ namespace Tests.AlvoTo
             {
                 var secure = Path.Combine(_data, "secure");
                 MainForm form = null;
-                Answer(() => form = Start(true), setup =>
-                {
-                    Type(setup, "userIdTextBox", "labadmin");
-                    Type(setup, "passwordTextBox1", "Secret-1");
-                    Type(setup, "passwordTextBox2", "Secret-1");
-                    Type(setup, "dataDirectoryTextBox", secure);
-                    Click(setup, "okButton");
-                });
+                Answer(() => form = Start(true), setup => SetUp(setup, secure));
                 using (form)
                 {
                     Assert.Equal(("labadmin", Login.Roles.Administrator), (Field<Login>(form, "_login").UserID, Field<Login>(form, "_login").UserRole));
                     // The data directory is locked, with its marker, and the window checks it.
                     Assert.True(File.Exists(Path.Combine(secure + ".locked", "lock991506-22345", "ff99105")));
                     Assert.True(Field<SuperTabItem>(form, "usersTabITem").Visible);
+                    Assert.True(Field<ButtonItem>(form, "userStatusButton").Visible);
 
                     // A user added on the users tab: the UserID in the new row of the grid, then name
                     // and role.
@@ -432,10 +428,6 @@ namespace Tests.AlvoTo
                     Click(form, "updatePasswordButton");
                     Assert.True((DateTime)((DataRowView)users[users.Find("UserID", "tech1")])["DateSet"] < DateTime.Now.AddYears(-9));
 
-                    users.Position = users.Find("UserID", "tech1");
-                    Assert.Equal(new[] { "Delete User" }, Answer(() => Click(form, "deleteUserButton"), confirm => confirm.DialogResult = DialogResult.Yes));
-                    Assert.Equal(-1, users.Find("UserID", "tech1"));
-
                     // Logging out and in again: the administrator's password, set at first use, has
                     // aged and is changed at once.
                     Answer(() => ClickItem(form, "logoutButton"), dialog =>
@@ -459,20 +451,29 @@ namespace Tests.AlvoTo
                         }
                     });
                     Assert.True((DateTime)((DataRowView)users[users.Find("UserID", "labadmin")])["DateSet"] > DateTime.Now.AddMinutes(-1));
-                    // Change Password then takes the changed password as the current one.
-                    Assert.Equal(new[] { "Change Password" }, Answer(() => ClickItem(form, "userResetPasswordButton"), dialog => dialog.BeginInvoke((Action)(() =>
-                    {
-                        if (dialog is ResetPasswordForm)
+                    // Change Password, with another user selected on the users tab, takes the
+                    // changed password as the current one and changes the logged-in user's, twice.
+                    users.Position = users.Find("UserID", "tech1");
+                    foreach (var (current, changed) in new[] { ("Secret-2", "Secret-3"), ("Secret-3", "Secret-4") })
+                        Assert.Equal(new[] { "Change Password" }, Answer(() => ClickItem(form, "userResetPasswordButton"), dialog => dialog.BeginInvoke((Action)(() =>
                         {
-                            Type(dialog, "oldPasswordTextBox", "Secret-2");
-                            Type(dialog, "newPasswordTextBox1", "Secret-3");
-                            Type(dialog, "newPasswordTextBox2", "Secret-3");
-                            Click(dialog, "okButton");
-                        }
-                        // A refusal, and the form it leaves open, are closed.
-                        if (dialog.DialogResult == DialogResult.None)
-                            dialog.Close();
-                    }))));
+                            if (dialog is ResetPasswordForm)
+                            {
+                                Type(dialog, "oldPasswordTextBox", current);
+                                Type(dialog, "newPasswordTextBox1", changed);
+                                Type(dialog, "newPasswordTextBox2", changed);
+                                Click(dialog, "okButton");
+                            }
+                            // A refusal, and the form it leaves open, are closed.
+                            if (dialog.DialogResult == DialogResult.None)
+                                dialog.Close();
+                        }))));
+                    Assert.True((DateTime)((DataRowView)users[users.Find("UserID", "tech1")])["DateSet"] < DateTime.Now.AddYears(-9));
+
+                    users.Position = users.Find("UserID", "tech1");
+                    Assert.Equal(new[] { "Delete User" }, Answer(() => Click(form, "deleteUserButton"), confirm => confirm.DialogResult = DialogResult.Yes));
+                    Assert.Equal(-1, users.Find("UserID", "tech1"));
+
 
                     OpenTab(form, "auditTrailTabItem");
                     var events = ((DataTable)Get<DataGridViewX>(form, "auditTrailGrid").DataSource).Rows.Cast<DataRow>().Select(row => (string)row["Description"]).ToList();
@@ -490,6 +491,42 @@ namespace Tests.AlvoTo
         }
 
         [Fact]
+        public void Part11ProgramIdleForTheIdleTimeLocksUntilTheUserLogsBackIn()
+        {
+            InstallerMark.Set();
+            try
+            {
+                var start = DateTime.Now;
+                MainForm form = null;
+                Answer(() => form = Start(true), setup => SetUp(setup, Path.Combine(_data, "secure")));
+                using (form)
+                {
+                    // The security tab's idle time at its least, one minute; no input comes.
+                    Field<Slider>(form, "timeoutSlider").Value = 1;
+                    var audit = new AuditTrail();
+                    bool Logged(string e) => audit.ReadEvents().Rows.Cast<DataRow>().Any(row => (string)row["Description"] == e);
+                    Assert.Equal(new[] { "Belvonia Control Suite Login" }, Answer(() =>
+                    {
+                        for (var end = DateTime.Now.AddSeconds(100); !Logged("User Logged back in") && DateTime.Now < end; Thread.Sleep(20))
+                            Application.DoEvents();
+                    }, login =>
+                    {
+                        Type(login, "username", "labadmin");
+                        Type(login, "password", "Secret-1");
+                        Click(login, "buttonX2");
+                    }));
+                    var locked = audit.ReadEvents().Rows.Cast<DataRow>().Single(row => (string)row["Description"] == "System Locked due to inactivity time-out");
+                    Assert.True((DateTime)locked["Time"] >= start.AddMinutes(1));
+                    Assert.True(Logged("User Logged back in"));
+                }
+            }
+            finally
+            {
+                InstallerMark.Remove();
+            }
+        }
+
+        [Fact]
         public void Part11StartsAfterTheFirstUseFindTheUsersAndTheAuditTrailAndMissTheDataDirectoryIfGone()
         {
             InstallerMark.Set();
@@ -498,19 +535,7 @@ namespace Tests.AlvoTo
             {
                 // The first use sets up the administrator and locks the data directory, and the
                 // window goes on past its security check.
-                Assert.Equal(new[] { "Part 11 Setup" }, RunProgram(setup =>
-                {
-                    if (!(setup is AdminSetupForm))
-                    {
-                        CloseWindow(setup);
-                        return;
-                    }
-                    Type(setup, "userIdTextBox", "labadmin");
-                    Type(setup, "passwordTextBox1", "Secret-1");
-                    Type(setup, "passwordTextBox2", "Secret-1");
-                    Type(setup, "dataDirectoryTextBox", Path.Combine(_data, "secure"));
-                    Click(setup, "okButton");
-                }, form =>
+                Assert.Equal(new[] { "Part 11 Setup" }, RunProgram(setup => SetUp(setup, Path.Combine(_data, "secure")), form =>
                 {
                     var end = DateTime.Now.AddSeconds(2);
                     PumpUntil(() => DateTime.Now > end || form.IsDisposed);
@@ -540,6 +565,21 @@ namespace Tests.AlvoTo
             {
                 InstallerMark.Remove();
             }
+        }
+
+        /// <summary>Answers the first use's setup as the administrator labadmin; closes other windows.</summary>
+        private static void SetUp(Form setup, string dataDirectory)
+        {
+            if (!(setup is AdminSetupForm))
+            {
+                CloseWindow(setup);
+                return;
+            }
+            Type(setup, "userIdTextBox", "labadmin");
+            Type(setup, "passwordTextBox1", "Secret-1");
+            Type(setup, "passwordTextBox2", "Secret-1");
+            Type(setup, "dataDirectoryTextBox", dataDirectory);
+            Click(setup, "okButton");
         }
 
         /// <summary>
