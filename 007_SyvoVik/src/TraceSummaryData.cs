@@ -36,7 +36,7 @@ namespace SyvoVik
 		public double SignalMax { get; set; }
 		[ProtoMember(20)]
 		public double SignalMin { get; set; }
-		[ProtoMember(25)]
+		[ProtoMember(25, IsRequired = true)]
 		public double Time { get; set; }
 		[ProtoMember(30)]
 		public double RMSMax { get; set; }

@@ -76,7 +76,7 @@ namespace SignalProcessor
         /// useVolumeForSize are handed to the records' statistics. With saveGroup the results go
         /// into the archive: the records replace their earlier versions in the archive's group (or
         /// make a new group), which is saved and given as GroupRecord, and the trace summaries are
-        /// stored when the settings include the trace. Without it only EventRecord is set and the
+        /// stored (an .irbd's only with IncludeTrace). Without it only EventRecord is set and the
         /// archive is left as it was. A missing archive throws FileNotFoundException; any other
         /// failure is reported through OnProcessMessage and leaves LastRunSucessful false.
         /// </summary>
@@ -119,10 +119,9 @@ namespace SignalProcessor
 
                 if (saveGroup)
                 {
-                    if (settings.IncludeTrace)
-                    {
-                        SaveTraceSummaries(archive, rawFiles);
-                    }
+                    // A .vcax or CSV summary is kept whatever IncludeTrace says (the viewer
+                    // summarises only an .irbd itself).
+                    SaveTraceSummaries(archive, rawFiles.Where(raw => settings.IncludeTrace || raw.Summary != null).ToList());
                     GroupRecord = SaveGroup(archive, records, calibrated);
                     if (settings.RemoveRawDataAfterProcessing && !_part11)
                     {
@@ -351,10 +350,10 @@ namespace SignalProcessor
             engine.OutputVelocityData = true;
             var vcax = raw.Entry.EndsWith(".vcax", StringComparison.OrdinalIgnoreCase);
             var csv = raw.Entry.EndsWith(".csv", StringComparison.OrdinalIgnoreCase);
-            if (settings.IncludeTrace && (vcax || csv))
+            if (vcax || csv)
             {
-                // TraceProcessor reads only the .irbd formats, so a .vcax or CSV summary is kept
-                // by the engine while it runs.
+                // TraceProcessor summarises only the .irbd formats, so a .vcax or CSV summary is
+                // kept by the engine while it runs.
                 raw.Summary = engine.TraceSummary = new TraceSummaryStream { SummaryStep = SummaryStep };
             }
 
@@ -498,7 +497,7 @@ namespace SignalProcessor
         /// names Time, Signal, Bias and DeltaX (as the main window's Open Raw checks it), numbers in
         /// the current culture.
         /// </summary>
-        private static IEnumerable<EnigmaDataRecord> ReadCsv(string file)
+        internal static IEnumerable<EnigmaDataRecord> ReadCsv(string file)
         {
             var rows = File.ReadAllLines(file).Select(line => line.Split(Token(file)[0])).ToList();
             var columns = new[] { "Time", "Signal", "Bias", "DeltaX" }.Select(name => Array.IndexOf(rows[0], name)).ToArray();
@@ -531,7 +530,8 @@ namespace SignalProcessor
 
         /// <summary>
         /// Stores a summary of each trace beside the raw data for the trace plots: TraceProcessor
-        /// summarises an .irbd from the archive, a .vcax summary was kept while it was processed.
+        /// summarises an .irbd from the archive, a .vcax or CSV summary was kept while it was
+        /// processed.
         /// </summary>
         private static void SaveTraceSummaries(string archive, List<RawFile> rawFiles)
         {
@@ -654,7 +654,7 @@ namespace SignalProcessor
 
         /// <summary>
         /// A raw file of the archive being processed: its entry, the temp copy it is read from,
-        /// its details and, for a .vcax with trace output, the summary kept while it ran.
+        /// its details and, for a .vcax or CSV, the summary kept while it ran.
         /// </summary>
         private class RawFile
         {

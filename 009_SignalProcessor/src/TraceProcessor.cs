@@ -590,7 +590,7 @@ namespace SignalProcessor
                     return;
                 }
 
-                if (rawFile != null && rawFile.EndsWith(".vcax", StringComparison.OrdinalIgnoreCase))
+                if (rawFile != null && (rawFile.EndsWith(".vcax", StringComparison.OrdinalIgnoreCase) || rawFile.EndsWith(".csv", StringComparison.OrdinalIgnoreCase)))
                 {
                     _traceData = ReadVcax(archive, rawFile);
                     return;
@@ -702,12 +702,13 @@ namespace SignalProcessor
             }
         }
         /// <summary>
-        /// A .vcax recording (VCA amplifier) is read through DataReader from a temporary copy; it
-        /// holds the signal only, so no fitted baseline is given (NaN).
+        /// A .vcax recording (VCA amplifier) is read through DataReader from a temporary copy, a
+        /// CSV trace as FileProcessor reads it; they hold the signal only, so no fitted baseline is
+        /// given (NaN).
         /// </summary>
         private static TraceBlockData[] ReadVcax(string archive, string rawFile)
         {
-            var copy = Path.Combine(FileProcessor.GetTempDirectory(), Guid.NewGuid() + ".vcax");
+            var copy = Path.Combine(FileProcessor.GetTempDirectory(), Guid.NewGuid() + Path.GetExtension(rawFile));
             try
             {
                 using (var storage = new SolFS.SolFSStorage { FileName = archive, PageSize = 65536 })
@@ -720,10 +721,12 @@ namespace SignalProcessor
                     }
                 }
                 var readings = new List<TraceBlockData>();
-                using (var reader = new IO.DataReader(copy))
+                var csv = copy.EndsWith(".csv", StringComparison.OrdinalIgnoreCase);
+                using (var reader = csv ? null : new IO.DataReader(copy))
                 {
+                    var rows = csv ? FileProcessor.ReadCsv(copy).GetEnumerator() : null;
                     EnigmaDataRecord edr;
-                    while ((edr = reader.NextReading()) != null)
+                    while ((edr = csv ? (rows.MoveNext() ? rows.Current : null) : reader.NextReading()) != null)
                     {
                         readings.Add(new TraceBlockData { Time = (float)edr.EdrTime, Signal = (float)edr.EdrSignal, Fitted = float.NaN });
                     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using AlvoTo;
@@ -9,6 +10,7 @@ using DevComponents.Editors;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
 using SyvoVik;
+using Tests.SignalProcessor;
 using Xunit;
 
 namespace Tests.AlvoTo
@@ -144,6 +146,48 @@ namespace Tests.AlvoTo
                 Assert.Equal(blockades[4].BlockadeTimeOfMaximum, (zoom.XValues.Min() + zoom.XValues.Max()) / 2, 3);
                 Assert.Equal(100 - blockades[4].BlockadeMagnitude, zoom.Values.Min(), 1);
                 Assert.Empty(host.Errors);
+            }
+        }
+
+        [Fact]
+        public void VcaxAndCsvRecordingsShowInTheFullAndZoomTracesWithDefaultSettings()
+        {
+            float[] trace = SyntheticTrace.WithDips(100000, 100, 2, 10, 30000, 60000);
+            // The recording's lowest and highest current, to the CSV's digits.
+            double lowest = trace.Min() - 1e-3, highest = trace.Max() + 1e-3;
+            foreach (var csv in new[] { false, true })
+            {
+                using (var host = new ViewerHost())
+                {
+                    // The program's default analysis settings, Include trace off.
+                    host.Viewer.AnalysisSettingsForm.AnalysisModel = null;
+                    string archive = Path.Combine(host.Folder, "run.idfs");
+                    if (csv)
+                    {
+                        // A CSV trace as Open Raw takes it, which goes into an archive named after it.
+                        var separator = Convert.ToString(7.1106).Contains(",") ? ";" : ",";
+                        File.WriteAllLines(Path.ChangeExtension(archive, ".csv"), new[] { string.Join(separator, "Time", "Signal", "Bias", "DeltaX") }
+                            .Concat(trace.Select((signal, i) => string.Join(separator, i * 2e-5, signal, 0.1, 45))));
+                        host.Process(Path.ChangeExtension(archive, ".csv"));
+                    }
+                    else
+                    {
+                        host.Recording(archive, "sample1", trace);
+                        host.Process(archive);
+                    }
+                    host.Open(archive);
+                    host.Call("ShowFullTracePlot");
+                    host.Call("ShowZoomTracePlot");
+
+                    // Both show the 2 s recording, between its lowest and highest current.
+                    foreach (var series in new[] { Chart(host, "_fullTracePlot").Series[2], Chart(host, "_zoomTracePlot").Series[2] })
+                    {
+                        Assert.NotEmpty(series.Values);
+                        Assert.All(series.XValues, time => Assert.InRange(time, 0, 2));
+                        Assert.All(series.Values, current => Assert.InRange(current, lowest, highest));
+                    }
+                    Assert.Empty(host.Errors);
+                }
             }
         }
 
