@@ -39,6 +39,9 @@ namespace DevComponents.Editors
 
         public bool ShowUpDown { get; set; } = true;
 
+        // Mono leaves ChangingText set when the text written is the text already shown, so the next key typed would not count as an edit.
+        protected override void UpdateEditText() { base.UpdateEditText(); ChangingText = false; }
+
         // A value inside the box's range.
         protected decimal Clamp(double value) => Math.Max(Minimum, Math.Min(Maximum, ToDecimal(value)));
 

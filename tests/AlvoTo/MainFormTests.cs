@@ -190,7 +190,12 @@ namespace Tests.AlvoTo
             {
                 LaunchDialog(form, "ribbonBar3");
                 Get<DoubleInput>(form, "_spikeVoltageInput").Value = 0.5;
-                Get<IntegerInput>(form, "_spikeCountInput").Value = 3;
+                // The count typed as one key over the 0 shown, taken as the box loses the focus.
+                var count = Get<IntegerInput>(form, "_spikeCountInput");
+                count.Focus();
+                count.Select(0, count.Text.Length);
+                TypeKeys(count.Controls.OfType<TextBox>().Single(), "3");
+                Get<DoubleInput>(form, "_spikeDurationInput").Focus();
                 Get<DoubleInput>(form, "_spikeDurationInput").Value = 0.25;
                 // The live options of the analysis settings.
                 Answer(() => LaunchDialog(form, "ribbonBar1"), settings =>
