@@ -90,6 +90,8 @@ namespace FastReport.Preview
                 document.PrintPage += (sender, e) =>
                 {
                     e.Graphics.PageUnit = GraphicsUnit.Point;
+                    // Mono hands each page the last page's Graphics, transform and all.
+                    e.Graphics.ResetTransform();
                     e.Graphics.ScaleTransform(72f / 96f, 72f / 96f);
                     _pages[index++].Paint(e.Graphics);
                     e.HasMorePages = index < _pages.Count;
