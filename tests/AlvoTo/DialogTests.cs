@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Windows.Forms;
 using AlvoTo;
 using DevComponents.DotNetBar.Controls;
@@ -27,8 +26,9 @@ namespace Tests.AlvoTo
 
                 Type(editor, "textBoxX1", "Batch A 1");
                 Assert.False(ok.Enabled);
-                typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(editor.DataGrid, new object[] { new DataGridViewCellEventArgs(0, 1) });
+                // Clicked with the mouse: each click turns its own row, here the first twice.
+                foreach (int row in new[] { 0, 1, 0 })
+                    ViewerDataSetTests.ClickGridCell(editor.DataGrid, 0, row);
 
                 Assert.True(ok.Enabled);
                 Assert.Equal(("Batch A 1", "batcha1"), (editor.Label, editor.Name));

@@ -189,7 +189,7 @@ namespace Tests.AlvoTo
         }
 
         /// <summary>A left click on a grid's cell, as the mouse gives it.</summary>
-        private static void ClickGridCell(DataGridView grid, int column, int row)
+        internal static void ClickGridCell(DataGridView grid, int column, int row)
         {
             var cell = grid.GetCellDisplayRectangle(column, row, false);
             var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
