@@ -186,6 +186,12 @@ namespace DevComponents.DotNetBar.Controls
         public string WatermarkText { get; set; }
         public bool PreventEnterBeep { get; set; }
 
+        protected override void WndProc(ref Message m)
+        {
+            base.WndProc(ref m);
+            if (m.Msg == Watermark.Paint) Watermark.Draw(this, WatermarkText, ClientRectangle);
+        }
+
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             if (PreventEnterBeep && e.KeyChar == '\r') e.Handled = true;
@@ -257,6 +263,26 @@ namespace DevComponents.DotNetBar.Controls
         public eDotNetBarStyle Style { get; set; }
         public string WatermarkText { get; set; }
         public bool UseCustomBackColor { get; set; }
+
+        protected override void WndProc(ref Message m)
+        {
+            base.WndProc(ref m);
+            if (m.Msg == Watermark.Paint) Watermark.Draw(this, WatermarkText, new Rectangle(0, 0, Width - SystemInformation.VerticalScrollBarWidth, Height));
+        }
+    }
+
+    // An empty box shows its watermark, greyed, over what it painted (Mono's text and combo boxes paint
+    // themselves and call no OnPaint).
+    internal static class Watermark
+    {
+        public const int Paint = 0x000F;
+
+        public static void Draw(Control box, string watermark, Rectangle bounds)
+        {
+            if (box.Text.Length > 0 || string.IsNullOrEmpty(watermark)) return;
+            using (var graphics = box.CreateGraphics())
+                TextRenderer.DrawText(graphics, watermark, box.Font, bounds, SystemColors.GrayText, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+        }
     }
 
     // Panel with a caption drawn across its top and a border. The children's positions count from
