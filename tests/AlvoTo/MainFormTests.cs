@@ -479,7 +479,6 @@ namespace Tests.AlvoTo
                     Assert.Equal(new[] { "Delete User" }, Answer(() => Click(form, "deleteUserButton"), confirm => confirm.DialogResult = DialogResult.Yes));
                     Assert.Equal(-1, users.Find("UserID", "tech1"));
 
-
                     OpenTab(form, "auditTrailTabItem");
                     var events = ((DataTable)Get<DataGridViewX>(form, "auditTrailGrid").DataSource).Rows.Cast<DataRow>().Select(row => (string)row["Description"]).ToList();
                     Assert.Contains("System Admin completed initial setup", events);
