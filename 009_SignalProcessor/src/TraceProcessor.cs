@@ -101,8 +101,19 @@ namespace SignalProcessor
                             tss = new TraceSummaryStream
                                       {SummaryStep = summaryStep};
 
+                            // A .vcax or CSV record is summarised from its readings as the zoom
+                            // trace reads them; with no fitted baseline, the summary shows none.
+                            if (IsVcaxOrCsv(rawFile))
+                            {
+                                foreach (var tbd in ReadVcax(archive, rawFile))
+                                {
+                                    tss.Add(tbd.Time, tbd.Signal, tbd.Fitted, 0.0);
+                                }
+                                tss.Data?.ForEach(point => point.FittedMax = point.FittedMin = double.NaN);
+                            }
                             // The raw file is opened read-only and with no encryption argument;
                             // the archive itself handles storage access.
+                            else
                             using (var stream = new SolFS.SolFSStream(storage, srch.FullName, false, true, false, true, true, "", SolFS.SolFSEncryption.ecNoEncryption, 0))
                             {
                                 _dataIndex = 0;
@@ -590,7 +601,7 @@ namespace SignalProcessor
                     return;
                 }
 
-                if (rawFile != null && (rawFile.EndsWith(".vcax", StringComparison.OrdinalIgnoreCase) || rawFile.EndsWith(".csv", StringComparison.OrdinalIgnoreCase)))
+                if (IsVcaxOrCsv(rawFile))
                 {
                     _traceData = ReadVcax(archive, rawFile);
                     return;
@@ -701,6 +712,12 @@ namespace SignalProcessor
                 throw;
             }
         }
+
+        private static bool IsVcaxOrCsv(string rawFile)
+        {
+            return rawFile != null && (rawFile.EndsWith(".vcax", StringComparison.OrdinalIgnoreCase) || rawFile.EndsWith(".csv", StringComparison.OrdinalIgnoreCase));
+        }
+
         /// <summary>
         /// A .vcax recording (VCA amplifier) is read through DataReader from a temporary copy, a
         /// CSV trace as FileProcessor reads it; they hold the signal only, so no fitted baseline is

@@ -155,39 +155,57 @@ namespace Tests.AlvoTo
             float[] trace = SyntheticTrace.WithDips(100000, 100, 2, 10, 30000, 60000);
             // The recording's lowest and highest current, to the CSV's digits.
             double lowest = trace.Min() - 1e-3, highest = trace.Max() + 1e-3;
-            foreach (var csv in new[] { false, true })
+            using (var host = new ViewerHost())
             {
-                using (var host = new ViewerHost())
+                // The program's default analysis settings, Include trace off.
+                host.Viewer.AnalysisSettingsForm.AnalysisModel = null;
+                // A .vcax recording, and a CSV trace as Open Raw takes it, which goes into an
+                // archive named after it.
+                string vcax = Path.Combine(host.Folder, "run.idfs"), csv = Path.Combine(host.Folder, "trace.csv");
+                host.Recording(vcax, "sample1", trace);
+                var separator = Convert.ToString(7.1106).Contains(",") ? ";" : ",";
+                File.WriteAllLines(csv, new[] { string.Join(separator, "Time", "Signal", "Bias", "DeltaX") }
+                    .Concat(trace.Select((signal, i) => string.Join(separator, i * 2e-5, signal, 0.1, 45))));
+                var records = new[] { vcax, csv }.Select(file =>
                 {
-                    // The program's default analysis settings, Include trace off.
-                    host.Viewer.AnalysisSettingsForm.AnalysisModel = null;
-                    string archive = Path.Combine(host.Folder, "run.idfs");
-                    if (csv)
-                    {
-                        // A CSV trace as Open Raw takes it, which goes into an archive named after it.
-                        var separator = Convert.ToString(7.1106).Contains(",") ? ";" : ",";
-                        File.WriteAllLines(Path.ChangeExtension(archive, ".csv"), new[] { string.Join(separator, "Time", "Signal", "Bias", "DeltaX") }
-                            .Concat(trace.Select((signal, i) => string.Join(separator, i * 2e-5, signal, 0.1, 45))));
-                        host.Process(Path.ChangeExtension(archive, ".csv"));
-                    }
-                    else
-                    {
-                        host.Recording(archive, "sample1", trace);
-                        host.Process(archive);
-                    }
-                    host.Open(archive);
+                    host.Process(file);
+                    host.Open(Path.ChangeExtension(file, ".idfs"));
                     host.Call("ShowFullTracePlot");
                     host.Call("ShowZoomTracePlot");
+                    InRange(host, lowest, highest, "_fullTracePlot", "_zoomTracePlot");
+                    return host.Record;
+                }).ToList();
 
-                    // Both show the 2 s recording, between its lowest and highest current.
-                    foreach (var series in new[] { Chart(host, "_fullTracePlot").Series[2], Chart(host, "_zoomTracePlot").Series[2] })
-                    {
-                        Assert.NotEmpty(series.Values);
-                        Assert.All(series.XValues, time => Assert.InRange(time, 0, 2));
-                        Assert.All(series.Values, current => Assert.InRange(current, lowest, highest));
-                    }
-                    Assert.Empty(host.Errors);
+                // Moved into a new group saved as another archive, which takes no summary along,
+                // each full trace is summarised again from its recording.
+                string moved = Path.Combine(host.Folder, "moved.idf2");
+                host.Answer = form => form is GroupEditor ? BlockadeViewerTests.NewGroup(form, "Moved", records.Select(r => r.EventRecord.DeSampleName).ToArray()) : ViewerHost.Confirm(form);
+                host.Handle("CreateNewGroupButtonClick");
+                host.Select(records[1]);
+                host.Files.Enqueue(moved);
+                host.Handle("SaveGroupButtonClick");
+                foreach (var record in records)
+                {
+                    Assert.Equal(moved, record.ArchiveFile);
+                    host.Select(record);
+                    host.Call("ShowFullTracePlot");
+                    InRange(host, lowest, highest, "_fullTracePlot");
+                    // Nor does a baseline or threshold, which the recording lacks, stretch its axis.
+                    Assert.All(Chart(host, "_fullTracePlot").Series.SelectMany(series => series.Values.Cast<double>()).Where(current => !double.IsNaN(current)),
+                        current => Assert.InRange(current, lowest, highest));
                 }
+                Assert.Empty(host.Errors);
+            }
+        }
+
+        /// <summary>Each chart's trace shows the 2 s recording, between its lowest and highest current.</summary>
+        private static void InRange(ViewerHost host, double lowest, double highest, params string[] charts)
+        {
+            foreach (var series in charts.Select(chart => Chart(host, chart).Series[2]))
+            {
+                Assert.NotEmpty(series.Values);
+                Assert.All(series.XValues, time => Assert.InRange(time, 0, 2));
+                Assert.All(series.Values, current => Assert.InRange(current, lowest, highest));
             }
         }
 

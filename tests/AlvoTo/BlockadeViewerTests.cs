@@ -203,7 +203,7 @@ namespace Tests.AlvoTo
         }
 
         /// <summary>Names the new group, ticks the data sets and presses OK.</summary>
-        private static bool NewGroup(Form form, string label, params string[] dataSets)
+        internal static bool NewGroup(Form form, string label, params string[] dataSets)
         {
             var editor = (GroupEditor)form;
             Type(editor, "textBoxX1", label);
