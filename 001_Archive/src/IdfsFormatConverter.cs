@@ -268,8 +268,8 @@ namespace Archive
 								analysisGroup = Serializer.Deserialize<DetectedEventRecord>(ms);
 							}
 							// The zip entry's name becomes the event record's DeFileName.
-							AnalysisGroup converterAG = GetAnalysisGroup(analysisGroup, archive,
-								analysisGroups.ElementAt(0).FileName);
+							AnalysisGroup converterAG = GetAnalysisGroup(analysisGroup,
+								analysisGroups.ElementAt(0).FileName, archive);
 							string group;
 							converterAG.OldGroup = group = archive;
 							converterAG.FileName = group;
