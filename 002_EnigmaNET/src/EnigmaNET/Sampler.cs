@@ -1096,6 +1096,7 @@ namespace EnigmaNET
 			{
 				if (mrImpl.mDev != null)
 				{
+					*((uint*)((byte*)mrImpl.mpBiquadCoeffs + 20)) = 0;
 					*((Int32*)((byte*)mrImpl.mpBiquadCoeffs + 16)) = (Int32)(value * 1073741824.0); // => (2^31) / 2 = 2^30
 
 					if (Module1.ahf(mrImpl.mDev, mrImpl.mpBiquadCoeffs))
@@ -1288,7 +1289,7 @@ namespace EnigmaNET
 			set { mrImpl.mrReplayTimer.Interval = (1000.0 / (float)value) * ((double)250); }
 			// Each timer tick delivers up to 250 samples, so the interval is 250 / rate seconds. A
 			// rate of 1000 gives 250 ms.
-			get { return (int)(1000.0f / mrImpl.mrReplayTimer.Interval) * 250; }
+			get { return (int)Math.Round(1000.0 / mrImpl.mrReplayTimer.Interval * 250); }
 		}
 
 		public enum ReplayContentType
