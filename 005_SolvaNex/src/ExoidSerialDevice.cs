@@ -261,10 +261,17 @@ namespace SolvaNex
 
                 // Keeps discarding until both buffers report empty, because bytes can still arrive
                 // while the first discard runs.
-                while (Port.BytesToRead != 0 || Port.BytesToWrite != 0)
+                try
                 {
-                    Port.DiscardInBuffer();
-                    Port.DiscardOutBuffer();
+                    while (Port.BytesToRead != 0 || Port.BytesToWrite != 0)
+                    {
+                        Port.DiscardInBuffer();
+                        Port.DiscardOutBuffer();
+                    }
+                }
+                catch (Exception crap)
+                {
+                    LogError(crap);
                 }
             }
 
@@ -319,7 +326,7 @@ namespace SolvaNex
 
         protected virtual void LogDeviceResponseMessage(ExoidMessage currentCommand, ExoidMessageFrame mssg, double moo)
         {
-            var logString = string.Format("[{0}:{1}:{2}]-[{3}:{4}:{5}]", (TargetType)CurrentCommand.Target, CurrentCommand.Message, CurrentCommand.CorrelationId, (TargetType)mssg.Message.Target, mssg.Message.Message, mssg.Message.CorrelationId);
+            var logString = string.Format("[{0}:{1}:{2}]-[{3}:{4}:{5}]", (TargetType)currentCommand.Target, currentCommand.Message, currentCommand.CorrelationId, (TargetType)mssg.Message.Target, mssg.Message.Message, mssg.Message.CorrelationId);
             var timeLogString = $"{logString} => {moo} ms";
             Logger.Log(timeLogString, groupName);
 
@@ -540,11 +547,12 @@ namespace SolvaNex
                         {
                             // Any other frame, including a late reply to a command that has
                             // already been given up, is logged as an unsolicited device message.
-                            if (CurrentCommand != null && mssg.Message.CorrelationId == CurrentCommand.CorrelationId)
+                            var current = CurrentCommand;
+                            if (current != null && mssg.Message.CorrelationId == current.CorrelationId)
                             {
                                 var howLongWasIt = DateTime.Now.Subtract(SendTime).TotalMilliseconds;
-                                LogDeviceResponseMessage(CurrentCommand, mssg, howLongWasIt);
-                                CurrentCommand = null;
+                                LogDeviceResponseMessage(current, mssg, howLongWasIt);
+                                Interlocked.CompareExchange(ref CurrentCommand, null, current);
                             }
                             else
                             {
