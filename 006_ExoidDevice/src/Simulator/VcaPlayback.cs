@@ -15,7 +15,7 @@ namespace ExoidDevice.Simulator
 
         private float[] _data;
 
-        private bool _stop;
+        private volatile bool _stop;
 
         private long _now;
 
@@ -137,6 +137,7 @@ namespace ExoidDevice.Simulator
         
         public override void Disconnect()
         {
+            StopSampling();
             _data = null;
             _deviceConnected = false;
         }
@@ -205,8 +206,13 @@ namespace ExoidDevice.Simulator
         /// </summary>
         private void PlaybackLoop()
         {
-            while (!_stop)
+            while (!_stop && _thread == System.Threading.Thread.CurrentThread)
             {
+                var data = _data;
+                if (data == null)
+                {
+                    break;
+                }
                 _now = DateTime.Now.Ticks;
                 var diff = TimeSpan.FromTicks(_now - _startTicks);
                 // SampleRate is in kHz: after 0.2 s at 250 kHz, 50000 samples are due, minus those
@@ -220,18 +226,22 @@ namespace ExoidDevice.Simulator
                     {
                         // Once the read position passes the end of the file, _offset moves by one
                         // file length so indexing restarts at zero.
-                        if (_samplesOutput + i - _offset >= _data.Length)
+                        if (_samplesOutput + i - _offset >= data.Length)
                         {
-                            _offset += _data.Length;
+                            _offset += data.Length;
                         }
-                        samples[0][i] = _data[_samplesOutput + i - _offset];
+                        samples[0][i] = data[_samplesOutput + i - _offset];
+                    }
+                    if (_stop || _thread != System.Threading.Thread.CurrentThread)
+                    {
+                        break;
                     }
                     OnNewData(samples);
                     _samplesOutput += elapsed;
                 }
                 System.Threading.Thread.Sleep(5);
             }
-            _thread = null;
+            System.Threading.Interlocked.CompareExchange(ref _thread, null, System.Threading.Thread.CurrentThread);
         }
         private long _offset;
     }
