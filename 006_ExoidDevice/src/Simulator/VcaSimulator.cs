@@ -279,7 +279,7 @@ namespace ExoidDevice.Simulator
         /// </summary>
         public override void StartSampling(int mode, bool otf, string filePlayback = "")
         {
-            // Only the first start launches the loop; later starts reset the clock and the count,
+            // Only a start with no loop running launches the loop; later starts reset the clock and the count,
             // and the running loop picks them up.
             var run = _startTicks == 0;
 
@@ -288,7 +288,13 @@ namespace ExoidDevice.Simulator
             _startTicks = DateTime.Now.Ticks;
             IsSampling = true;
             if (run)
-                Task.Run(async () => await PlaybackLoop());
+                Task.Run(async () =>
+                {
+                    // A loop ended by an exception clears the start ticks, so that a later start
+                    // launches a new one.
+                    try { await PlaybackLoop(); }
+                    catch { _startTicks = 0; throw; }
+                });
         }
 
         /// <summary>
@@ -424,8 +430,8 @@ namespace ExoidDevice.Simulator
                         {
                             _offset = 0;
                             HandleError(ex);
-                            // Rethrowing ends the loop task, and since _startTicks is nonzero a
-                            // later StartSampling never starts a new loop.
+                            // Rethrowing ends the loop task; StartSampling then clears _startTicks,
+                            // so a later start launches a new loop.
                             throw;
                         }
                     }
