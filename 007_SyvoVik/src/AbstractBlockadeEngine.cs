@@ -572,6 +572,10 @@ namespace SyvoVik
         // ReSharper disable CompareOfFloatsByEqualityOperator
         private bool ValidBlockade(Blockade blockade)
         {
+            if (blockade.Durations == null || blockade.Durations.Count < 13)
+            {
+                return true;
+            }
             bool cond1 = (blockade.BlockadeFwhmDuration / blockade.BlockadeFwqmDuration >= 0.8 &&
                           blockade.Durations[12].Y / blockade.Durations[1].Y >= 0.8);
             bool cond2 = (blockade.BlockadeFwhmDuration / blockade.BlockadeFwqmDuration >= 0.9 &&
