@@ -500,9 +500,9 @@ namespace SyvoVik
 
             int origfittedrmsend;
 
-            // When at least 3 records follow, the window extends to 6 records (index..index+5).
+            // When at least 5 records follow, the window extends to 6 records (index..index+5).
             // Otherwise it is cut at the last record.
-            if (_data.MaximumIndex >= index + 3)
+            if (_data.MaximumIndex >= index + 5)
             {
                 origfittedrmsend = index + 5;
             }
@@ -628,12 +628,12 @@ namespace SyvoVik
                 EMA = newfitted;
 
                 // Records already processed inside the pulse are rewritten against the frozen
-                // baseline. Their residual is baseline minus signal, the reverse sign of Process.
+                // baseline. Their residual is signal minus baseline, the same sign as Process.
                 for (i = CurrentBlockadeStartIndex + 1; i <= AnalysisDataPoint; i++)
                 {
                     _data[i].EdrFitted = newfitted;
 
-                    _data[i].EdrResidual = newfitted - _data[i].EdrSignal;
+                    _data[i].EdrResidual = _data[i].EdrSignal - newfitted;
                 }
             }
 
@@ -1241,7 +1241,7 @@ namespace SyvoVik
                 {
                     _data[i].EdrFitted = newfitted;
 
-                    _data[i].EdrResidual = newfitted - _data[i].EdrSignal;
+                    _data[i].EdrResidual = _data[i].EdrSignal - newfitted;
 
                     _data[i].EdrRMS = newrms;
 
