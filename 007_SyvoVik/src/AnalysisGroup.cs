@@ -17,6 +17,7 @@ namespace SyvoVik
         public AnalysisGroup()
         {
             ContainsModifiedData = false;
+            Data = new List<BlockadeViewerRecord>();
         }
 
         [ProtoMember(30)]
