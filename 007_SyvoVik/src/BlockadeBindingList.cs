@@ -57,7 +57,7 @@ namespace SyvoVik
                         // handle nulls
                         if (lhsValue == null)
                         {
-                            result = 1;
+                            result = rhsValue == null ? 0 : 1;
                         }
                         else if (rhsValue == null)
                         {
@@ -67,7 +67,7 @@ namespace SyvoVik
                         // strip NaNs
                         else if (lhsValue is double && double.IsNaN((double) lhsValue))
                         {
-                            result = 1;
+                            result = rhsValue is double && double.IsNaN((double) rhsValue) ? 0 : 1;
                         }
                         else if (rhsValue is double && double.IsNaN((double) rhsValue))
                         {
@@ -75,7 +75,7 @@ namespace SyvoVik
                         }
                         else if (lhsValue is int && (int) lhsValue < 1)
                         {
-                            result = 1;
+                            result = rhsValue is int && (int) rhsValue < 1 ? 0 : 1;
                         }
                         else if (rhsValue is int && (int) rhsValue < 1)
                         {
@@ -105,6 +105,8 @@ namespace SyvoVik
             {
                 _isSorted = false;
             }
+
+            OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
         }
 
         /// <summary>
