@@ -31,11 +31,12 @@ public class BlockadeDataStream : CircularBuffer<Blockade>
 
     /// <summary>
     /// Slope of a least-squares fit of cumulative count (y) against blockade start time (x), using
-    /// raw sums without the mean correction. For events at times 1, 2 and 3 s the sums give SXY =
-    /// 1+4+9 = 14 and SXX = 1+4+9 = 14, so the rate is 1. Before any conductive event both sums are
-    /// zero, giving NaN.
+    /// the sums with the mean correction. For events at times 1, 2 and 3 s the sums give n = 3,
+    /// SX = SY = 6 and SXY = SXX = 14, so the rate is (42-36)/(42-36) = 1. Before any conductive
+    /// event both terms are zero, giving NaN.
     /// </summary>
-    public double ConductiveRate => _conductiveSXY / _conductiveSXX;
+    public double ConductiveRate => (ConductiveDataCount * _conductiveSXY - _conductiveSX * _conductiveSY) /
+                                    (ConductiveDataCount * _conductiveSXX - _conductiveSX * _conductiveSX);
 
     public Kinematics ChargeAnalyser { get; set; }
 
@@ -91,20 +92,22 @@ public class BlockadeDataStream : CircularBuffer<Blockade>
 
     public double Rate { get; set; }
 
+    private int TotalDataCount => ResistiveDataCount + ConductiveDataCount;
+
     public double RateError
     {
         get
         {
-            if (BufferSize > 2)
+            if (TotalDataCount > 2)
             {
-                var df = BufferSize - 2;
-                // Same slope-error formula as the per-orientation rates, but driven by BufferSize
-                // and the _total sums. Rate itself is never derived from those sums here; it is
-                // whatever a caller sets.
+                var df = TotalDataCount - 2;
+                // Same slope-error formula as the per-orientation rates, but driven by the total
+                // event count and the _total sums. Rate itself is never derived from those sums
+                // here; it is whatever a caller sets.
                 return TVal(df) *
-                       Math.Sqrt((BufferSize * _totalSYY - _totalSY * _totalSY -
-                                  Rate * Rate * (BufferSize * _totalSXX - _totalSX * _totalSX)) /
-                                 (df * (BufferSize * _totalSXX - _totalSX * _totalSX)));
+                       Math.Sqrt((TotalDataCount * _totalSYY - _totalSY * _totalSY -
+                                  Rate * Rate * (TotalDataCount * _totalSXX - _totalSX * _totalSX)) /
+                                 (df * (TotalDataCount * _totalSXX - _totalSX * _totalSX)));
             }
 
             return 0;
@@ -117,9 +120,10 @@ public class BlockadeDataStream : CircularBuffer<Blockade>
     {
         set
         {
-            // Turning recording on always opens a fresh numbered file. Turning it off does not
-            // close the writer; CloseOutput must be called for that.
+            // Turning recording on always opens a fresh numbered file. Turning it off closes the
+            // writer.
             if (value) SetOutput();
+            else CloseOutput();
             _recordBlockades = value;
         }
         get => _recordBlockades;
@@ -184,7 +188,8 @@ public class BlockadeDataStream : CircularBuffer<Blockade>
     public FWHMHistogram ResistiveFWHMHistogram { get; private set; }
     public MagnitudeHistogram ResistiveMagnitudeHistogram { get; private set; }
 
-    public double ResistiveRate => _resistiveSXY / _resistiveSXX;
+    public double ResistiveRate => (ResistiveDataCount * _resistiveSXY - _resistiveSX * _resistiveSY) /
+                                   (ResistiveDataCount * _resistiveSXX - _resistiveSX * _resistiveSX);
 
     public double ResistiveRateError
     {
@@ -263,14 +268,13 @@ public class BlockadeDataStream : CircularBuffer<Blockade>
 
             _totalSX += data.BlockadeStartTime;
             _totalSXX += data.BlockadeStartTime * data.BlockadeStartTime;
-            // The y value here is BufferSize after base.Add, so it stops growing once the ring is
-            // full while the sums keep accumulating; the total fit then no longer tracks a
-            // cumulative count.
-            _totalSY += BufferSize;
-            _totalSYY += BufferSize * BufferSize;
-            _totalSXY += BufferSize * data.BlockadeStartTime;
+            // The y value here is the running total of events across both orientations, so the
+            // total fit tracks a cumulative count even after the ring is full.
+            _totalSY += TotalDataCount;
+            _totalSYY += (double)TotalDataCount * TotalDataCount;
+            _totalSXY += TotalDataCount * data.BlockadeStartTime;
             InvokeBlockadeStreamUpdated();
-            if (_output != null) SaveBlockade(data);
+            if (_recordBlockades && _output != null) SaveBlockade(data);
         }
         catch
         {
