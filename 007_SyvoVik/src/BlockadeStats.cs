@@ -862,16 +862,16 @@ namespace SyvoVik
             }
             else if (BsMinBias == BsMaxBias)
             {
-                // SampleSaveRecord is dereferenced without a null check. When PressureIsPa is set,
+                // Without a SampleSaveRecord the bias is shown in V. When PressureIsPa is set,
                 // the bias is shown negated in mV, for example -0.25 becomes 250 mV.
-                if (SampleSaveRecord.PressureIsPa)
+                if (SampleSaveRecord != null && SampleSaveRecord.PressureIsPa)
                     doc.addParagraph().setText("Applied Voltage \t\t\t" + $"{BsMaxBias * -1000:0} mV");
                 else
                     doc.addParagraph().setText("Applied Voltage \t\t\t" + $"{BsMaxBias:0.00} V");
             }
             else
             {
-                if (SampleSaveRecord.PressureIsPa)
+                if (SampleSaveRecord != null && SampleSaveRecord.PressureIsPa)
                     doc.addParagraph().setText("Applied Voltage \t\t\t" + $"{BsMinBias * -1000:0} - {BsMaxBias * -1000:0} mV");
                 else
                     doc.addParagraph().setText("Applied Voltage \t\t\t" + $"{BsMinBias:0.00} - {BsMaxBias:0.00} V");
@@ -997,6 +997,8 @@ namespace SyvoVik
         {
             // A null EventRecord leaves every statistic as it was.
             if (record.EventRecord == null) return;
+
+            QMicro = record.EventRecord.DeStatistics.QMicro;
 
             if (fraction != null)
             {
@@ -1266,8 +1268,8 @@ namespace SyvoVik
             BsBlockadeFWHMDurationModeCount = FwhmHistogram.ModeCount;
             BsBlockadeFWHMDurationOptimalBinSize = FwhmHistogram.BinSize;
 
-            // QMicro is taken from the record last, so all of the branches above used the value
-            // left over from the previous update.
+            // QMicro is taken from the record again here; it was already set at the start, so the
+            // branches above used the current record's value.
             QMicro = record.EventRecord.DeStatistics.QMicro;
             // This writes to the record's own statistics object, not to this instance, unless the
             // two are the same.
@@ -1308,6 +1310,8 @@ namespace SyvoVik
                     AutoBinSize = true,
                     UsesResistiveBlockades = true
                 };
+
+                bool usedSize = histogram.UseSize;
 
                 if (useCalibratedValues && record.EventRecord.DeCalibrated)
                 {
@@ -1350,7 +1354,7 @@ namespace SyvoVik
                 // count, or of automatic binning when there is no count.
                 if (!de.DeCalibrated || !useCalibratedValues)
                 {
-                    if (histogram.UseSize)
+                    if (usedSize)
                     {
                         if (histogram.BinCount > 0)
                             histogram.BinSize = -1;
