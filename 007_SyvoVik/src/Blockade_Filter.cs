@@ -614,6 +614,7 @@ namespace SyvoVik
                     // Each new window is compared against the stored ones from last to first and
                     // may be widened to take in an overlapping stored window, which it then
                     // replaces.
+                    bool merged = false;
                     for (int i = useRanges.Count - 1; i >= 0; i--)
                     {
                         aData.LimitTest lt = useRanges[i];
@@ -633,7 +634,11 @@ namespace SyvoVik
                         // The same widened window object is written into every overlapping slot,
                         // so later widening also changes the earlier slots.
                         useRanges[i] = ltRange;
+                        merged = true;
                     }
+
+                    if (!merged)
+                        useRanges.Add(ltRange);
                 }
             }
 
