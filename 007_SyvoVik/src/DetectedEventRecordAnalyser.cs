@@ -85,7 +85,7 @@ namespace SyvoVik
                 count1 = categories.Count - 1;
                 for (int i = 0; i < count1; i++)
                 {
-                    if (categories[i+1].X-categories[i].X > min)
+                    if (categories[i].X + min < categories[i+1].X)
                     {
                         categories.Add(new aData.DataPair(categories[i].X+min,0));
                         sort = true;
@@ -196,7 +196,7 @@ namespace SyvoVik
                 count1 = points.Count - 1;
                 for (int i = 0; i < count1; i++)
                 {
-                    if (points[i+1].X-points[i].X > min)
+                    if (points[i].X + min < points[i+1].X)
                     {
                         points.Add(new aData.DataPair(points[i].X+min,0));
                         sort = true;
