@@ -387,9 +387,8 @@ namespace SyvoVik
                 for (var i = CurrentBlockadeStartIndex + 1; i <= AnalysisDataPoint; i++)
                 {
                     _data[i].EdrFitted = ema;
-                    // The sign here is baseline minus signal, the opposite of the
-                    // signal-minus-baseline used in Process.
-                    _data[i].EdrResidual = ema - _data[i].EdrSignal;
+                    // The sign here is signal minus baseline, the same as used in Process.
+                    _data[i].EdrResidual = _data[i].EdrSignal - ema;
                     _data[i].EdrRMS = rms;
                 }
             }
