@@ -104,9 +104,9 @@ namespace SyvoVik
 
         protected override void Process(EnigmaDataRecord val)
         {
-            // Records are skipped until 25 samples of history exist, and also when they are within
-            // 25 samples of the newest point, so both sides of the filter window hold data.
-            if ((val.EdrIndex < _integrationRange) || (val.EdrIndex > MostRecentDataPoint - 25))
+            // Records are skipped until 25 samples of history exist, and also when they are newer
+            // than the newest point, so both sides of the filter window hold data.
+            if ((val.EdrIndex < _integrationRange) || (val.EdrIndex > MostRecentDataPoint))
                 return;
 
             // The point analysed is the one _integrationRange samples before the incoming record;
@@ -435,8 +435,8 @@ namespace SyvoVik
                 Fitted = _data[CurrentBlockadeStartIndex].EdrFitted;
                 RMS = _data[CurrentBlockadeStartIndex].EdrRMS;
 
-                // The replay re-enters Process, which again skips records that lack 25 samples of
-                // lookahead.
+                // The replay re-enters Process, which again analyses the point 25 samples behind
+                // each record.
                 foreach (var dr in _data.LastN(count))
                 {
                     Process(dr);
