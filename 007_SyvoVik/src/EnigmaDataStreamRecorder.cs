@@ -467,6 +467,7 @@ namespace SyvoVik
                 // the first record before counting forward.
                 GetHeaderMessageObject();
                 _reader.BaseStream.Seek(40 + _headerMessageLength, SeekOrigin.Begin);
+                _currentReadTimeIndex = uint.MaxValue;
                 for (int i = 0; i < index; i++)
                     NextReading();
                 return;
@@ -698,6 +699,7 @@ namespace SyvoVik
                 _reader = new BinaryReader(stream);
                 _rawDataInput = true;
                 ReadBinaryHeader();
+                _currentReadTimeIndex = uint.MaxValue;
 
                 if (_binaryDataVersion > 1)
                 {
