@@ -65,7 +65,7 @@ namespace SyvoVik
                     zip.UseZip64WhenSaving = Zip64Option.Always;
 
                     // The trailing * makes this a prefix match, so "run1" also removes "run10...".
-                    var selection = String.Format("name = {0}/{1}*", RawDataFolder, file);
+                    var selection = String.Format("name = '{0}/{1}*'", RawDataFolder, file);
                     var entries = zip.SelectEntries(selection);
                     if (entries.Count > 0)
                     {
