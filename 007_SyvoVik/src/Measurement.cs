@@ -417,7 +417,9 @@ namespace SyvoVik
 			// Throws if Recordings is null.
 			foreach (Recording rec in Recordings)
 			{
-				clone.Recordings.Add(rec.Clone());
+				Recording recClone = rec.Clone();
+				recClone.OnValueChanged += new Recording.ValueChanged(clone.recording_OnValueChanged);
+				clone.Recordings.Add(recClone);
 			}
 
 			return clone;
