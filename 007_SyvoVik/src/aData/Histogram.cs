@@ -639,12 +639,12 @@ namespace SyvoVik.aData
                         else if (_support > _level)
                         {
                             _high = _mid;
-                            _mid = _mid = Convert.ToInt32(Math.Round((_high - _low) / 2.0));
+                            _mid = _mid = _low + Convert.ToInt32(Math.Round((_high - _low) / 2.0));
                         }
                         else if (_mid < _level)
                         {
                             _low = _mid;
-                            _mid = Convert.ToInt32(Math.Round((_high - _low) / 2.0));
+                            _mid = _low + Convert.ToInt32(Math.Round((_high - _low) / 2.0));
                         }
                     }
                 }
@@ -653,7 +653,7 @@ namespace SyvoVik.aData
                 HPDInterval _hpd = new HPDInterval();
                 List<HPDInterval> _hpdInterval = new List<HPDInterval>();
                 // Consecutive runs of bins at or above the threshold become intervals. Each
-                // interval's count is summed and then divided by BinCount.
+                // interval's count is summed and then divided by the sample count.
                 for (int i = 0; i < Bins.Length; i++)
                 {
                     if (!_state && Bins[i] >= _mid)
@@ -666,7 +666,7 @@ namespace SyvoVik.aData
                     else if (_state && Bins[i] < _mid)
                     {
                         _hpd.End = BinValue(i);
-                        _hpd.Probability = _hpd.Probability / BinCount;
+                        _hpd.Probability = _hpd.Probability / Count;
                         _hpdInterval.Add(_hpd);
                         _state = false;
                     }
@@ -913,7 +913,7 @@ namespace SyvoVik.aData
                 _varStat = _varStat + 2 * (_gamma[i] + _gamma[i + 1]);
                 _varVarStat = _varVarStat + 2 * (_varGamma[i] + _varGamma[i + 1]);
                 _assVarCor = _assVarCor +
-                             2 * (Math.Sqrt(_gamma[i]) + Math.Sqrt(_gamma[i + 1])) / Math.Sqrt(_gamma[0]);
+                             2 * (_gamma[i] * _gamma[i] + _gamma[i + 1] * _gamma[i + 1]) / (_gamma[0] * _gamma[0]);
 
                 // Stops once the pair sums start rising again. The lag reached becomes the window
                 // M.
@@ -1232,6 +1232,13 @@ namespace SyvoVik.aData
             {
                 BinSize = RoundToPrecision(BinSize, Precision);
             }
+            if (!(BinSize > 0))
+            {
+                // A zero interquartile range gives no usable width, so the likelihood estimator
+                // chooses the bins instead.
+                PenalizedLikelihoodEstimator();
+                return;
+            }
             if (BinSize > 0)
             {
                 MinBinValue = MinDataValue;
@@ -1329,8 +1336,14 @@ namespace SyvoVik.aData
                         {
                             BinSize = RoundToPrecision(BinSize, Precision);
                         }
+                        if (LimitPrecision)
+                        {
+                            // The lower edge is moved below the data minimum, so the count is
+                            // taken from that edge to keep the maximum covered.
+                            BinCount = Convert.ToInt32(Math.Ceiling((MaxDataValue - (RoundToPrecision(MinDataValue, BinSize) - BinSize)) / BinSize));
+                        }
                     }
-                    else if (BinCount > 0 && BinSize <= 0)
+                    else if (BinCount > 0 && !(BinSize > 0))
                     {
                         BinSize = (MaxDataValue - MinDataValue) / BinCount;
                         if (LimitPrecision && !double.IsNaN(Precision))
@@ -1350,7 +1363,9 @@ namespace SyvoVik.aData
                     if (MaxBinCount > 0 && BinCount > MaxBinCount)
                     {
                         BinCount = MaxBinCount;
-                        BinSize = (MaxDataValue - MinDataValue) / BinCount;
+                        // With LimitPrecision the lower edge is moved down by up to one bin, so
+                        // one bin fewer spans the data and the maximum stays covered.
+                        BinSize = (MaxDataValue - MinDataValue) / (LimitPrecision ? BinCount - 1 : BinCount);
                         if (LimitPrecision && !double.IsNaN(Precision))
                         {
                             BinSize = RoundToPrecision(BinSize, Precision);
