@@ -141,8 +141,13 @@ namespace SyvoVik.aData
                     while (true)
                     {
                         L0 = (max + min) / 2;
+                        if (L0 <= min || L0 >= max)
+                        {
+                            L0 = min;
+                            break;
+                        }
                         cT = LevelSum(L0) / Sum;
-                        if (sL == cT)
+                        if (sL == cT && cT >= ci)
                         {
                             break;
                         }
