@@ -161,15 +161,23 @@ namespace SyvoVik.aData.Streams
             try
             {
                 string Path = System.IO.Path.GetDirectoryName(file);
-                if (!Directory.Exists(Path))
+                if (!string.IsNullOrEmpty(Path) && !Directory.Exists(Path))
                 {
                     Directory.CreateDirectory(Path);
                 }
-                // Recording is set before the header is written; if the header throws, the method
-                // returns false with recording still on.
+                // Recording is set before the header is written; if the header throws, the writer
+                // is closed and recording ends before the method returns false.
                 _br = new BinaryWriter(new BufferedStream(File.Create(file)));
                 Recording = true;
-                WriteBinaryHeader();
+                try
+                {
+                    WriteBinaryHeader();
+                }
+                catch
+                {
+                    StopBinary();
+                    throw;
+                }
                 return true;
             }
             catch (UnauthorizedAccessException)
@@ -208,7 +216,7 @@ namespace SyvoVik.aData.Streams
             try
             {
                 string Path = System.IO.Path.GetDirectoryName(file);
-                if (!Directory.Exists(Path))
+                if (!string.IsNullOrEmpty(Path) && !Directory.Exists(Path))
                 {
                     Directory.CreateDirectory(Path);
                 }
