@@ -105,6 +105,10 @@ namespace SyvoVik.aData.Streams
             {
                 // Positions the cursor on the first unprocessed item, which is why RecentDataCount
                 // is capped at BufferSize.
+                if (RecentDataCount > BufferSize)
+                {
+                    RecentDataCount = BufferSize;
+                }
                 MoveTo(BufferSize - RecentDataCount);
                 for (int i = 0; i < RecentDataCount; i++)
                 {
@@ -392,9 +396,10 @@ namespace SyvoVik.aData.Streams
             
             // Shifts later items down one slot toward the tail, then Pop drops the now duplicated
             // newest slot.
-            for (int x = index + TailPtr; x < TailPtr + idx_int - 1; x++)
+            for (int i = index; i < idx_int - 1; i++)
             {
-                x = x >= Capacity ? 0 : x;
+                int x = i + TailPtr;
+                x = x >= Capacity ? x - Capacity : x;
                 int y = x + 1;
                 y = y >= Capacity ? 0 : y;
                 Data[x] = Data[y];
