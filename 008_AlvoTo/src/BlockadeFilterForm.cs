@@ -156,6 +156,7 @@ namespace AlvoTo
             try
             {
                 Filters.Clear();
+                _selectedIndex = -1;
                 FilterOn = false;
                 FilterInverted = false;
                 UpdateTextBox();
