@@ -539,8 +539,8 @@ namespace AlvoTo
 
         private void moveUpButton_Click(object sender, EventArgs e)
         {
-            // The zoom is created lazily. Only this handler checks again for null after loading,
-            // so the other three handlers rely on LoadCurrentTraceZoom succeeding.
+            // The zoom is created lazily. Each handler checks again for null after loading,
+            // because LoadCurrentTraceZoom may leave it unset.
             if (CurrentTraceZoom == null)
                 LoadCurrentTraceZoom();
 
@@ -556,6 +556,7 @@ namespace AlvoTo
             if (CurrentTraceZoom == null)
                 LoadCurrentTraceZoom();
 
+            if (CurrentTraceZoom == null) return;
             CurrentTraceZoom.Move(-1);
             DrawZoomTracePlot();
         }
@@ -565,6 +566,7 @@ namespace AlvoTo
             if (CurrentTraceZoom == null)
                 LoadCurrentTraceZoom();
 
+            if (CurrentTraceZoom == null) return;
             // A factor of 0.5 zooms out and 2 zooms in. The step size is whatever Zoom does with
             // the factor.
             CurrentTraceZoom.Zoom(0.5);
@@ -576,6 +578,7 @@ namespace AlvoTo
             if (CurrentTraceZoom == null)
                 LoadCurrentTraceZoom();
 
+            if (CurrentTraceZoom == null) return;
             CurrentTraceZoom.Zoom(2);
             DrawZoomTracePlot();
         }
