@@ -325,9 +325,12 @@ namespace AlvoTo
                 detectedEvents.DeFwhmHistogramBinSize = -1;
             }
 
-            // The label and the name fall back to the sample ID, made safe, or to "N/A". This
-            // reads DeSampleRecord before the null check below, so the sample record must already
-            // exist when this runs.
+            // The label and the name fall back to the sample ID, made safe, or to "N/A". A missing
+            // sample record is created first, since both steps read it.
+            if (detectedEvents.DeSampleRecord == null)
+            {
+                detectedEvents.DeSampleRecord = new SaveRecord();
+            }
             if (String.IsNullOrEmpty(detectedEvents.DeLabel))
             {
                 if (!String.IsNullOrEmpty(detectedEvents.DeSampleRecord.SrSampleID))
