@@ -354,6 +354,15 @@ namespace AlvoTo
 
             // Index 0 is kept as a container and only its data is cleared, so later code that
             // reads _analysisGroups[0] still finds a group. This throws if the list is empty.
+            foreach (var record in _analysisGroups[0].Data)
+            {
+                var detail0 = record.EventRecord.DeModified
+                    ? @"Data file unloaded without saving data changes"
+                    : @"Data file unloaded";
+                Audit.WriteEvent(Login.UserID, DateTime.Now, detail0, "user",
+                    record.EventRecord.DeID);
+            }
+
             _analysisGroups[0].Data.Clear();
             DataChanged();
             UpdateDataView();
@@ -514,14 +523,13 @@ namespace AlvoTo
         {
             // This reads index 0 without a bounds check, so an empty group list throws here
             // instead of returning.
-            if (_analysisGroups[0] == null)
+            if (_analysisGroups[0] == null || _targetAnalysisGroup == _analysisGroups[0])
             {
                 return;
             }
 
             // The records go back into the group at index 0 before the target is removed, so they
-            // stay loaded and are not dropped. If the target is itself index 0, its records are
-            // added to its own group.
+            // stay loaded and are not dropped. If the target is itself index 0, nothing is done.
             foreach (var br in _targetAnalysisGroup.Data)
             {
                 AddDataToAnalysisGroup(_analysisGroups[0], br);
