@@ -366,12 +366,13 @@ namespace AlvoTo
                 var fileToCreate = saveFileDialog1.FileName;
                 var fileExt = Path.GetExtension(fileToCreate).ToLowerInvariant();
 
-                // When no extension was typed, FilterIndex 0 maps to ".irbd" and any other index
-                // to ".csv", whichever filter set was offered.
+                // When no extension was typed, FilterIndex 1 (the first filter) maps to the raw
+                // extension of the filter set offered (".vcax" or ".irbd") and any other index to
+                // ".csv".
                 if (string.IsNullOrEmpty(fileExt))
                 {
                     // Derive the extension from the selected filter when the user did not type one.
-                    fileExt = saveFileDialog1.FilterIndex == 0 ? ".irbd" : ".csv";
+                    fileExt = saveFileDialog1.FilterIndex == 1 ? saveFileDialog1.Filter.Split('|')[1] : ".csv";
                     fileToCreate = Path.ChangeExtension(fileToCreate, fileExt);
                 }
 
