@@ -409,7 +409,7 @@ namespace AlvoTo
                     // 'Filter Builder' can be assigned to a filter using the
                     //  FilterExpr and FilterDisplayValue properties.
                     column.FilterExpr =
-                        "Length([]) > 0 && IndexOf(Substring(, 0, 1),\"AEIOUY\") < 0";
+                        "Length([]) > 0 && IndexOf(\"AEIOUY\", Substring([], 0, 1)) < 0";
                     column.FilterDisplayValue = "Consonants";
                     column.ShowPanelFilterExpr = Tbool.True;
                 }
