@@ -322,8 +322,9 @@ namespace AlvoTo
                                 }
                             }
                         }
-                        catch
+                        catch (Exception e)
                         {
+                            HandleError("", e, false);
                         }
                     }
                 }
@@ -332,8 +333,9 @@ namespace AlvoTo
                     MessageBoxEx.Show("Archive error, cannot move", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                HandleError("", e, false);
             }
             finally
             {
@@ -414,12 +416,12 @@ namespace AlvoTo
                                 }
                             }
                         }
-                        catch
+                        catch (Exception e)
                         {
-                            // A failure while rewriting the stored group ends the move here, after
-                            // the file has already been moved, so the in-memory records keep
-                            // pointing at the old path and the tree is not redrawn.
-                            return;
+                            // A failure while rewriting the stored group is reported; the file has
+                            // already been moved, so the in-memory records are still repointed
+                            // below and the tree is redrawn.
+                            HandleError("", e, false);
                         }
                     }
                     // Every open record is repointed at the new archive; the three path fields are
@@ -440,8 +442,9 @@ namespace AlvoTo
                     MessageBoxEx.Show("Archive error, cannot move", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
-            catch
+            catch (Exception e)
             {
+                HandleError("", e, false);
             }
             finally
             {
