@@ -371,8 +371,8 @@ namespace AlvoTo
         public void SaveAllGroups()
         {
             // Group 0 has no file of its own, so its modified records are saved one by one. Other
-            // groups are saved whole, and their flag is cleared after SaveGroup returns even if
-            // the user cancelled the save.
+            // groups are saved whole, and their flag is cleared only when the group file is
+            // written (ProcessSave).
             foreach (var analysisGroup in _analysisGroups)
             {
                 if (analysisGroup == _analysisGroups[0])
@@ -386,7 +386,6 @@ namespace AlvoTo
                 if (analysisGroup.ContainsModifiedData)
                 {
                     SaveGroup(analysisGroup);
-                    analysisGroup.ContainsModifiedData = false;
                 }
             }
             RenderTree(true);
@@ -479,6 +478,7 @@ namespace AlvoTo
                                 if (tg != _targetAnalysisGroup)
                                 {
                                     test = tg.Data.Any(record => !string.IsNullOrEmpty(_targetAnalysisGroup.FileName)
+                                        && !string.IsNullOrEmpty(record.ArchiveFile)
                                         && record.ArchiveFile.ToLowerInvariant() == _targetAnalysisGroup.FileName.ToLowerInvariant());
 
                                 }
