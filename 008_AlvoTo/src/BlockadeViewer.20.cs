@@ -194,7 +194,7 @@ namespace AlvoTo
                                     // A raw file already present in the target is never
                                     // overwritten. The continue also skips the side files, the
                                     // GUID check and the one-second pause for this record. A
-                                    // failing search skips the same way.
+                                    // failing search is treated as "not found" and the copy goes on.
                                     if (targetStorage.FindFirstEx(@record.EventRecord.DeSampleRecord.RawFile, SearchFiles, ref search, SearchFlags))
                                     {
                                         //we will not overwrite this file
@@ -204,7 +204,7 @@ namespace AlvoTo
                                 }
                                 catch
                                 {
-                                    continue;
+                                    // not in the target yet; copy it below
                                 }
 
                                 // check
@@ -275,6 +275,11 @@ namespace AlvoTo
                                 }
                                 catch (Exception)
                                 {
+                                    // keep the record in its old archive so its group entry is not removed
+                                    movedRecords.Remove(record);
+                                    record.ArchiveFile = record.EventRecord.DeFileName = record.OldArchiveFile;
+                                    record.OldArchiveFile = null;
+                                    throw;
                                 }
 
                                 // find the *_details.xml file within the archive
