@@ -59,7 +59,7 @@ namespace AlvoTo {
 
 				// Only .idf2 archives get their event details written back before reprocessing.
 				// Other formats go straight to processing.
-				if (Path.GetExtension(group.FileName) == ".idf2") {
+				if (Path.GetExtension(archiveFile) == ".idf2") {
 					// Entitizing newlines keeps line breaks inside string values intact when the
 					// XML is read back.
 					var settings = new XmlWriterSettings {
@@ -69,7 +69,7 @@ namespace AlvoTo {
 					// The registration key is set before any storage object is created.
 					SolFSStorage.SetRegistrationKey(SignalProcessor.FileProcessor.SolKey);
 					using (var serializedFile = new SolFSStorage {
-						                                             FileName = group.FileName,
+						                                             FileName = archiveFile,
 						                                             PageSize = 65536
 					                                             }) {
 						// Update mode opens the existing archive so its other entries are kept.
@@ -174,7 +174,11 @@ namespace AlvoTo {
 					_processedGroup.ContainsModifiedData = true;
 					if (_processedGroup.Data != null && _processedGroup.Data.Count > 0) {
 						// The index was taken from the original group, so the processed group is
-						// expected to keep the same order.
+						// expected to keep the same order. The merged data's index does not apply
+						// to the record's own archive, where the record is found by its sample.
+						if (group == _analysisGroups[0]) {
+							currentIndex = Math.Max(0, _processedGroup.Data.FindIndex(r => r.EventRecord.DeSampleRecord.SrGuid == record.EventRecord.DeSampleRecord.SrGuid));
+						}
 						_processedGroup.CurrentRecord = _processedGroup.Data[currentIndex];
 						_processedGroup.Data[currentIndex].EventRecord.DeModified = true;
 					}
@@ -230,8 +234,8 @@ namespace AlvoTo {
 						// TakeWhile counts the records before the first match. When nothing
 						// matches, the count equals Data.Count and nothing is replaced.
 						if (recordIndex < _analysisGroups[0].Data.Count) {
-							// Only the first processed record is placed into the merged data.
-							_analysisGroups[0].Data[recordIndex] = _processedGroup.Data[0];
+							// Only the reprocessed record is placed into the merged data.
+							_analysisGroups[0].Data[recordIndex] = _processedGroup.Data[currentIndex];
 						}
 					}
 					// All views are refreshed after the group lists are updated, so they draw from
