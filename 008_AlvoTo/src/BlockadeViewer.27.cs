@@ -399,8 +399,8 @@ namespace AlvoTo
 
     ChartStyle DurationvChargeStyle
     {
-      get => _targetAnalysisGroup.DurationVFwhmStyle;
-      set => _targetAnalysisGroup.DurationVFwhmStyle = value;
+      get => _targetAnalysisGroup.DurationvChargeStyle;
+      set => _targetAnalysisGroup.DurationvChargeStyle = value;
     }
 
     ChartStyle DurationVSizeStyle
