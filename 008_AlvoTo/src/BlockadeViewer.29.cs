@@ -463,10 +463,12 @@ public partial class BlockadeViewer : Office2007Form
 						}
 					}
 					advTree1.Nodes.Add(node4);
-					// This runs for every group, but node3 stays null for groups other than the
-					// target, so the last group rendered sets the final selection, which may be
-					// null.
-					advTree1.SelectedNode = node3;
+					// This runs only for the target group, so other groups leave the selection as
+					// it is.
+					if (_targetAnalysisGroup == analysisGroup)
+					{
+						advTree1.SelectedNode = node3;
+					}
 				}
 				// Selection changes during rendering are ignored unless recordChanged is true, so
 				// this explicit call refreshes the dependent views once after the tree is rebuilt.
