@@ -47,7 +47,7 @@ namespace AlvoTo
 				if (Login.UserRole != AlvoTo.Part11.Login.Roles.None && Login.UserRole != AlvoTo.Part11.Login.Roles.Reader)
 				{
 					signaturesButton.Enabled = true;
-					MessageBox.Show($"Signatures Enabled; User Role ={Login.UserRole}");
+					_logger.Log($"Signatures Enabled; User Role ={Login.UserRole}", null);
 				}
 				else
 				{
@@ -614,7 +614,7 @@ namespace AlvoTo
 			// This records whether the record was already marked modified before this edit.
 			// Marking, re-rendering the tree and moving focus then happen only on the first edit.
 			bool flag = false;
-			if (_targetAnalysisGroup != null && _targetAnalysisGroup.ContainsModifiedData && _targetAnalysisGroup.CurrentRecord.EventRecord.DeModified)
+			if (_targetAnalysisGroup != null && _targetAnalysisGroup.ContainsModifiedData && _targetAnalysisGroup.CurrentRecord != null && _targetAnalysisGroup.CurrentRecord.EventRecord.DeModified)
 			{
 				flag = true;
 			}
@@ -699,7 +699,7 @@ namespace AlvoTo
 			// marks the group, the audit entry is written before the value changes, and raw or
 			// empty targets are not marked.
 			bool flag = false;
-			if (_targetAnalysisGroup != null && _targetAnalysisGroup.ContainsModifiedData && _targetAnalysisGroup.CurrentRecord.EventRecord.DeModified)
+			if (_targetAnalysisGroup != null && _targetAnalysisGroup.ContainsModifiedData && _targetAnalysisGroup.CurrentRecord != null && _targetAnalysisGroup.CurrentRecord.EventRecord.DeModified)
 			{
 				flag = true;
 			}
