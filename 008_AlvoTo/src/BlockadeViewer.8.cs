@@ -35,25 +35,24 @@ namespace AlvoTo
 						{
 							// The accepted range is above zero and up to 1e16 particles/ml. An
 							// out-of-range entry puts the stored value's text back into the box,
-							// and then falls through to the audit and assignment below.
+							// and then returns without changing the record.
 							if (result > 1E+16)
 							{
 								MessageBoxEx.Show("The input raw concentration exceeds the system maximum value of 1e16 particles/ml", "Concentration Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 								((Control)textBoxX9).Text = $"{((SaveRecord)saveRecordBindingSource.Current).SrRawConcentration:E1}";
+								return;
 							}
 							else if (result <= 0.0)
 							{
 								MessageBoxEx.Show("The input raw concentration cannot be less than, nor equal to, zero", "Concentration Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 								((Control)textBoxX9).Text = $"{((SaveRecord)saveRecordBindingSource.Current).SrRawConcentration:E1}";
+								return;
 							}
-							// After an out-of-range reset, this logs and stores the box text,
-							// which is the rounded stored value. So 1.234e10 is stored back as
-							// 1.2e10.
+							// This logs and stores the accepted box text.
 							var logMessage = $"Raw Concentration updated from \"{((SaveRecord)saveRecordBindingSource.Current).SrRawConcentration:E1}\" to \"{((Control)textBoxX9).Text}\" - changes not saved yet";
 							Audit.WriteEvent(Login.UserID, DateTime.Now, logMessage, "data", ((SaveRecord)saveRecordBindingSource.Current).SrGuid);
-							// The text has already passed TryParse or been reset to formatted
-							// stored text, so this conversion works on parseable input in both
-							// cases.
+							// The text has already passed TryParse, so this conversion works on
+							// parseable input.
 							var rawConcentration = Convert.ToDouble(((Control)textBoxX9).Text);
 							((SaveRecord)saveRecordBindingSource.Current).SrRawConcentration = rawConcentration;
 							// Raw targets and empty groups keep the new value on the record but
@@ -463,7 +462,7 @@ namespace AlvoTo
 				_filterSet = current.EventRecord.DeFilters;
 				// targetInverted is captured before the loop so that every record is filtered with
 				// the source record's inversion.
-				foreach (var current3 in current.EventRecord.DeData.Where((Blockade blockade) => FilterBlockade(blockade, targetInverted)))
+				foreach (var current3 in current.EventRecord.DeData.Where((Blockade blockade) => targetOn && FilterBlockade(blockade, targetInverted)))
 				{
 					current3.BlockadeIncludeInAnalysis = false;
 				}
