@@ -286,18 +286,21 @@ namespace AlvoTo
                     }
                 }
                 // Walks backwards so RemoveAt(i) does not shift groups still to be visited. The
-                // loop stops at i > 0, so the group at index 0 is never audited or removed here.
-                for (var i = _analysisGroups.Count - 1; i > 0; i--)
+                // records of every group are audited; the group at index 0, the built-in default
+                // group, is itself never audited or removed here.
+                for (var i = _analysisGroups.Count - 1; i >= 0; i--)
                 {
                     var group = _analysisGroups[i];
                     var str = group.ContainsModifiedData ? "Group closed without saving data changes" : "Group closed";
-                    Audit.WriteEvent(Login.UserID, DateTime.Now, str, "user", group.ID);
+                    if (i > 0)
+                        Audit.WriteEvent(Login.UserID, DateTime.Now, str, "user", group.ID);
                     foreach (var record in group.Data)
                     {
                         str = record.EventRecord.DeModified ? "Data file unloaded without saving data changes" : "Data file unloaded";
                         Audit.WriteEvent(Login.UserID, DateTime.Now, str, "user", record.EventRecord.DeID);
                     }
-                    _analysisGroups.RemoveAt(i);
+                    if (i > 0)
+                        _analysisGroups.RemoveAt(i);
                 }
                 // Deletes the per-session temp folder "belvonia" under the system temp path. Its
                 // contents are cleared first and then the folder is removed recursively.
@@ -826,7 +829,7 @@ namespace AlvoTo
                 currentStyle.FontStyle = new NFontStyle(fontDialog1.Font);
                 UpdateGroupYAxisLabelsFontStyle(_targetAnalysisGroup, currentStyle);
                 // A signed group is never flagged as modified by a styling change.
-                if (!_targetAnalysisGroup.Signed)
+                if (_targetAnalysisGroup != null && !_targetAnalysisGroup.Signed)
                 {
                     _targetAnalysisGroup.ContainsModifiedData = true;
                 }
