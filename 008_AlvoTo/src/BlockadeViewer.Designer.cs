@@ -80,6 +80,7 @@ namespace AlvoTo
                 if (currentChart.Series.Count != PlotCount())
                 {
                     InitialiseDurationvSizeDensityPlot();
+                    currentChart = (NCartesianChart)_durationVsizeDensityPlot.Charts[0];
                     initialLoad = true;
                 } 
 
@@ -705,6 +706,11 @@ namespace AlvoTo
 
                 TraceProcessor tp = new TraceProcessor();
                 CurrentTraceSummary = tp.GenerateTraceSummary(arcFile, dataFile, Convert.ToInt32(pointsPerInterval));
+            }
+            catch (Exception err)
+            {
+                CurrentTraceSummary = null;
+                Debug.WriteLine(err);
             }
             finally
             {
