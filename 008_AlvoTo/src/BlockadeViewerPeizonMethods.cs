@@ -323,9 +323,8 @@ namespace AlvoTo
                     report.SetParameterValue("CalAverageRMS", "N/A");
                 }
                 report.SetParameterValue("CalID", data.EventRecord.DeCalibrationFile.DeID);
-                // The file name shown is taken from the event record's own file name, not from the
-                // calibration file.
-                report.SetParameterValue("CalFileName", Path.GetFileName(data.EventRecord.DeFileName));
+                // The file name shown is taken from the calibration file.
+                report.SetParameterValue("CalFileName", Path.GetFileName(data.EventRecord.DeCalibrationFile.DeFileName));
                 report.SetParameterValue("CalRecordID", GetID(data.EventRecord.DeCalibrationFile));
                 report.SetParameterValue("CalElectrolyteID", data.EventRecord.DeCalibrationFile.DeElectrolyteId);
                 report.SetParameterValue("CalSize", string.Format("{0:0.0}", data.EventRecord.DeCalibrationFile.DeSize));
