@@ -245,10 +245,9 @@ namespace AlvoTo
                             // Concentration is scaled by 1 / dilution; a dilution of zero makes
                             // this term infinite.
                             sum += calibrationFile.EventRecord.DeRawConcentration * (1 / calibrationFile.EventRecord.DeDilution) * calFileFrequency;
-                            // The square term multiplies the record-level frequency by
-                            // calFileFrequency, which may come from the filtered fraction instead,
-                            // so the two factors can differ.
-                            sumOfSquares += calibrationFile.EventRecord.DeStatistics.BsBlockadeFrequency * calFileFrequency;
+                            // The square term uses calFileFrequency for both factors, so it
+                            // matches the frequency used in the sum above.
+                            sumOfSquares += calFileFrequency * calFileFrequency;
                         }
 
                         if (_sizeHistogram == null)
@@ -270,8 +269,12 @@ namespace AlvoTo
                             double size3 = Math.Pow(calibrationFile.EventRecord.DeSize, 3);
                             foreach (var block in calibrationFile.EventRecord.DeData)
                             {
-                                // In OLS mode every blockade counts, with no fraction filter and
-                                // no minimum-baseline check, unlike the histogram path below.
+                                // In OLS mode every blockade counts, with no fraction filter; as
+                                // in the histogram path below, a near-zero baseline is skipped.
+                                if (_usedioveri && Math.Abs(block.BlockadeBaseline) < TOLERANCE)
+                                {
+                                    continue;
+                                }
                                 double value = _usedioveri ? Math.Abs(block.BlockadeMagnitude / block.BlockadeBaseline) : block.BlockadeMagnitude;
                                 sum1 += value * size3;
                                 sumOfSquares1 += value * value;
