@@ -809,6 +809,7 @@ namespace AlvoTo
             _selectedMultiPointCalFiles.Clear();
             if (SelectedMultiPointFileCount() < 2)
             {
+                buttonX4.Enabled = false;
                 return;
             }
 
