@@ -428,6 +428,17 @@ namespace AlvoTo
                     }
                 }
 
+                // Grid rows that are not kept are removed so the rows stay aligned with the
+                // shortened SampleFiles list.
+                for (int row = chargeSampleGrid.RowCount - 1; row >= 0; row--)
+                {
+                    bool ticked = chargeSampleGrid[0, row].Value is not null && (bool)chargeSampleGrid[0, row].Value;
+                    if (!chargeSampleGrid.Rows[row].IsNewRow && !(ticked && row < _zetaAnalyser?.SampleFiles?.Count))
+                    {
+                        chargeSampleGrid.Rows.RemoveAt(row);
+                    }
+                }
+
                 // SampleFiles is replaced by only the ticked samples, so unticked samples are
                 // dropped from the analyser for good and not just skipped.
                 _zetaAnalyser?.SampleFiles?.Clear();
@@ -933,14 +944,19 @@ namespace AlvoTo
                     _sizeHistogram.Clear();
                     // The OLS path fits every unfiltered blockade against the record's DeSize. The
                     // other path fits one histogram mean or mode against the fraction's
-                    // CalibrationMode. The OLS path does not check for a near-zero baseline when
-                    // it computes the ratio.
+                    // CalibrationMode. Both paths skip blockades with a near-zero baseline when
+                    // they compute the ratio.
                     if (this.UseOls)
                     {
                         double sphCubed = Math.Pow(record.EventRecord.DeSize, 3);
                         foreach (Blockade blockade in record.EventRecord.DeData)
                         {
                             if (fraction.FractionFilter.FilterBlockade(blockade))
+                            {
+                                continue;
+                            }
+
+                            if (_usedioveri && Math.Abs(blockade.BlockadeBaseline) < TOLERANCE)
                             {
                                 continue;
                             }
