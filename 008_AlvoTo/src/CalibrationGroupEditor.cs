@@ -143,7 +143,7 @@ namespace AlvoTo
         {
             // Only nodes built by RenderSamplesTree carry a BlockadeViewerRecord. Any other
             // dropped node just triggers the redraw.
-            if (e.Node.Tag is BlockadeViewerRecord)
+            if (e.Node.Tag is BlockadeViewerRecord && e.NewParentNode != null)
             {
                 var bvr = (BlockadeViewerRecord)e.Node.Tag;
                 var calibrationSet = (CalibrationSet)e.NewParentNode.Tag;
