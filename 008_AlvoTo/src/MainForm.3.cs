@@ -225,7 +225,7 @@ namespace AlvoTo
             string path = Updater.LocalInstaller(ApplicationVersion, _updates);
             if (!string.IsNullOrEmpty(path))
             {
-                if (File.Exists(path))
+                if (e.Error == null && !e.Cancelled && File.Exists(path))
                 {
                     if (MessageBoxEx.Show(this,
                                         "Updates for the Pulsoid Data Suite Beta have been successfully downloaded and will now be installed.",
