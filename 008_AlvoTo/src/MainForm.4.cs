@@ -64,7 +64,7 @@ namespace AlvoTo
                 }
 
                 //Last Registered User
-                RegistryKey regBelvoniaVersionKey = Registry.LocalMachine.OpenSubKey(@"Software\\Belvonia\\ICS") ?? Registry.LocalMachine.OpenSubKey(@"Software\\WoW642Node\\Belvonia\\ICS");
+                RegistryKey regBelvoniaVersionKey = Registry.LocalMachine.OpenSubKey(@"Software\\Belvonia\\ICS") ?? Registry.LocalMachine.OpenSubKey(@"Software\\Wow6432Node\\Belvonia\\ICS");
                 // The second path is tried only when the first key is missing. With neither key
                 // present, FirstUse is forced to false.
                 if (regBelvoniaVersionKey != null)
