@@ -291,7 +291,7 @@ namespace AlvoTo
                                         {
                                         // old version of details
                                         // so fix it
-                                        strData.Replace("SrSampleName","SrSampleID");
+                                        strData = strData.Replace("SrSampleName","SrSampleID");
                                         using(var data = new SolFS.SolFSStream(storage, search.FullName, true, false, true, true, true, "", SolFS.SolFSEncryption.solfsENone, 0))
                                             {
                                             using(var writer = new StreamWriter(data))
@@ -307,11 +307,12 @@ namespace AlvoTo
                                     // SrFileName is replaced with the archive path, whatever the
                                     // stored record held.
                                     record.SrFileName = fileName;
-                                    // For "R\abc_details.xml" this gives "R\abc.vcax". In the
+                                    // For "R\abc_details.xml" this gives "R\abc.vcax" or
+                                    // "R\abc.irbd", following types. In the
                                     // regex pattern, '.' matches any character.
                                     record.RawFile =
                                         System.Text.RegularExpressions.Regex.Replace(
-                                            detailsFile, "_details.xml", ".vcax");
+                                            detailsFile, "_details.xml", "." + types);
                                     storage.FindClose(ref search);
                                     // The device check comes after FindClose, so a rejected record
                                     // still releases the search.
