@@ -196,6 +196,8 @@ namespace AlvoTo
                     DevComponents.DotNetBar.MessageBoxEx.Show("Your hard-drive is full so the current processing operation cannot complete.  Please clear some space on your hard-drive", "Disk Full", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 else
                     HandleError("", ee, false, true);
+                if (taskInfo is ListProcessObject)
+                    ProcessFileEnded(((ListProcessObject)taskInfo).StatusWindow);
             }
         }
 
