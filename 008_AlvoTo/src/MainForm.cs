@@ -369,7 +369,8 @@ namespace AlvoTo
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Data.ToString());
+                MessageBox.Show(ex.Message);
+                throw;
             }
 
 
@@ -398,7 +399,8 @@ namespace AlvoTo
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Data.ToString());
+                MessageBox.Show(ex.Message);
+                throw;
             }
         }
 
@@ -422,7 +424,8 @@ namespace AlvoTo
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Data.ToString());
+                MessageBox.Show(ex.Message);
+                throw;
             }
         }
         internal void UpdateUserData(string newId, string newName, int newRole, object previousID, string descr)
@@ -449,7 +452,8 @@ namespace AlvoTo
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Data.ToString());
+                MessageBox.Show(ex.Message);
+                throw;
             }
         }
 
@@ -650,6 +654,7 @@ namespace AlvoTo
                         {
                             Environment.Exit(0);
                         }
+                        return;
                     }
                     form = null;
                 }
@@ -781,8 +786,8 @@ namespace AlvoTo
 
         private void TimeoutSliderValueChanged(object sender, EventArgs e)
         {
-            timeoutSlider.Text = string.Format("{0} mins", timeoutSlider.Value);
             UpdateTimeoutValue(timeoutSlider.Value);
+            timeoutSlider.Text = string.Format("{0} mins", timeoutSlider.Value);
         }
 
         public void UpdateTimeoutValue(int timeout)
