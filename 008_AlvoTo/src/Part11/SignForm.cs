@@ -477,6 +477,7 @@ namespace AlvoTo.Part11
             userId.TabIndex = 1;
             userId.UseSystemPasswordChar = true;
             userId.WatermarkText = "User ID";
+            userId.TextChanged += PasswordTextChanged;
             // 
             // password
             // 
