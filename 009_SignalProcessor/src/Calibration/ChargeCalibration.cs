@@ -295,6 +295,10 @@ namespace SignalProcessor.Calibration
                                 continue;
                             }
                             //both max and min are NaN and mid is not
+                            if (testBMin == testBMid - 10 && testBMax == testBMid + 10)
+                            {
+                                return double.NaN;
+                            }
                             testBMin = testBMid - 10;
                             testBMax = testBMid + 10;
                         }
@@ -302,12 +306,20 @@ namespace SignalProcessor.Calibration
                         {
                             if (!double.IsNaN(testValMax))
                             {
+                                if (testBMid == testBMax - 10 && testBMin == testBMax - 20)
+                                {
+                                    return double.NaN;
+                                }
                                 testBMin = testBMax - 20;
                                 testBMid = testBMax - 10;
                                 continue;
                             }
                             if (!double.IsNaN(testValMin))
                             {
+                                if (testBMid == testBMin + 10 && testBMax == testBMin + 20)
+                                {
+                                    return double.NaN;
+                                }
                                 testBMid = testBMin + 10;
                                 testBMax = testBMin + 20;
                                 continue;
@@ -336,11 +348,11 @@ namespace SignalProcessor.Calibration
                         if (testValMin > targetZetaPotential)
                         {
                             // The window cannot move below zero from here, so the search gives up.
-                            if (testBMin == 0)
+                            if (testBMin <= 0)
                             {
                                 return double.NaN;
                             }
-                            testBMin -= 10;
+                            testBMin = Math.Max(testBMin - 10, 0.0);
                             continue;
 
                         }
@@ -364,11 +376,11 @@ namespace SignalProcessor.Calibration
                         }
                         if (testValMin < targetZetaPotential)
                         {
-                            if (testBMin == 0)
+                            if (testBMin <= 0)
                             {
                                 return double.NaN;
                             }
-                            testBMin -= 10;
+                            testBMin = Math.Max(testBMin - 10, 0.0);
                             continue;
 
                         }
