@@ -20,6 +20,7 @@ namespace SignalProcessor.IO
         private Queue<VcaDataRecord> _dataQueue;
         private bool _keepRecording;
         private readonly Thread _recordThread;
+        private readonly object _queueLock = new object();
 
         public string DataFile { get; }
 
@@ -43,7 +44,10 @@ namespace SignalProcessor.IO
 
         public void Write(VcaDataRecord value)
         {
-            _dataQueue.Enqueue(value);
+            lock (_queueLock)
+            {
+                _dataQueue.Enqueue(value);
+            }
         }
 
         public void Write(VcaDataRecord[] records)
@@ -64,11 +68,21 @@ namespace SignalProcessor.IO
 
         private void Process()
         {
-            while (_keepRecording)
+            while (true)
             {
-                if (_dataQueue.Count > 0)
+                var running = _keepRecording;
+                VcaDataRecord item = null;
+                var hasItem = false;
+                lock (_queueLock)
                 {
-                    var item = _dataQueue.Dequeue();
+                    if (_dataQueue.Count > 0 && (running || !_cancel))
+                    {
+                        item = _dataQueue.Dequeue();
+                        hasItem = true;
+                    }
+                }
+                if (hasItem)
+                {
                     if (item != null)
                     {
                         var s = $"{item.Point},{item.VcaSignal},{item.Baseline},{item.Lower},{item.Fitted},{item.DetectionMetric}";
@@ -76,12 +90,18 @@ namespace SignalProcessor.IO
                     }
 
                 }
-                // Sleeps even after writing a row, so at most about 100 rows per second are
-                // written.
-                Thread.Sleep(10);
+                else if (!running)
+                {
+                    break;
+                }
+                else
+                {
+                    // Sleeps only while the queue is empty.
+                    Thread.Sleep(10);
+                }
             }
 
-            // Items still queued when Close is called are discarded, not written.
+            // Unless cancelled, items still queued when Close is called are written first.
             _bw.Flush();
             _bw.Close();
             _bw.Dispose();
