@@ -128,6 +128,7 @@ namespace SignalProcessor.Processing {
             }
             _histogram.Clear();
             _lastBlockade = 0;
+            _delay = 0;
         }
 
         protected virtual void OnOnNewBlockade(Blockade blockade) {
