@@ -89,7 +89,7 @@ namespace SignalProcessor.Processing
                     if (FinishCurrentBlockade())
                     {
                         OnOnNewBlockade(_blockade);
-                        _blockade.Magnitudes.Clear();
+                        _blockade = new Blockade();
                     }
                     return;
                 }
@@ -316,7 +316,7 @@ namespace SignalProcessor.Processing
                 {
                     float m1 = _blockade.Magnitudes[i];
                     float m2 = _blockade.Magnitudes[i - 1];
-                    endpoint = i - (m2 - halfmax) / (m2 - m1);
+                    endpoint = i - (halfmax - m1) / (m2 - m1);
                     break;
                 }
             }
