@@ -59,9 +59,8 @@ namespace SignalProcessor.Streams
 
                 var internalIndex = InternalIndex(index);
 
-                // The check is made on the internal slot, not the logical index, so when the
-                // buffer is full and has wrapped, valid indices can fail this test.
-                if((internalIndex >= Count) || (internalIndex < 0))
+                // The check is made on the logical index, not the internal slot.
+                if((index >= Count) || (index < 0))
                 {
                     throw new IndexOutOfRangeException(string.Format("Cannot access index {0}. DataBuffer size is {1}", index, Count));
                 }
