@@ -209,7 +209,7 @@ namespace SignalProcessor
             // up at the end of the trace.
             if(startPoint > (_maxIndex - 100))
             {
-                startPoint = _maxIndex - 100;
+                startPoint = Math.Max(0, _maxIndex - 100);
             }
 
             StartPoint = startPoint;
