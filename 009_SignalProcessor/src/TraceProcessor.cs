@@ -123,7 +123,7 @@ namespace SignalProcessor
                                 _rawData  = new byte[chunkSize];
                                 var blockCount          = 0;
                                 int dataRead            = 0;
-                                _currentReadTimeIndex = 0;
+                                _currentReadTimeIndex = uint.MaxValue;
 
                                 var dataAvailable = 0;
 
@@ -282,7 +282,7 @@ namespace SignalProcessor
                 return null;
             }
 
-            _currentReadTimeIndex = 0;
+            _currentReadTimeIndex = uint.MaxValue;
             _readIndex            = 0;
             _rawData              = rawData;
             ReadBinaryHeader();
@@ -400,6 +400,7 @@ namespace SignalProcessor
 
         private TraceBlockData NextReading()
         {
+            var startIndex = _readIndex;
             try
             {
                 // Every reading needs at least 13 bytes; anything shorter waits for the next
@@ -536,6 +537,7 @@ namespace SignalProcessor
             catch(Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                _readIndex = startIndex;
                 return null;
             }
         }
@@ -579,9 +581,8 @@ namespace SignalProcessor
             catch(Exception eCrap)
             {
                 HandleError(eCrap);
-                // The exception is thrown again on a pool thread, where it is not caught in this
-                // code.
-                throw;
+                // The exception is not thrown again, as nothing on this pool thread would catch
+                // it.
             }
             finally
             {
@@ -644,19 +645,22 @@ namespace SignalProcessor
                                     _rawData                  = new byte[chunkSize];
                                     var blockCount   = 0;
                                     var dataRead     = 0;
-                                    _currentReadTimeIndex = 0;
+                                    _currentReadTimeIndex = uint.MaxValue;
 
                                     var dataAvailable = 0;
 
                                     while(dataRead < stream.Length)
                                     {
                                         // The leftover tail was already moved to the front of
-                                        // _rawData; it is lost when the buffer is made anew here
+                                        // _rawData; it is copied into the buffer made anew here
                                         // for the last chunk.
                                         if(dataRead + chunkSize - dataAvailable > stream.Length)
                                         {
                                             chunkSize = (int) stream.Length - dataRead + dataAvailable;
+                                            var carried = new byte[dataAvailable];
+                                            Array.Copy(_rawData, 0, carried, 0, dataAvailable);
                                             _rawData  = new byte[chunkSize];
+                                            Array.Copy(carried, 0, _rawData, 0, dataAvailable);
                                         }
 
                                         stream.Read(_rawData, dataAvailable, chunkSize - dataAvailable);
