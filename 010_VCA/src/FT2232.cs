@@ -297,6 +297,11 @@ namespace VCA
                             {
                                 _DeviceComms_State = DeviceComms_State_t.Process;
                             }
+                            else if (ret == 0 && busIdleCnt++ > busIdleTimeOut)
+                            {
+                                LogError("Bus Idle Timeout");
+                                _DeviceComms_State = DeviceComms_State_t.Error;
+                            }
                         }
                         else
                         {
