@@ -220,8 +220,16 @@ namespace VCA
 
     // Called by the input port to add new data to the raw data queue.
     public void AddData(byte[] dataBytes) {
-      if (_processData)
-        _rawDataQueue.Enqueue(dataBytes);
+      lock (_rawDataQueue) {
+        if (_processData)
+          _rawDataQueue.Enqueue(dataBytes);
+      }
+    }
+
+    private byte[] DequeueRawData() {
+      lock (_rawDataQueue) {
+        return _rawDataQueue.Dequeue();
+      }
     }
 
     // Called by VcaDevice to initiate the termination of processing of stream data.
@@ -304,7 +312,7 @@ namespace VCA
     /// interval.
     /// </summary>
     private readonly float _tsInterval = 4.0E-06f;
-    private bool _processData = true;
+    private volatile bool _processData = true;
     private float _signalOffset;
     private float _signalScalingFactor = 1.0F;
     private int byteCounter;
@@ -393,7 +401,7 @@ namespace VCA
         while (this._processData) {
           // Busy-polls while the queue is empty; there is no wait between checks.
           while (this._rawDataQueue.Count > 0) {
-            foreach (byte num in this._rawDataQueue.Dequeue()) {
+            foreach (byte num in this.DequeueRawData()) {
               switch (this.writeState) {
                 case dataStreamStates.START_OF_PACKET:
                   // Bytes before a start marker are discarded, which resynchronises the decoder
@@ -494,7 +502,9 @@ namespace VCA
         mTextWriter?.Close();
       }
       catch (Exception) { }
-      _rawDataQueue.Clear();
+      lock (_rawDataQueue) {
+        _rawDataQueue.Clear();
+      }
     }
 
     /// <summary>
