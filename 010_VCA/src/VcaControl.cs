@@ -1331,9 +1331,8 @@ namespace VCA
 
       /// <summary>
       /// On success, the log file, version check, settings and calibration are set up before the
-      /// state becomes Connected and the connect events fire. On driver failure, settings and
-      /// calibration are set to null, so property setters that lock _deviceSettings will throw
-      /// until the next connect.
+      /// state becomes Connected and the connect events fire. On driver failure, settings are
+      /// reset to defaults and calibration is set to null.
       /// </summary>
       private void ConnectInit(bool ftdi_ok)
       {
@@ -1363,7 +1362,7 @@ namespace VCA
          {
             SetError(VcaError.ConnectFTDIError);
             SetConnectState(VcaConnectState.Disconnected);
-            _deviceSettings = null;
+            _deviceSettings = VcaSettings.DefaultSettings();
             _deviceCalibration = null;
          }
          Thread.Sleep(100);
@@ -1540,7 +1539,7 @@ namespace VCA
       /// <summary>
       /// The stream is halted before anything else, so samples still in flight are not written.
       /// m_StopSamplingMutext and the event pair this call with the stop acknowledgement. If the
-      /// queue does not drain within 1 s, it returns early while still holding the mutex.
+      /// queue does not drain within 1 s, it releases the mutex and returns early.
       /// </summary>
       private bool SyncStopSampling()
       {
@@ -1561,6 +1560,7 @@ namespace VCA
             //
             if (!WaitTaskQueueEmpty())
             {
+               m_StopSamplingMutext.ReleaseMutex();
                return false;
             }
 
@@ -2270,6 +2270,11 @@ namespace VCA
                         if (numWaiting == 0)
                         {
                            _DeviceComms_State = DeviceComms_State_t.Process;
+                        }
+                        else if (read_current == 0 && sleep_timeout_count++ > timeout_error_count)
+                        {
+                           LogCommsError("Bus Idle Timeout");
+                           _DeviceComms_State = DeviceComms_State_t.Error;
                         }
                      }
                      else
