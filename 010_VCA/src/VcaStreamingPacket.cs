@@ -259,9 +259,10 @@ namespace VCA
                                 }
                                 else
                                 {//Partial start of packet only, no length data, discard this, not enough information to be useful
-                                    // The whole buffer is kept and _bytesRead keeps the value set
+                                    // The bytes from the token on are kept and _bytesRead keeps the value set
                                     // above, so the next call joins onto it.
-                                    this.partialBytes_RX = bytes_RX;
+                                    this.partialBytes_RX = new byte[bytes_RX.Length - n];
+                                    Array.Copy(bytes_RX, n, partialBytes_RX, 0, partialBytes_RX.Length);
                                 }
                             }
                             else
