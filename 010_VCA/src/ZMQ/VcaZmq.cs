@@ -199,7 +199,7 @@ namespace VCA.ZMQ
                 var command = new VcaServerCommand { Command = VcaServerCommand.CommandType.IsConnected };
                 var result = SendCommand(command);
                 // Only a first byte of exactly 1 counts as true; any other value reads as false.
-                var isConnected = result.ArgumentBytes[0] == 1;
+                var isConnected = result.ArgumentBytes != null && result.ArgumentBytes.Length > 0 && result.ArgumentBytes[0] == 1;
                 return isConnected;
             }
         }
@@ -210,7 +210,7 @@ namespace VCA.ZMQ
             {
                 var command = new VcaServerCommand { Command = VcaServerCommand.CommandType.IsSampling };
                 var result = SendCommand(command);
-                var isConnected = result.ArgumentBytes[0] == 1;
+                var isConnected = result.ArgumentBytes != null && result.ArgumentBytes.Length > 0 && result.ArgumentBytes[0] == 1;
                 return isConnected;
             }
 
@@ -278,8 +278,8 @@ namespace VCA.ZMQ
         {
             var command = new VcaServerCommand { Command = VcaServerCommand.CommandType.Connect };
             var result = SendCommand(command);
-            // Throws when the server gives no reply, because the NoResponse result has no bytes.
-            return result.ArgumentBytes[0] == 1;
+            // Returns false when the server gives no reply, because the NoResponse result has no bytes.
+            return result.ArgumentBytes != null && result.ArgumentBytes.Length > 0 && result.ArgumentBytes[0] == 1;
         }
 
         public override void ConnectAvailableDevice()
@@ -418,9 +418,9 @@ namespace VCA.ZMQ
                 subSocket.Connect(TraceUrl);
                 subSocket.Subscribe("");
                 Console.WriteLine("Trace socket connecting...");
-                // Loop stops on _listenForMessages, the same flag as the message listener, so
-                // Close stops both.
-                while (_listenForMessages)
+                // Loop stops on _listenForTrace, which Close clears along with the message
+                // listener's flag.
+                while (_listenForTrace)
                 {
                     var frame = subSocket.ReceiveFrameBytes();
                     var dataBuffer = new float[1][];
@@ -464,8 +464,9 @@ namespace VCA.ZMQ
         }        
         private void CloseZmqSockets()
         {
-            // Only clears the flag; sockets close when each loop exits after its next receive.
+            // Only clears the flags; sockets close when each loop exits after its next receive.
             _listenForMessages = false;
+            _listenForTrace = false;
         }
         private void SetZmqSockets()
         {
