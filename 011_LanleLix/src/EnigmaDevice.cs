@@ -137,9 +137,9 @@ namespace LanleLix
         {
             get
             {
-                if (!_pressureModuleCheck)
+                if (!_pressureModuleCheck && _device.Connected)
                 {
-                    // This is checked once, on the first read. A raw count of 25 or more counts as
+                    // This is checked once, on the first read while connected. A raw count of 25 or more counts as
                     // a module being present, and the result is cached until a disconnect clears
                     // the flag.
                     _pressureModuleConnected = AnalogInput1 >= 25;
