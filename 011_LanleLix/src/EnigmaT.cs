@@ -131,9 +131,9 @@ namespace LanleLix
         {
             get
             {
-                if (_pressureModuleCheck == false)
+                if (_pressureModuleCheck == false && _device.Connected)
                 {
-                    // Detection runs only once and is cached until OnDisconnect clears
+                    // Detection runs only once while connected and is cached until OnDisconnect clears
                     // _pressureModuleCheck. The module counts as present when Analog In 1 reads 25
                     // or more.
                     _pressureModuleConnected = AnalogInput1 >= 25;
@@ -796,8 +796,8 @@ namespace LanleLix
             {
                 ClearRawBuffer();
 
-                // The handler is added on every start and removed only by StopSampling. Starting
-                // twice without a stop delivers each block twice.
+                // The handler is added on every start and removed by StopSampling, or here when
+                // starting fails. Starting twice without a stop delivers each block twice.
                 _device.OnNewData += OnData;
                 _device.StartSampling();
 
@@ -805,6 +805,7 @@ namespace LanleLix
             }
             catch
             {
+                _device.OnNewData -= OnData;
                 return false;
             }
         }
