@@ -182,6 +182,7 @@ namespace SyvoVik
                 AutoBinSize = true,
                 UsesResistiveBlockades = true
             };
+            bool usedSize = histogram.UseSize;
 
             // Volume is used only when the record is plotted and calibration is requested, or when
             // it is not plotted but already calibrated; otherwise raw magnitude is binned.
@@ -217,7 +218,7 @@ namespace SyvoVik
             // is kept by dropping the bin size, or auto binning is turned on.
             if (!record.DeCalibrated || !calibrated)
             {
-                if (histogram.UseSize)
+                if (usedSize)
                 {
                     if (histogram.BinCount > 0)
                         histogram.BinSize = -1;
