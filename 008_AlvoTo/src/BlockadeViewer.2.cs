@@ -506,7 +506,7 @@ namespace AlvoTo {
                 UpdateGroupYAxisFontStyle(_targetAnalysisGroup, textStyle);
 
                 // Signed groups get the new font without being flagged as modified.
-                if (!_targetAnalysisGroup.Signed) {
+                if (_targetAnalysisGroup != null && !_targetAnalysisGroup.Signed) {
                     _targetAnalysisGroup.ContainsModifiedData = true;
                 }
                 UpdateGraphs();
@@ -675,7 +675,7 @@ namespace AlvoTo {
             bool analysisGroupWasModified = false;
             if (_targetAnalysisGroup != null) {
                 if (_targetAnalysisGroup.ContainsModifiedData) {
-                    if (_targetAnalysisGroup.CurrentRecord.EventRecord.DeModified) {
+                    if (_targetAnalysisGroup.CurrentRecord != null && _targetAnalysisGroup.CurrentRecord.EventRecord.DeModified) {
                         analysisGroupWasModified = true;
                     }
                 }
