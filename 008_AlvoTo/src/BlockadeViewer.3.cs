@@ -54,7 +54,7 @@ namespace AlvoTo
 				// that redraw.
 				bool IsModified = false;
 				if (_targetAnalysisGroup != null && _targetAnalysisGroup.ContainsModifiedData &&
-					_targetAnalysisGroup.CurrentRecord.EventRecord.DeModified)
+					_targetAnalysisGroup.CurrentRecord != null && _targetAnalysisGroup.CurrentRecord.EventRecord.DeModified)
 				{
 					IsModified = true;
 				}
@@ -119,7 +119,7 @@ namespace AlvoTo
 				bool IsModified = false;
 
 				if (_targetAnalysisGroup != null && _targetAnalysisGroup.ContainsModifiedData &&
-					_targetAnalysisGroup.CurrentRecord.EventRecord.DeModified)
+					_targetAnalysisGroup.CurrentRecord != null && _targetAnalysisGroup.CurrentRecord.EventRecord.DeModified)
 				{
 					IsModified = true;
 				}
