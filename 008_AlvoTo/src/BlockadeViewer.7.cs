@@ -164,6 +164,7 @@ namespace AlvoTo
             bool flag = false;
             if (this._targetAnalysisGroup != null &&
                 this._targetAnalysisGroup.ContainsModifiedData &&
+                this._targetAnalysisGroup.CurrentRecord != null &&
                 this._targetAnalysisGroup.CurrentRecord.EventRecord
                     .DeModified)
                 flag = true;
@@ -208,6 +209,7 @@ namespace AlvoTo
             bool flag = false;
             if (this._targetAnalysisGroup != null &&
                 this._targetAnalysisGroup.ContainsModifiedData &&
+                this._targetAnalysisGroup.CurrentRecord != null &&
                 this._targetAnalysisGroup.CurrentRecord.EventRecord
                     .DeModified)
                 flag = true;
