@@ -409,12 +409,11 @@ namespace SignalProcessor.Calibration
                     if (!double.IsNaN(FrequencyCal))
                     {
                         // The numerator accumulates frequency-weighted reference concentrations,
-                        // Σ(concentration/dilution · f). The denominator accumulates Σ(record
-                        // frequency · f). Dividing the two gives a concentration per unit event
-                        // rate.
+                        // Σ(concentration/dilution · f). The denominator accumulates Σ(f · f).
+                        // Dividing the two gives a concentration per unit event rate.
                         calFreq += calFile.EventRecord.DeRawConcentration * (1 / calFile.EventRecord.DeDilution) * FrequencyCal;
 
-                        sampleFreq += calFile.EventRecord.DeStatistics.BsBlockadeFrequency * FrequencyCal;
+                        sampleFreq += FrequencyCal * FrequencyCal;
                     }
                     var calFileHist = new MagnitudeHistogram { AutoBinSize = true, UsesResistiveBlockades = true };
                     calFileHist.Clear();
