@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using AlvoTo;
+using DevComponents.AdvTree;
 using DevComponents.Editors;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
@@ -79,6 +80,12 @@ namespace Tests.AlvoTo
                 Assert.Equal(blockades.Select(b => (b.BlockadeZetaPotential, b.BlockadeDuration)), Pairs(host, "_durationvChargePlot"));
                 var density = (NGridSurfaceSeries)Chart(host, "_durationVsizeDensityPlot").Series[0];
                 Assert.Equal((20, 20), (density.Data.GridSizeX, density.Data.GridSizeZ));
+
+                // With both data sets ticked, the density plot shows the current one.
+                foreach (var record in host.Group.Data)
+                    host.ClickCell(host.Nodes().SelectMany(node => node.Cells.Cast<Cell>()).First(cell => cell.Tag == record));
+                host.Call("ShowDurationvsSizeDensityPlot");
+                Assert.Same(host.Record, Chart(host, "_durationVsizeDensityPlot").Series[0].Tag);
                 Assert.Empty(host.Errors);
             }
         }

@@ -52,6 +52,11 @@ namespace Tests.AlvoTo
                 host.Handle("exportRawDataButton_Click");
                 using (var raw = new DataReader(File("raw.vcax")))
                     Assert.Equal(100000, raw.Data.Length);
+                // A name typed without an extension takes the first filter's: the recording.
+                host.Files.Enqueue(File("raw2"));
+                host.Handle("exportRawDataButton_Click");
+                using (var raw = new DataReader(File("raw2.vcax")))
+                    Assert.Equal(100000, raw.Data.Length);
 
                 // Recording > Save Run Statistics..., the statistics the summary shows.
                 host.Files.Enqueue(File("statistics.txt"));

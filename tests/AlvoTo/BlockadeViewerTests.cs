@@ -97,6 +97,7 @@ namespace Tests.AlvoTo
 
                 // Save All saves every modified group.
                 host.Handle("RenameGroupButtonClick");
+                host.Answer = form => ViewerHost.Click(form, "Cancel");
                 host.Viewer.SaveAllGroups();
                 Assert.Equal("Batch 7", ViewerHost.ReadGroup(archive).Label);
 
@@ -139,6 +140,10 @@ namespace Tests.AlvoTo
                 AnalysisGroup calibrations = host.Groups.Single(g => g.Label == "Calibrations");
                 Assert.Equal(new[] { cal2 }, calibrations.Data);
                 Assert.Equal(new[] { sample2 }, run2.Data);
+                // Save All on the new group, its save dialog cancelled, leaves it unsaved.
+                host.Answer = form => ViewerHost.Click(form, "Cancel");
+                host.Viewer.SaveAllGroups();
+                Assert.True(calibrations.ContainsModifiedData);
 
                 // A data set dragged onto another group's first sample lands after it; the group
                 // left empty is removed.
@@ -163,6 +168,12 @@ namespace Tests.AlvoTo
                 host.Handle("DeleteGroupButtonClick");
                 Assert.DoesNotContain(calibrations, host.Groups);
                 Assert.Contains(cal2, host.Groups[0].Data);
+                // The default group itself is never deleted.
+                host.Select(sample2);
+                host.Select(cal2);
+                host.Handle("DeleteGroupButtonClick");
+                Assert.Equal("default", host.Groups[0].Label);
+                Assert.Single(host.Groups[0].Data);
                 host.Select(sample2);
                 host.Handle("CloseGroupsButtonClick");
                 Assert.Equal(new[] { "default" }, host.Groups.Select(g => g.Label));
@@ -196,6 +207,10 @@ namespace Tests.AlvoTo
                 host.Handle("compressGroupButton_Click");
                 Assert.False(IDFS.FileExists(archive, ViewerHost.RawEntry(sample)));
                 Assert.Single(ViewerHost.ReadGroup(archive).Data);
+                // Without the recording there is no zoom trace to step through or zoom.
+                host.Call("LoadCurrentTraceZoom");
+                foreach (var button in new[] { "moveDownButton_Click", "zoomOutButton_Click", "zoomInButton_Click" })
+                    host.Handle(button);
                 host.Handle("buttonItem7_Click_1");
                 Assert.Equal("MessageBoxForm: invalid raw data", host.Shown.Last());
                 Assert.Empty(host.Errors);

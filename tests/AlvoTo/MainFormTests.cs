@@ -509,6 +509,7 @@ namespace Tests.AlvoTo
                     Field<Slider>(form, "timeoutSlider").Value = 1;
                     var audit = new AuditTrail();
                     bool Logged(string e) => audit.ReadEvents().Rows.Cast<DataRow>().Any(row => (string)row["Description"] == e);
+                    Assert.True(Logged("Idle Time lockout value changed from10 mins to 1"));
                     Assert.Equal(new[] { "Belvonia Control Suite Login" }, Answer(() =>
                     {
                         for (var end = DateTime.Now.AddSeconds(100); !Logged("User Logged back in") && DateTime.Now < end; Thread.Sleep(20))

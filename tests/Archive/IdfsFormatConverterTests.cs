@@ -41,5 +41,27 @@ namespace Tests.Archive
             Assert.Equal(new[] { 3, 2 }, group.Data.Select(r => r.EventRecord.DeData.Count));
             Assert.Equal(new[] { 5, 6.0 }, group.Data[1].EventRecord.DeData.Select(b => b.BlockadeMagnitude));
         }
+
+        [Fact]
+        public void BatchFileHoldingOneDataSetBecomesAGroupNamedAfterTheArchive()
+        {
+            string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            string source = Path.Combine(directory, "batch.idax");
+            using (var zip = new Ionic.Zip.ZipFile())
+            using (var record = new MemoryStream())
+            {
+                Serializer.Serialize(record, Tests.SyvoVik.StatisticsTests.Record(1, 2).EventRecord);
+                zip.AddEntry("run.ibfx", record.ToArray());
+                zip.Save(source);
+            }
+
+            string archive = global::Archive.IdfsFormatConverter.CreateIdfsFromIdax(source);
+            AnalysisGroup group = Tests.AlvoTo.ViewerHost.ReadGroup(archive);
+            Directory.Delete(directory, true);
+
+            Assert.Equal("batch", group.Name);
+            Assert.Equal("run.ibfx", group.Data.Single().EventRecord.DeFileName);
+            Assert.Equal(2, group.Data[0].EventRecord.DeData.Count);
+        }
     }
 }

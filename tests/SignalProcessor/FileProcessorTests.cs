@@ -70,6 +70,8 @@ namespace Tests.SignalProcessor
             Assert.True(processor.LastRunSucessful);
             Assert.Equal("run3", processor.EventRecord.DeSampleRecord.SrSampleID);
             Assert.Equal(DipCentres.Length, processor.EventRecord.DeData.Count);
+            // Each blockade's fitted samples keep the residual as the signal less the baseline.
+            Assert.All(processor.EventRecord.DeData.SelectMany(b => b.BlockadeData).Where(r => r.EdrFitted != 0), r => Assert.Equal(r.EdrSignal - r.EdrFitted, r.EdrResidual, 6));
             Assert.Equal(45, processor.EventRecord.DeStatistics.BsMaxDeltaX, 3);
             using (var storage = new SolFSStorage { FileName = archive })
             {

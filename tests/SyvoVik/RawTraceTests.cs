@@ -25,6 +25,11 @@ namespace Tests.SyvoVik
             var player = new EnigmaDataStreamRecorder();
             var read = new List<EnigmaDataRecord>();
             player.PlayBack(file);
+            // A seek counts the readings again from the first, whose index is 0.
+            var first = player.NextReading();
+            player.MoveReaderTo(3);
+            var fourth = player.NextReading();
+            player.MoveReaderTo(0);
             for (var edr = player.NextReading(); edr != null; edr = player.NextReading())
                 read.Add(edr);
             player.CloseReader();
@@ -36,6 +41,7 @@ namespace Tests.SyvoVik
             Assert.Equal(0.75, read[5].EdrBias, 3);
             Assert.Equal(45, read[9].EdrDeltaX, 3);
             Assert.Equal(9 * 2e-5, read[9].EdrTime - read[0].EdrTime, 9);
+            Assert.Equal(new[] { 0, 3, 0, 9 }, new[] { first.EdrIndex, fourth.EdrIndex, read[0].EdrIndex, read[9].EdrIndex });
         }
     }
 }
