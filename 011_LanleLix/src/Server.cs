@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Diagnostics;
 using ZeroMQ;
@@ -105,7 +106,7 @@ namespace LanleLix
 
                 using (var socket = _commandContext.CreateSocket(SocketType.REP))
                 {
-                    var listenerAddress = $"tcp://*:{ReqRepPort}";
+                    var listenerAddress = $"tcp://127.0.0.1:{ReqRepPort}";
                     socket.Bind(listenerAddress);
 
                     var receiveTo = new TimeSpan(0, 0, 0, 10);
@@ -960,6 +961,8 @@ namespace LanleLix
             return response;
         }
 
+        // The command thread and the device's data callback both send on the one data socket.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void SendDataQueue()
         {
             if (_dataContext == null)
@@ -970,7 +973,7 @@ namespace LanleLix
             if (_dataPublisher == null)
             {
                 _dataPublisher = _dataContext.CreateSocket(SocketType.PUB);
-                var sockAddr = string.Format("tcp://*:{0}", DataSubPubPort);
+                var sockAddr = string.Format("tcp://127.0.0.1:{0}", DataSubPubPort);
                 _dataPublisher.Bind(sockAddr);
                 _dataPublisher.SendHighWatermark = 5000;
             }
@@ -1006,6 +1009,7 @@ namespace LanleLix
             _currentDataQueue?.Clear();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void SendDataMessage(EnigmaMessage message, byte[] payloadBytes)
         {
             if (_dataContext == null)
@@ -1016,7 +1020,7 @@ namespace LanleLix
             if (_dataPublisher == null)
             {
                 _dataPublisher = _dataContext.CreateSocket(SocketType.PUB);
-                var sockAddr = string.Format("tcp://*:{0}", DataSubPubPort);
+                var sockAddr = string.Format("tcp://127.0.0.1:{0}", DataSubPubPort);
                 _dataPublisher.Bind(sockAddr);
                 _dataPublisher.SendHighWatermark = 5000;
             }
@@ -1052,7 +1056,7 @@ namespace LanleLix
             if (_messagePublisher == null)
             {
                 _messagePublisher = _messageContext.CreateSocket(SocketType.PUB);
-                var sockAddr = string.Format("tcp://*:{0}", MessageSubPubPort);
+                var sockAddr = string.Format("tcp://127.0.0.1:{0}", MessageSubPubPort);
                 _messagePublisher.Bind(sockAddr);
             }
 
