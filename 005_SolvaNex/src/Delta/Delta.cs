@@ -641,9 +641,8 @@ namespace SolvaNex.Delta
                     case DeltaMessage.Status:
                         LogInfo("Delta DeltaMessage.Status");
                         var status = (UInt16)mssg.Message.Arg1;
-                        // The flag is true when the kFactoryCalibrated bit is set, despite the
-                        // names disagreeing.
-                        _requireFactoryCalibrate = ((status & kFactoryCalibrated) == kFactoryCalibrated);
+                        // A unit needs factory calibration while its kFactoryCalibrated bit is clear.
+                        _requireFactoryCalibrate = ((status & kFactoryCalibrated) != kFactoryCalibrated);
 
                         var old = _lidOpen;
                         _lidOpen = ((status & kLidOpen) == kLidOpen);
