@@ -162,8 +162,8 @@ namespace SyvoVik.aData.Dialogs
 
         private struct BITMAPINFO
         {
-            public RGBQUAD bmiColors;
             public BITMAPINFOHEADER bmiHeader;
+            public RGBQUAD bmiColors;
         }
 
         #endregion
@@ -172,17 +172,17 @@ namespace SyvoVik.aData.Dialogs
 
         private struct BITMAPINFOHEADER
         {
-            public short biBitCount;
-            public int biClrImportant;
-            public int biClrUsed;
-            public int biCompression;
+            public int biSize;
+            public int biWidth;
             public int biHeight;
             public short biPlanes;
-            public int biSize;
+            public short biBitCount;
+            public int biCompression;
             public int biSizeImage;
-            public int biWidth;
             public int biXPelsPerMeter;
             public int biYPelsPerMeter;
+            public int biClrUsed;
+            public int biClrImportant;
         }
 
         #endregion
@@ -191,10 +191,10 @@ namespace SyvoVik.aData.Dialogs
 
         public struct Margins
         {
-            public int Bottom;
             public int Left;
             public int Right;
             public int Top;
+            public int Bottom;
         }
 
         #endregion
