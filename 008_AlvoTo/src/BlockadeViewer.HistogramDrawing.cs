@@ -70,7 +70,7 @@ namespace AlvoTo
                             SyvoVik.CSAxis axis = null;
                             if (DurationVSizeStyle != null)
                             {
-                                axis = DurationVSizeStyle.XAxis;
+                                axis = DurationVSizeStyle.YAxis;
                             }
 
                             XAxisEditor editor = new XAxisEditor(chart, chart.Charts[0].Axis(StandardAxis.PrimaryY), axis);
