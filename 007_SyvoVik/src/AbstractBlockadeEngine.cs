@@ -126,7 +126,7 @@ namespace SyvoVik
             {
                 _data.Lock();
                 // Release before returning, or the stream stays locked while stopped.
-                if (!Processing )
+                if (!Processing || SetProcessingToPause)
                 {
                     _data.Release();
                     return;
@@ -211,6 +211,7 @@ namespace SyvoVik
         public override void Start()
         {
             Processing = true;
+            SetProcessingToPause = false;
         }
 
         public override void Stop()
