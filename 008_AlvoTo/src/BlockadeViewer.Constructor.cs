@@ -74,6 +74,7 @@ namespace AlvoTo
         private NPrintManager _fwhmVSizePrintManager;
         private NPrintManager _durationVFwhmPrintManager;
         private NPrintManager _chargevSizePrintManager;
+        private NPrintManager _durationvChargePrintManager;
         private NPrintManager _particleRatePlotPrintManager;
         private NPrintManager _meanSizeRatePlotPrintManager;
         private NPrintManager _meanDurationRatePlotPrintManager;

@@ -344,8 +344,8 @@ namespace AlvoTo
                     // control is created, so redraws do not stack extra MouseDown handlers.
                     plotContextMenu.SetContextMenuEx(_durationvChargePlot, genericChartContextMenu);
                 
-                    _durationVFwhmPrintManager = new Nevron.Chart.NPrintManager(_durationvChargePlot.Document);
-                    _durationVFwhmPrintManager.PageSettings.Landscape = true; 
+                    _durationvChargePrintManager = new Nevron.Chart.NPrintManager(_durationvChargePlot.Document);
+                    _durationvChargePrintManager.PageSettings.Landscape = true; 
 
                     _durationvChargePlot.MouseDown += new MouseEventHandler(ChartMouseDown);
                 }
@@ -369,8 +369,8 @@ namespace AlvoTo
                       
                     plotContextMenu.SetContextMenuEx(_durationvChargePlot, genericChartContextMenu);
 
-                    _durationVFwhmPrintManager = new Nevron.Chart.NPrintManager(_durationvChargePlot.Document);
-                    _durationVFwhmPrintManager.PageSettings.Landscape = true; 
+                    _durationvChargePrintManager = new Nevron.Chart.NPrintManager(_durationvChargePlot.Document);
+                    _durationvChargePrintManager.PageSettings.Landscape = true; 
 
                     _durationvChargePlot.MouseDown += new MouseEventHandler(ChartMouseDown);
                 }

@@ -29,6 +29,11 @@ namespace Tests.AlvoTo
                 var report = ViewerHost.Printed("printed1", 1, () => host.Viewer.DisplayBasicReport());
                 Assert.Contains("Sample label: printed1", Assert.Single(report));
                 Assert.Equal(new[] { "DialogForm: Print", "ReportViewer: Report Preview", "DialogForm: Print" }, host.Shown);
+
+                // The duration v FWHM plot's Print prints that plot, also once the duration v zeta plot is made.
+                host.Call("ShowDurationVFwhmPlot");
+                host.Call("ShowChargevDurationPlot");
+                Assert.Single(ViewerHost.Printed("FWHM Duration", 1, () => host.Handle("buttonItem63_Click")));
             }
         }
     }
