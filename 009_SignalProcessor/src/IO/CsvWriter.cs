@@ -40,6 +40,7 @@ namespace SignalProcessor.IO
         {
             _cancel = cancel;
             _keepRecording = false;
+            _recordThread.Join();
         }
 
         public void Write(VcaDataRecord value)
