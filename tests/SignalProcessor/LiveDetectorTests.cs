@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Threading;
+using ExoidLogger;
 using global::SignalProcessor.Processing;
 using Xunit;
 
@@ -54,6 +56,24 @@ namespace Tests.SignalProcessor
             }
 
             Assert.Equal(centres.Length, blockades.Count);
+        }
+
+        [Fact]
+        public void DecimatedSamplingHandsOnOnlyTheThinnedBlock()
+        {
+            var processor = new global::SignalProcessor.Processing.SignalProcessor(LoggerAppEnum.AlvoTo);
+            var lengths = new List<int>();
+            processor.NewData += data => { lock (lengths) { lengths.Add(data[0].Length); } };
+            // 250 kHz thinned to at most 16 kHz: every sixteenth sample.
+            processor.Start(250000, 16000, true);
+            processor.ProcessData(new float[4000]);
+            SpinWait.SpinUntil(() => { lock (lengths) { return lengths.Count > 0; } }, 5000);
+            Thread.Sleep(200);
+            processor.Stop();
+            lock (lengths)
+            {
+                Assert.Equal(new[] { 250 }, lengths);
+            }
         }
     }
 }

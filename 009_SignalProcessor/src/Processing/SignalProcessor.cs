@@ -312,7 +312,11 @@ namespace SignalProcessor.Processing
                         foreach (float i in data)
                             _filter.Add(i);
 
-                        DataAvailable?.Invoke(data2);
+                        // With decimation on, the decimator raises the (thinned) data instead.
+                        if (Decimator != null)
+                            Decimator.Add(data);
+                        else
+                            DataAvailable?.Invoke(data2);
                     }
                 };
 
