@@ -512,7 +512,8 @@ namespace VCA
     /// fields without locking.
     /// </summary>
     private void StartProcessing(string dataDir) {
-      this.CreateOutputFile(dataDir);
+      if (!this.CreateOutputFile(dataDir))
+        throw new IOException("The VCA text output file could not be created in " + dataDir);
       this.prev_count = 0;
       this.byteCounter = 0;
       this.sampleByteCount = 0;

@@ -47,5 +47,21 @@ namespace Tests.Vca
                 }
             }
         }
+
+        [Fact]
+        public void TextOutputThatCannotBeCreatedFailsTheStart()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                // The output folder would be under a file, so neither it nor the text file can be made.
+                Assert.Throws<IOException>(() => new VcaStream(Path.Combine(file, "out"), "", VcaCalibration.DefaultCalibration("VCA0042"),
+                    new VcaSettings(64, 0, 0, 0, 1000), 1.0f / 64000, true, true, new Logger(LoggerAppEnum.AlvoTo, false)));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
