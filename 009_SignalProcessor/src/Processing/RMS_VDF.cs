@@ -4,7 +4,7 @@ using VCA.Streams;
 
 namespace SignalProcessor.Processing {
     /// <summary>
-    /// Windowed sum of squares divided by the square root of the window width.
+    /// Windowed root mean square: the square root of the sum of squares over the window width.
     /// </summary>
     public class RMS_VDF : VcaDataFilter {
         private double _divisor;
@@ -27,7 +27,7 @@ namespace SignalProcessor.Processing {
 
             // During warm-up the divisor is the square root of the current count, e.g. 4 samples
             // divide by 2.
-            _filterValue = DataBuffer.IsFull ? _sum / _divisor : _sum/ Math.Sqrt(DataBuffer.Count);
+            _filterValue = DataBuffer.IsFull ? Math.Sqrt(_sum) / _divisor : Math.Sqrt(_sum) / Math.Sqrt(DataBuffer.Count);
         }
 
         public override bool Advance()
