@@ -302,8 +302,7 @@ public class BlockadeDataStream : CircularBuffer<Blockade>
     {
         CloseOutput();
         SetOutput(_file);
-        // The rows use the token chosen in SetOutput. If opening the file failed, _output is left
-        // null, and each SaveBlockade call swallows the resulting exception.
+        // The rows use the token chosen in SetOutput. If opening the file fails, SetOutput throws.
         foreach (Blockade blockade in this) SaveBlockade(blockade);
         CloseOutput();
     }
@@ -528,6 +527,7 @@ public class BlockadeDataStream : CircularBuffer<Blockade>
         }
         catch
         {
+            throw;
         }
     }
 
