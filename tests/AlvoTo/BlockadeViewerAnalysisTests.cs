@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using AlvoTo;
 using DevComponents.AdvTree;
@@ -144,6 +145,18 @@ namespace Tests.AlvoTo
                 var stitched = ViewerHost.All(host.Viewer).OfType<Nevron.Chart.WinForm.NChartControl>()
                     .Select(chart => chart.Charts[0].Series[0]).Single(series => series.Name == "Combined Histogram Data");
                 Assert.InRange(stitched.Values.Max(), sample.EventRecord.DeRawConcentration / 5, sample.EventRecord.DeRawConcentration);
+
+                // A left click on its Y axis opens the axis editor on the Y axis's saved style.
+                host.Call("ShowDurationvsSizePlot");
+                var control = ViewerHost.All(host.Viewer).OfType<Nevron.Chart.WinForm.NChartControl>().Single(chart => chart.Charts[0].Series.Cast<Nevron.Chart.NSeries>().Any(series => series.Name == "Combined Histogram Data"));
+                using (var bitmap = new System.Drawing.Bitmap(control.Width, control.Height))
+                    control.DrawToBitmap(bitmap, control.ClientRectangle);
+                var plot = (System.Drawing.RectangleF)typeof(Nevron.Chart.NChart).GetProperty("PlotArea", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(control.Charts[0]);
+                object edited = null;
+                host.Answer = form => (edited = typeof(global::AlvoTo.Editors.XAxisEditor).GetField("_style", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)) == null;
+                ViewerHost.CallOn(control, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, (int)plot.Left - 4, (int)(plot.Top + plot.Height / 2), 0));
+                var style = (ChartStyle)typeof(BlockadeViewer).GetProperty("DurationVSizeStyle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(host.Viewer);
+                Assert.Same(style.YAxis, edited);
                 Assert.Empty(host.Errors);
             }
         }
